@@ -1,0 +1,94 @@
+using System;
+
+namespace Algebra
+{
+	public class Polynomial
+	{
+		protected double[] coefficients;
+		protected int degree;
+		public PolynomialRootFindingMethod RootFindingMethod{get;set;}
+		//Roots[i] has either one element if it is real or two elements if it is complex
+		public double[][] Roots {get;protected set;}
+
+		public double[] Coefficients
+		{
+			get{return coefficients;}
+			set
+			{
+				coefficients=value;
+				degree=coefficients.Length-1;
+			}
+		}
+
+		public Polynomial (double[] coefficients)
+		{
+			Coefficients = coefficients;
+		}
+		public void CalculateRoots()
+		{
+			Roots = new double[degree][];
+			switch(degree){
+			case 1:
+				linearRoot();
+				break;
+			case 2:
+				quadraticRoot();
+				break;
+			default:
+				switch(RootFindingMethod)
+				{
+				case PolynomialRootFindingMethod.CharacteristicPolynomial:
+					CharacteristicPolynomialRoot();
+					break;
+				}
+				break;
+			}
+		}
+
+
+		private void CharacteristicPolynomialRoot()
+		{
+			var n=degree;
+			var bi=new double[n,n];
+			for (var i = 0; i < n; i++) 
+			{
+				bi[0, i]=-coefficients[i + 1] / coefficients[0];
+				if (i != n - 1)
+					bi[i + 1, i] = 1;
+			}
+			var eig = new EigenvalueDecomposition(new Matrix(bi));
+			for (var i = 0; i < n; i++)
+			{
+				if(Math.Abs(eig.ImagEigenvalues[i])<1.5e-323)
+				{
+					Roots [i]= new double[1];
+					Roots [i] [0] = eig.RealEigenvalues [i];
+				}
+				else
+				{
+					Roots [i] = new double[2];
+					Roots [i] [0] = eig.RealEigenvalues [i];
+					Roots [i] [1] = eig.ImagEigenvalues [i];
+				}
+					
+			}
+		}
+
+		private void quadraticRoot()
+		{
+			throw new NotImplementedException ();
+		}
+
+		private void linearRoot()
+		{
+			Roots [0] = new double[]{ -coefficients [1] / coefficients [0] };
+		}
+
+		public static double[][] GetRoots(double[] coefficients)
+		{
+			var p = new Polynomial (coefficients);
+			p.CalculateRoots ();
+			return p.Roots;
+		}
+	}
+}

@@ -1,0 +1,46 @@
+/*
+ * Walks up from a control to the nearest enclosing element of type T, optionally requiring an
+ * exact, case-sensitive Name match. Returns null when none is found.
+ */
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace Common.WpfHelpers
+{
+    public class WpfHelper
+    {
+        public static T FindParent<T>(FrameworkElement child, string parentName = null) where T : DependencyObject
+        {
+            if (child == null) return null;
+
+            T foundCntrl = null;
+
+            // The search starts at the logical parent, so child itself is never returned.
+            DependencyObject parent = child.Parent;
+
+            do
+            {
+                FrameworkElement prntElemnt = parent as System.Windows.FrameworkElement;
+                if ((string.IsNullOrWhiteSpace(parentName) || (prntElemnt.Name == parentName)) && prntElemnt is T)
+                {
+                    foundCntrl = (T)parent;
+                    break;
+                }
+
+                if (parent is FrameworkElement)
+                {
+                    // A ContextMenu continues at its PlacementTarget instead of its logical
+                    // parent; elements that are not FrameworkElements move up through the visual
+                    // tree instead.
+                    parent = parent is ContextMenu ? (parent as ContextMenu).PlacementTarget : (parent as FrameworkElement).Parent;
+                }
+                else
+                    parent = VisualTreeHelper.GetParent(parent);
+            }
+            while (parent != null);
+
+            return foundCntrl;
+        }
+    }
+}

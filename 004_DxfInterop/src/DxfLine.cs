@@ -1,0 +1,6 @@
+namespace DxfInterop
+{
+    public class DxfLine
+    {
+    }
+}

@@ -1,0 +1,231 @@
+using System;
+using System.Collections;
+using System.Linq;
+
+namespace Geometry
+{
+    /// <summary>
+    /// This class represents a QuadTree structure. It's used to speed up area search over
+    /// big dimension objects as medium resolution maps
+    /// Ps: Can search only for areas, not points see QuadTree class for points search
+    /// </summary>
+    public class AreaQuadTree
+    {
+        #region Properties
+
+        double xs, xf;
+        double ys, yf;
+        double cellWidth;
+        double cellHeight;
+        private double Width { get { return xf - xs; } }
+        private double Height { get { return yf - ys; } }
+
+        PolygonD2D[] areas;
+
+        int levels;
+        int maxSize;
+
+        ArrayList[,] cells;
+        /// <summary>
+        /// Set or get the maximum number of stored elements per leaf (a.k.a. Level)
+        /// </summary>
+        public int LeafCapacity { get { return maxSize; } set { maxSize = value; } }
+        /// <summary>
+        /// Get or Set the initial number of levels so that the Area Tree 
+        /// runs faster
+        /// </summary>
+        public int NumberLevels { get { return levels; } set { levels = value; } }
+        #endregion
+
+        #region Constructors
+        public AreaQuadTree()
+        {
+            levels = 1;
+        }
+        public AreaQuadTree(int LeafMaxCapacity)
+        {
+            levels = 1;
+            this.maxSize = LeafMaxCapacity;
+        }
+        public AreaQuadTree(int LeafMaxCapacity, IAreaQuadTreeAble Obj)
+        {
+            levels = 1;
+            maxSize = LeafMaxCapacity;
+            Generate( Obj);
+        }
+        #endregion
+
+        public void Generate(IAreaQuadTreeAble Obj)
+        {
+            // Getting polygons
+            areas = Obj.GetQuadTreeAreaElements();
+
+            FindMaxima();
+
+            GenerateCells();
+        }
+
+        private void GenerateCells()
+        {
+            InitializeCells();
+
+            if (AddElements())
+                FindEmptyCells();
+            else
+            {
+                levels++;
+                GenerateCells();
+            }
+        }
+
+        private bool AddElements()
+        {
+            int nPoly = areas.Length;
+            int linMax = (int)Math.Pow(2.0, levels);
+            
+            for (int i = 0; i != nPoly; i++)
+            {
+                int n = areas[i].NumberPoints;
+
+                // Need to check repeated points in array to avoid numerical mistakes
+                ArrayList vect = new ArrayList(n);
+
+                for (int j = 0; j != n; j++)
+                {
+                    int a = (int)((areas[i].Points[j].X - xs) / cellWidth); // X (East)
+                    int b = (int)((areas[i].Points[j].Y - ys) / cellHeight); // Y (North)
+                    vect.Add(new int[] { b, a, b + linMax * a });
+                }
+
+                // Get rid of repeated cells
+                for (int j = 0; j < vect.Count; j++)
+                    for (int k = j + 1; k < vect.Count; )
+                        if (((int[])vect[k])[2] == ((int[])vect[j])[2])
+                        { vect.RemoveAt(k); }
+                        else
+                            k++;
+
+                // Add polygon's index to cell
+                foreach (int[] cell in vect)
+                {
+                    if (!Add2Cell(cell[0], cell[1], i))
+                        return false;
+                }
+            }
+            return true;
+        }
+
+        private void InitializeCells()
+        {
+            // Get number of celles with level
+            int lin = (int)Math.Pow(2.0, levels);
+            cellWidth = Width / lin;
+            cellHeight = Height / lin;
+
+            cells = new ArrayList[lin, lin];
+            for (int i = 0; i != lin; i++)
+            {
+                for (int j = 0; j != lin; j++)
+                    cells[i, j] = new ArrayList(maxSize);
+            }
+        }
+
+        private void FindMaxima()
+        {
+            int nPolygons = areas.Length;
+
+            xs = double.MaxValue;
+            xf = double.MinValue;
+            ys = double.MaxValue;
+            yf = double.MinValue;
+            // Read polygons and find extreme values
+            for (int polyI = 0; polyI != nPolygons; polyI++)
+            {
+                int npolyI = areas[polyI].NumberPoints;
+
+                for (int i = 0; i != npolyI; i++)
+                {
+                    if (areas[polyI].Points[i].X < xs)
+                        xs = areas[polyI].Points[i].X;
+                    if (areas[polyI].Points[i].X > xf)
+                        xf = areas[polyI].Points[i].X;
+                    if (areas[polyI].Points[i].Y < ys)
+                        ys = areas[polyI].Points[i].Y;
+                    if (areas[polyI].Points[i].Y > yf)
+                        yf = areas[polyI].Points[i].Y;
+                }
+            }
+
+            // Enclosing even further so that the cells are effiencent
+            double w, h;
+            w = Width;
+            h = Height;
+            xs -= 0.0001 * w;
+            xf += 0.0001 * w;
+            ys -= 0.0001 * h;
+            yf += 0.0001 * h;
+        }
+
+        private int[] GetCell(int i, int j)
+        {
+            return cells[i, j].ToArray(typeof(int)) as int[];
+        }
+
+        private bool Add2Cell(int i, int j, int polyId)
+        {
+            if (cells[i, j].Count == maxSize)
+                return false;
+
+            cells[i, j].Add(polyId);
+
+            return true;
+        }
+
+        private void FindEmptyCells()
+        {
+            // Get number of celles with level
+            int lin = (int)Math.Pow(2.0, levels);
+
+            for (int i = 0; i < lin; i++)
+                for (int j = 0; j < lin; j++)
+                    if (cells[i, j].Count == 0)
+                        cells[i, j].Add(cellInsidePoly(new PointD2D(xs + (j + 0.5) * cellWidth, ys + (i + 0.5) * cellHeight)));
+        }
+
+        private int cellInsidePoly(PointD2D cellCenter)
+        {
+            int polyIndex = -1;
+            int nPolygons = areas.Length;
+
+            // Loop condition only avoids unnecessary steps, it doesn't ensure 
+            // 100% precision, and never will
+            bool foundIt = false;
+
+            // Tests if point is inside any of the polygons in the list
+            // Couldn't find a better way
+            // unfortunate data structure, AreaQuadTree is particluar, so it would
+            // be weird to change a base class
+            for (int i = 0; i < nPolygons && !foundIt; i++)
+            {
+                if (areas[i].Contains(cellCenter))
+                {
+                    polyIndex = i;
+                    foundIt = true;
+                }
+            }
+
+            return polyIndex;
+        }
+
+        public int[] GetAreaIndices(double x, double y)
+        {
+            if (cells == null)
+                return null;
+
+            int i = (int)((x - xs) / cellWidth);
+            int j = (int)((y - ys) / cellHeight);
+
+            return cells[j, i].ToArray(typeof(int)) as int[];
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Geometry
+{
+	public interface IQuadTreeAble
+	{
+		double XQuadTree { get; }
+		double YQuadTree { get; }
+	}
+}

@@ -1,0 +1,25 @@
+using Geometry.Forms;
+using System.Windows.Forms;
+using System.ComponentModel.DataAnnotations;
+
+namespace Geometry
+{
+	/// <summary>
+	/// Data template for image points.
+	/// </summary>
+	public class ImagePointDataTemplate : DataTemplate
+	{
+		/// <summary>
+		/// ImagePointDataTemplate constructor.
+		/// </summary>
+		public ImagePointDataTemplate():base()
+		{
+			tagCollection = new ImagePointDataTags();
+
+		}
+		public override DataTemplate Clone()
+		{
+			return new ImagePointDataTemplate();
+		}
+	}
+}
