@@ -630,9 +630,9 @@ namespace Algebra
                 return false;
             }
                            
-            // If parameter cannot be cast to Matrix return false.
-            Matrix M = V as Matrix;
-            if ((System.Object)M == null)
+            // If parameter cannot be cast to IntMatrix of the same size return false.
+            IntMatrix M = V as IntMatrix;
+            if ((System.Object)M == null || M.M != this.M || M.N != this.N)
                 return false;
 
             bool res = true;
