@@ -200,7 +200,7 @@ namespace Geometry
                                 BGW.ReportProgress(i / step, Common.ThreadInfoStatus.Running);
                             if (BGW.CancellationPending)
                             {
-                                BGW.ReportProgress(i / step, Common.ThreadInfoStatus.Aborted);
+                                BGW.ReportProgress(i / step, Common.ThreadInfoStatus.Canceled);
                                 e.Cancel = true;
                                 return;
                             }
@@ -223,7 +223,7 @@ namespace Geometry
                         Out[i] = gp;
                     }
                 }
-                if (BGW != null) BGW.ReportProgress(100, Common.ThreadInfoStatus.Completed);
+                if (BGW != null) BGW.ReportProgress(100, Common.ThreadInfoStatus.Finished);
                 if (e != null) e.Result = this;
                 br.Close();
             }
@@ -256,7 +256,7 @@ namespace Geometry
                             BGW.ReportProgress(ctr / step, Common.ThreadInfoStatus.Running);
                         if (BGW.CancellationPending)
                         {
-                            BGW.ReportProgress(ctr / step, Common.ThreadInfoStatus.Aborted);
+                            BGW.ReportProgress(ctr / step, Common.ThreadInfoStatus.Canceled);
                             e.Cancel = true;
                             return;
                         }
@@ -309,7 +309,7 @@ namespace Geometry
                     return;
                 
                 Out = (tempArray as System.Collections.ArrayList).ToArray(typeof(GroundPoint)) as GroundPoint[];
-                if (BGW != null) BGW.ReportProgress(100, Common.ThreadInfoStatus.Completed);
+                if (BGW != null) BGW.ReportProgress(100, Common.ThreadInfoStatus.Finished);
                 e.Result = this;
                 ReadStream.Close();
             }

@@ -223,7 +223,7 @@ namespace Geometry
         private static Matrix CompileKernel(ref PointF2D[] x1, ref PointF2D[] x2)
         {
             int N = x1.Length;
-            Matrix kern = new Matrix(3 * N, 9, MatrixType.Zero);
+            Matrix kern = new Matrix(3 * N, 9, MatrixType.Zeros);
 
             for (int i = 0; i < N; i++)
             {
@@ -256,7 +256,7 @@ namespace Geometry
         private static Matrix CompileKernel(ref double[,] x1, ref double[,] x2)
         {
             int N = x1.GetLength(0);
-            Matrix kern = new Matrix(3 * N, 9, MatrixType.Zero);
+            Matrix kern = new Matrix(3 * N, 9, MatrixType.Zeros);
 
             for (int i = 0; i < N; i++)
             {
@@ -288,7 +288,7 @@ namespace Geometry
         private static Matrix CompileKernel(ref PointFloat2D[] x1, ref PointFloat2D[] x2)
         {
             int N = x1.Length;
-            Matrix kern = new Matrix(3 * N, 9, MatrixType.Zero);
+            Matrix kern = new Matrix(3 * N, 9, MatrixType.Zeros);
 
             for (int i = 0; i < N; i++)
             {

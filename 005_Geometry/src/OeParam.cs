@@ -214,7 +214,7 @@ namespace Geometry
             bw.Write(CameraCenter.Y);
             bw.Write(CameraCenter.Z);
             Rotation3D newOri = Rotation.Clone();
-            newOri.AngType = AngleUnit.Degree;
+            newOri.AngType = AngleUnit.Degrees;
             bw.Write(newOri.Omega);
             bw.Write(newOri.Fi);
             bw.Write(newOri.Kappa);
@@ -224,7 +224,7 @@ namespace Geometry
         public static OeParam LoadFromBinary(BinaryReader br)
         {
             GroundPoint pt = new GroundPoint(br.ReadDouble(), br.ReadDouble(), br.ReadDouble());
-            Rotation3D rot = new Rotation3D(br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), AngleUnit.Degree);
+            Rotation3D rot = new Rotation3D(br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), AngleUnit.Degrees);
             OeParam Oe = new OeParam(pt, rot);
             return Oe;
         }

@@ -720,7 +720,7 @@ namespace Geometry
 
             SVD s = new SVD(kernel);
             Matrix camera = s.VSolution(1);
-            camera.Reshape(3, 4, MatrixDirection.RowWise);
+            camera.Reshape(3, 4, MatrixDirection.Row);
             if (Normalize)
             {
                 camera = Hx.InvTransfMatrix * camera * Hx3.TransfMatrix;

@@ -48,7 +48,7 @@ namespace Geometry
                 {
                     case AngleUnit.Degrees:
                         return rad2deg;
-                    case AngleUnit.Gons:
+                    case AngleUnit.Gradians:
                         return rad2grad;
                     case AngleUnit.Radians:
                         return 1.0;

@@ -45,8 +45,8 @@ namespace Geometry
         /// </summary>
         public Transform2D()
         {
-            h = new Matrix(3, 3, MatrixType.Base);
-            invH = new Matrix(3, 3, MatrixType.Base);
+            h = new Matrix(3, 3, MatrixType.Eye);
+            invH = new Matrix(3, 3, MatrixType.Eye);
             transformationType = TransfType.Unknown;
         }
 

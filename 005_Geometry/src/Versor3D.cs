@@ -94,7 +94,7 @@ namespace Geometry
 			{
 				case Common.AngleUnit.Degrees:
 					return Dip();
-				case Common.AngleUnit.Gradiants:
+				case Common.AngleUnit.Gradians:
 					return Dip() * 20 / 18;
 				case Common.AngleUnit.Radians:
 					return Dip() *Math.PI /180;
@@ -163,7 +163,7 @@ namespace Geometry
 			{
 				case Common.AngleUnit.Degrees:
 					return DipDirection();
-				case Common.AngleUnit.Gradiants:
+				case Common.AngleUnit.Gradians:
 					return DipDirection() * 20 / 18;
 				case Common.AngleUnit.Radians:
 					return DipDirection() * Math.PI / 180;

@@ -73,13 +73,13 @@ namespace Geometry.Controls
             switch (angleTypeSel.SelectedIndex)
             {
                 case 0:
-                    angleUnit = AngleUnit.Degree;
+                    angleUnit = AngleUnit.Degrees;
                     break;
                 case 1:
-                    angleUnit = AngleUnit.Radian;
+                    angleUnit = AngleUnit.Radians;
                     break;
                 case 2:
-                    angleUnit = AngleUnit.Gradian;
+                    angleUnit = AngleUnit.Gradians;
                     break;
                 default:
                     // A combo index of -1 (nothing selected), or any index past the three items,
@@ -94,14 +94,14 @@ namespace Geometry.Controls
         {
             switch(angleUnit)
             {
-                case AngleUnit.Degree:
+                case AngleUnit.Degrees:
                     angle2disp = angle;
                     break;
-                case AngleUnit.Radian:
+                case AngleUnit.Radians:
                     // Example: 90 degrees becomes 90 × π / 180 ≈ 1.5708 rad.
                     angle2disp = angle * Math.PI / 180.0;
                     break;
-                case AngleUnit.Gradian:
+                case AngleUnit.Gradians:
                     // A full turn is 400 gradians against 360 degrees, so 90 degrees becomes 100
                     // grad.
                     angle2disp = angle * 200.0 / 180.0;
@@ -114,13 +114,13 @@ namespace Geometry.Controls
         {
                         switch(angleUnit)
             {
-                case AngleUnit.Degree:
+                case AngleUnit.Degrees:
                     AngleBox.Label = label + " (deg):";
                     break;
-                case AngleUnit.Radian:
+                case AngleUnit.Radians:
                     AngleBox.Label = label + " (rad):";
                     break;
-                case AngleUnit.Gradian:
+                case AngleUnit.Gradians:
                     AngleBox.Label = label+ " (grad):";
                     break;
             }
@@ -130,15 +130,15 @@ namespace Geometry.Controls
         {
             switch (angleUnit)
             {
-                case AngleUnit.Degree:
+                case AngleUnit.Degrees:
                     angle = angle2disp;
                     break;
-                case AngleUnit.Radian:
+                case AngleUnit.Radians:
                     // This is the inverse of the radian case in UpdateAngle2disp, so 1.5708 rad
                     // reads back as about 90 degrees.
                     angle = angle2disp * 180.0 / Math.PI;
                     break;
-                case AngleUnit.Gradian:
+                case AngleUnit.Gradians:
                     angle = angle2disp * 180.0 / 200.0;
                     break;
             }

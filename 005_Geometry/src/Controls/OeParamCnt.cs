@@ -25,13 +25,13 @@ namespace Geometry.Controls
             {
                 switch (value)
                 {
-                    case AngleUnit.Radian:
+                    case AngleUnit.Radians:
                         AnglecomboBox.SelectedIndex = 0;
                         break;
-                    case AngleUnit.Degree:
+                    case AngleUnit.Degrees:
                         AnglecomboBox.SelectedIndex = 1;
                         break;
-                    case AngleUnit.Gradian:
+                    case AngleUnit.Gradians:
                         AnglecomboBox.SelectedIndex = 2;
                         break;
                     default:
@@ -44,13 +44,13 @@ namespace Geometry.Controls
                 switch(AnglecomboBox.SelectedIndex)
                 {
                     case 0:
-                        return AngleUnit.Radian;
+                        return AngleUnit.Radians;
                     case 1:
-                        return AngleUnit.Degree;                   
+                        return AngleUnit.Degrees;                   
                     case 2:
-                        return AngleUnit.Gradian;
+                        return AngleUnit.Gradians;
                     default:
-                        return AngleUnit.Degree;
+                        return AngleUnit.Degrees;
                 }
             }
         }
