@@ -60,7 +60,7 @@ namespace Geometry
                 throw new Exception("Method not yet implemented");
             }
 
-            if ((method & Method.LevMar) != 0)
+            if ((method & Method.LevenbergMarquadt) != 0)
             {
                 throw new Exception("Method not yet implemented");
             }

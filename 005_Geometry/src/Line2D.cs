@@ -180,9 +180,9 @@ namespace Geometry
 		public Line2D( PointD2D[] Points)
         {
             if (Points.Length < 3)
-                Estimate(Points, Solver.Method.Svd, null);
+                Estimate(Points, Solver.Method.SVD, null);
             else
-                Estimate(Points, Solver.Method.LineLeastSquares, null);
+                Estimate(Points, Solver.Method.LS, null);
         }
         public Line2D(PointD2D[] Points, Solver.Method method, Object Parameters)
         {

@@ -99,7 +99,7 @@ namespace Geometry
         }
         public void EstimateRansac(Ransac ransac)
         {
-            if (ransac.Start(this) == RansacResults.MaximumIteration)
+            if (ransac.Start(this) == RansacResults.MaximumIterationReached)
                 System.Windows.Forms.MessageBox.Show("Maximum iteration Reached during Ransac Execution!!!", "Warning!!!");
             line.Parameter = ransac.BestParameters;
         }

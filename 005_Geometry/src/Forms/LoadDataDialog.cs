@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Tables.Models;
 using System.IO;
-using Algebra.Tools;
 using Solver;
 
 namespace Geometry.Forms
