@@ -2,9 +2,10 @@
  * Applies a separable one-dimensional mask to a 2D double grid, first along each row and then
  * along each column of that intermediate result, with optional edge trimming and subsampling. The
  * Matrix-wrapper overloads fill in defaults (stride 1, Same shape) and swap the wrapped array for
- * the new one. The array overload dispatches on the mask rank, and only rank-1 masks reach the
- * working path. Both passes run in parallel, each iteration writing disjoint rows or columns, and
- * the second pass starts only after the first has fully completed.
+ * the new one. The array overload dispatches on the mask rank: rank-1 masks run as the two
+ * separable passes, rank-2 masks as one direct pass, and rank-3 masks are refused. The passes run
+ * in parallel, each iteration writing disjoint rows or columns, and the second pass starts only
+ * after the first has fully completed.
  */
 using System;
 using System.Threading.Tasks;
@@ -73,7 +74,7 @@ namespace Algebra
                 case ConvolutionMaskRank.Mask1D:
                     return Convolve1D(mat, mask.Mask1D, skipRow, skipColumn, shape);
                 case ConvolutionMaskRank.Mask2D:
-                    return Convolve2D(ref mat, mask.Mask1D, skipRow, skipColumn);
+                    return Convolve2D(ref mat, mask.Mask2D, skipRow, skipColumn, shape);
                 case ConvolutionMaskRank.Mask3D:
                     throw new Exception("You cannot convolve a matrix with a 3D convolution mask");
                 default:
@@ -106,12 +107,10 @@ namespace Algebra
 
             int heightOfSection = EndH - StartH;
             int widthOfSection = EndW - StartW;
-            // With skipRow 1 this is simply the section height; a section of 10 with skipRow 2
-            // gives (10+0)/2 = 5 rows, matching the loop's 0, 2, 4, 6, 8.
-            int outH = (heightOfSection + heightOfSection % skipRow) /
-                skipRow;
-            int outW = (widthOfSection + widthOfSection % skipColumn) /
-                skipColumn;
+            // With skipRow 1 this is simply the section height; a section of 10 with skipRow 3
+            // gives (10+2)/3 = 4 rows, matching the loop's 0, 3, 6, 9.
+            int outH = (heightOfSection + skipRow - 1) / skipRow;
+            int outW = (widthOfSection + skipColumn - 1) / skipColumn;
             double[,] Out = new double[outH, outW];
             // Holds the horizontal pass for every input row but only the kept columns, because the
             // vertical pass needs full-height neighbours.
@@ -175,10 +174,44 @@ namespace Algebra
         {
             throw new Exception("The method or operation is not implemented.");
         }
-        private static double[,] Convolve2D(ref double[,] mat, double[] p,
-            int skipRow, int skipColumn)
+        /// <summary>
+        /// Applies a 2D mask directly, with the same bounds, subsampling and edge renormalization
+        /// as the separable path: taps off the grid are dropped and the rest reweighted.
+        /// </summary>
+        private static double[,] Convolve2D(ref double[,] mat, double[,] p,
+            int skipRow, int skipColumn, ConvolutionShape shape)
         {
-            throw new Exception("The method or operation is not implemented.");
+            int w = mat.GetLength(1), h = mat.GetLength(0);
+            int maskH = p.GetLength(0), maskW = p.GetLength(1);
+            int halfH = (maskH - 1) / 2, halfW = (maskW - 1) / 2;
+            int StartW = (shape & ConvolutionShape.ValidLeft) > 0 ? halfW : 0;
+            int EndW = (shape & ConvolutionShape.ValidRight) > 0 ? w - halfW : w;
+            int StartH = (shape & ConvolutionShape.ValidTop) > 0 ? halfH : 0;
+            int EndH = (shape & ConvolutionShape.ValidBottom) > 0 ? h - halfH : h;
+            double[,] Out = new double[(EndH - StartH + skipRow - 1) / skipRow,
+                (EndW - StartW + skipColumn - 1) / skipColumn];
+            double sumMask = 0;
+            foreach (double v in p) sumMask += v;
+            double[,] src = mat;
+            Parallel.For(0, Out.GetLength(0), (r) =>
+            {
+                int i = StartH + r * skipRow;
+                for (int c = 0, j = StartW; j < EndW; j += skipColumn, c++)
+                {
+                    double tempSum = 0, delta = 0;
+                    for (int ki = 0; ki < maskH; ki++)
+                        for (int kj = 0; kj < maskW; kj++)
+                        {
+                            int ti = i - halfH + ki, tj = j - halfW + kj;
+                            if (ti < 0 | ti > h - 1 | tj < 0 | tj > w - 1)
+                                delta += p[ki, kj];
+                            else
+                                tempSum += src[ti, tj] * p[ki, kj];
+                        }
+                    Out[r, c] = tempSum / (sumMask - delta);
+                }
+            });
+            return Out;
         }
         #endregion
     }

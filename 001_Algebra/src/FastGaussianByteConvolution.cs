@@ -73,8 +73,8 @@ namespace Algebra
         {
             int w = matrix.GetLength(1), h = matrix.GetLength(0);
 
-            int[,] temp = new int[h, w / skip + w % skip];
-            byte[,] Out = new byte[h / skip + h % skip, w / skip + w % skip];
+            int[,] temp = new int[h, (w + skip - 1) / skip];
+            byte[,] Out = new byte[(h + skip - 1) / skip, (w + skip - 1) / skip];
 
             Parallel.For(0, h, (i) =>
             {
@@ -84,7 +84,7 @@ namespace Algebra
                     // from and to clip the kernel window to the row. k starts at the tap that
                     // lines up with column from, so near the edge the leading taps are skipped.
                     int from = j > Radius ? j - Radius : 0;
-                    int to = j < w - Radius ? j + Radius + 1 : w - 1;
+                    int to = j < w - Radius ? j + Radius + 1 : w;
                     int sum = 0;
 
                     for (int jj = from, k = from - j + Radius; jj < to;
@@ -106,13 +106,13 @@ namespace Algebra
 
             // Starts after the horizontal pass has finished and reads the column-reduced temp
             // grid.
-            Parallel.For(0, w / skip, (j) =>
+            Parallel.For(0, temp.GetLength(1), (j) =>
             {
                 int count = 0;
                 for (int i = 0; i < h; i += skip)
                 {
                     int from = i > Radius ? i - Radius : 0;
-                    int to = i < h - Radius ? i + Radius + 1 : h - 1;
+                    int to = i < h - Radius ? i + Radius + 1 : h;
                     int sum = 0, tmp = 0;
 
                     for (int ii = from, k = from - i + Radius; ii < to;
@@ -133,9 +133,8 @@ namespace Algebra
         {
             int w = matrix.GetLength(1), h = matrix.GetLength(0);
 
-            float[,] temp = new float[h, w / skip + w % skip];
-            float[,] result = new float[h / skip + h % skip, w / skip + w
-                % skip];
+            float[,] temp = new float[h, (w + skip - 1) / skip];
+            float[,] result = new float[(h + skip - 1) / skip, (w + skip - 1) / skip];
 
             Parallel.For(0, h, (i) =>
             {
@@ -143,7 +142,7 @@ namespace Algebra
                 for (int j = 0; j < w; j += skip)
                 {
                     int from = j > Radius ? j - Radius : 0;
-                    int to = j < w - Radius ? j + Radius + 1 : w - 1;
+                    int to = j < w - Radius ? j + Radius + 1 : w;
                     float sum = 0;
 
                     for (int jj = from, k = from - j + Radius; jj < to;
@@ -161,13 +160,13 @@ namespace Algebra
                 }
             });
 
-            Parallel.For(0, w / skip, (j) =>
+            Parallel.For(0, temp.GetLength(1), (j) =>
             {
                 int count = 0;
                 for (int i = 0; i < h; i += skip)
                 {
                     int from = i > Radius ? i - Radius : 0;
-                    int to = i < h - Radius ? i + Radius + 1 : h - 1;
+                    int to = i < h - Radius ? i + Radius + 1 : h;
                     float sum = 0, tmp = 0;
 
                     for (int ii = from, k = from - i + Radius; ii < to;

@@ -1091,9 +1091,9 @@ namespace Algebra
             int       i01;
             int       j01;
 
-            for (int i = 0; i != (Out.M - 1); ++i)
+            for (int i = 0; i != Out.M; ++i)
             {
-                for (int j = 0; j != (Out.N - 1); ++j)
+                for (int j = 0; j != Out.N; ++j)
                 {
                     iout =  i / 2.0;
                     jout =  j / 2.0;
@@ -1178,14 +1178,14 @@ namespace Algebra
                 throw new System.ArgumentOutOfRangeException("Matrix Product: Weight matrix has wrong dimension");
             }
             
-            Matrix Out = new Matrix(this.M);
-            for (int i = 0; i < this.M; ++i)
+            Matrix Out = new Matrix(this.N);
+            for (int i = 0; i < this.N; ++i)
             {
                 for (int j = i; j < this.N; ++j)
                 {
-                    for (int k = 0; k < this.N; ++k)
+                    for (int k = 0; k < this.M; ++k)
                     {
-                        Out[i, j] += this.matrix[i, k] * this.matrix[k, j]*Weight[k, 0];
+                        Out[i, j] += this.matrix[k, i] * this.matrix[k, j]*Weight[k, 0];
                     }
                     Out[j, i] = Out[i, j];
                 }
@@ -1243,7 +1243,7 @@ namespace Algebra
                     Out[i, 0] = Math.Sqrt(sum / N);
                 }
 
-                return (double)Out;
+                return Out.RMS();
             }
             else
             {
@@ -1285,7 +1285,7 @@ namespace Algebra
                 }
                 Out[i, 0] =sum / this.N;
             }
-           return (double)Out;
+           return Out.Mean();
         }
         /// <summary>
         /// Get Mean value of matrix by column averaging.
@@ -1304,7 +1304,7 @@ namespace Algebra
                 }
                 Out[0, i] = sum / this.M;
             }
-            return (double)Out;
+            return Out.Mean();
         }
         /// <summary>
         /// Get Standard Deviation value of matrix.
@@ -1313,7 +1313,7 @@ namespace Algebra
         public double Std()
         {
             double MeanValue = this.Mean();
-            return ((Matrix)(this - MeanValue)).RMS();
+            return ((Matrix)this - MeanValue).RMS();
         }
         /// <summary>
         /// Solve a linear system Ax = b.

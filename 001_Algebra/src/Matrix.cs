@@ -710,9 +710,9 @@ namespace Algebra
         public Matrix DoubleDimension()//for pyramidal image analysis
         {
             Matrix Result = new Matrix(M * 2, N * 2);
-            for (int k = 0; k != Result.M - 1; k++)
+            for (int k = 0; k != Result.M; k++)
             {
-                for (int j = 0; j != Result.N - 1; j++)
+                for (int j = 0; j != Result.N; j++)
                 {
                     double xd = ((double)k) / 2.0;
                     double yd = ((double)j) / 2.0;
@@ -838,12 +838,12 @@ namespace Algebra
         public Matrix ProdTrans(Matrix Weight)
         {
             if (Weight.M != M | Weight.N != 1) throw (new ArgumentOutOfRangeException("Matrix Product: Weight matrix has wrong dimension"));
-            Matrix Result = new Matrix(M);
-            for (int i = 0; i != M; i++)
+            Matrix Result = new Matrix(N);
+            for (int i = 0; i != N; i++)
                 for (int j = i; j != N; j++)
                 {
-                    for (int k = 0; k != N; k++)
-                        Result.matrix[i, j] += matrix[i, k] * matrix[k, j] * Weight.matrix[k, 0];
+                    for (int k = 0; k != M; k++)
+                        Result.matrix[i, j] += matrix[k, i] * matrix[k, j] * Weight.matrix[k, 0];
                     Result.matrix[j, i] = Result.matrix[i, j];
                 }
             return Result;
@@ -1025,7 +1025,7 @@ namespace Algebra
                 double minVal = this.Min();
                 double scale = 255.0 / (maxVal - minVal);
                 if (scale == 0.0) scale = 1.0;
-                return ConvertToBitmap(minVal, scale);
+                return ConvertToBitmap(-minVal, scale);
             }
             else
                 return ConvertToBitmap();
@@ -1055,7 +1055,7 @@ namespace Algebra
                         Val += matrix[i, j] * matrix[i, j];
                     Result.matrix[i, 0] = Math.Sqrt(Val / N);
                 }
-                return (double)Result;
+                return Result.RMS();
             }
             return this.RMS();
         }
@@ -1079,7 +1079,7 @@ namespace Algebra
                     Row += matrix[i, j];
                 Result.matrix[i, 0] = Row / N;
             }
-            return (double)Result;
+            return Result.Mean();
         }
         public double ColumnMean()
         {
@@ -1092,7 +1092,7 @@ namespace Algebra
                     Col += matrix[j, i];
                 Result.matrix[0, i] = Col / M;
             }
-            return (double)Result;
+            return Result.Mean();
         }
         //Std
         public double Std()

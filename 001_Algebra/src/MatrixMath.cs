@@ -560,7 +560,7 @@ namespace Algebra
 					}
 				}
 			}
-			if(subCellEstimation)
+			if(subCellEstimation && xi!=0.0 && xi!=M-1 && xj!=0.0 && xj!=N-1)
 			{
 				double ii, jj;
 				min = GetStationary(A.GetSubMatrix((int)xi-1, (int)xi+1, (int)xj-1, (int)xj+1), out ii, out jj);

@@ -76,7 +76,18 @@ namespace Algebra
 
 		private void quadraticRoot()
 		{
-			throw new NotImplementedException ();
+			double a = coefficients [0], b = coefficients [1], c = coefficients [2];
+			var disc = b * b - 4 * a * c;
+			if (disc >= 0)
+			{
+				Roots [0] = new double[]{ (-b + Math.Sqrt (disc)) / (2 * a) };
+				Roots [1] = new double[]{ (-b - Math.Sqrt (disc)) / (2 * a) };
+			}
+			else
+			{
+				Roots [0] = new double[]{ -b / (2 * a), Math.Sqrt (-disc) / (2 * a) };
+				Roots [1] = new double[]{ -b / (2 * a), -Math.Sqrt (-disc) / (2 * a) };
+			}
 		}
 
 		private void linearRoot()

@@ -58,7 +58,7 @@ namespace Algebra
 			get 
 			{
 				Matrix X = new Matrix(m,n);
-				double[,] H = (double[,])X;
+				double[,] H = X.matrix;
 				for (int i = 0; i < m; i++) 
 				{
 					for (int j = 0; j < n; j++) 

@@ -61,13 +61,13 @@ namespace Algebra
 		
 		public void SetRow(int RowIndex, double[] notNullValues, int[] notNullIndices)
 		{
-			if(RowIndex>M)
+			if(RowIndex>=M)
 				throw new Exception("Index is out of Bound");
 			if(notNullIndices.Length!=notNullValues.Length)
 				throw new Exception("Index and Values must have the same length");
 			for(var i=0;i!=notNullIndices.Length;i++)
 			{
-				if(notNullIndices[i]>N || notNullIndices[i]<0)
+				if(notNullIndices[i]>=N || notNullIndices[i]<0)
 					throw new Exception("Column Index is out of Bound");
 				
 			}

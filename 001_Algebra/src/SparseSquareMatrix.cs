@@ -1,4 +1,11 @@
+/*
+ * A square sparse matrix in row-indexed storage: the diagonal first, then the off-diagonal values
+ * row by row, with _colInd holding each row's start and each value's column. It multiplies a
+ * vector and, as an ILinearSolver, solves its system through Math.NET's factorisations.
+ */
 using System.Collections.Generic;
+using System.Linq;
+using MathNet.Numerics.LinearAlgebra;
 
 namespace Algebra
 {
@@ -11,20 +18,20 @@ namespace Algebra
 
 		public Matrix Solve(double[] b)
 		{
-			throw new System.NotImplementedException();
+			return Solve(b, InverseMethod.LUDecomposition);
 		}
 
 		public bool isNull
 		{
 			get
 			{
-				throw new System.NotImplementedException();
+				return _val == null;
 			}
 		}
 
 		public double ProjectedResidual(Matrix solution)
 		{
-			throw new System.NotImplementedException();
+			return System.Math.Sqrt(Matrix.Dot(solution, this * (double[])solution));
 		}
 
 		public SparseSquareMatrix(double[,] matrix)
@@ -63,9 +70,32 @@ namespace Algebra
 			_colInd=colInd.ToArray();
 		}
 
+		/// <summary>
+		/// Builds the matrix from (row, column) entries; its size is the largest index plus one.
+		/// </summary>
 		public SparseSquareMatrix(Dictionary<IntPair, double>values)
 		{
-			throw new System.Exception();
+			N = values.Keys.Max(p => System.Math.Max(p.I, p.J)) + 1;
+			var val = new List<double>(new double[N + 1]);
+			var colInd = new List<int>(new int[N + 1]);
+			colInd[0] = N + 1;
+			var rows = values.Where(e => e.Value != 0).OrderBy(e => e.Key.J).ToLookup(e => e.Key.I);
+			for (var i = 0; i != N; i++)
+			{
+				foreach (var e in rows[i])
+				{
+					if (e.Key.J == i)
+						val[i] = e.Value;
+					else
+					{
+						val.Add(e.Value);
+						colInd.Add(e.Key.J);
+					}
+				}
+				colInd[i + 1] = val.Count;
+			}
+			_val = val.ToArray();
+			_colInd = colInd.ToArray();
 		}
 
 		public static double[] operator *(SparseSquareMatrix S, double[] v)
@@ -87,7 +117,17 @@ namespace Algebra
 	
 		public Matrix Solve(double[] b, InverseMethod method)
 		{
-			throw new System.NotImplementedException();
+			var entries = new List<System.Tuple<int, int, double>>();
+			for (var i = 0; i != N; i++)
+			{
+				entries.Add(System.Tuple.Create(i, i, _val[i]));
+				for (var j = _colInd[i]; j < _colInd[i + 1]; j++)
+					entries.Add(System.Tuple.Create(i, _colInd[j], _val[j]));
+			}
+			var A = Matrix<double>.Build.SparseOfIndexed(N, N, entries);
+			var rhs = Vector<double>.Build.DenseOfArray(b);
+			var x = method == InverseMethod.CholeskyDecomposition ? A.Cholesky().Solve(rhs) : A.LU().Solve(rhs);
+			return new Matrix(x.ToArray());
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace TotalStation2Calge
         {
             get
             {
-                return this.OriginalObservation.DeltaZ + (this.EstimatedResiduals.DeltaZ_mm.Value / 1000);
+                return this.OriginalObservation.DeltaZ + ((this.EstimatedResiduals.DeltaZ_mm ?? 0) / 1000);
             }
         }
 
@@ -69,7 +69,7 @@ namespace TotalStation2Calge
         {
             get
             {
-                return this.OriginalObservation.HeightForward - (this.EstimatedResiduals.DeltaZ_mm.Value / 2000);
+                return this.OriginalObservation.HeightForward - ((this.EstimatedResiduals.DeltaZ_mm ?? 0) / 2000);
             }
         }
 
@@ -77,7 +77,7 @@ namespace TotalStation2Calge
         {
             get
             {
-                return this.OriginalObservation.HeightBackward + (this.EstimatedResiduals.DeltaZ_mm.Value / 2000);
+                return this.OriginalObservation.HeightBackward + ((this.EstimatedResiduals.DeltaZ_mm ?? 0) / 2000);
             }
         }
 

@@ -45,7 +45,7 @@ namespace TotalStation2Calge
         {
             get
             {
-                return this.OriginalObservation.AzimuthAngle + (double)this.EstimatedResiduals.AzimuthAngle_cc / 10000;
+                return this.OriginalObservation.AzimuthAngle + (this.EstimatedResiduals.AzimuthAngle_cc ?? 0) / 10000;
             }
         }
 
@@ -53,7 +53,7 @@ namespace TotalStation2Calge
         {
             get
             {
-                return this.OriginalObservation.ZenithAngle + (double)this.EstimatedResiduals.ZenithAngle_cc / 10000;
+                return this.OriginalObservation.ZenithAngle + (this.EstimatedResiduals.ZenithAngle_cc ?? 0) / 10000;
             }
         }
 

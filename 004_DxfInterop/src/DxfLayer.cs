@@ -82,12 +82,12 @@ namespace DxfInterop
             sw.WriteLine(linetype);
         }
 
-        public static void WriteDefaultLayer(StreamWriter sw)
+        public static void WriteDefaultLayer(StreamWriter sw, int count)
         {
             sw.WriteLine("\t2");
             sw.WriteLine("LAYER");
             sw.WriteLine("\t70");
-            sw.WriteLine("2");
+            sw.WriteLine(count.ToString());
         }
     }
 

@@ -22,9 +22,8 @@ namespace DxfInterop
                     while ((line = sr.ReadLine().ToLower()) != "seqend")
                     {
                         if (line != "vertex") continue;
-                        for (int junk = 0; junk < 4; junk++) sr.ReadLine();
+                        while (sr.ReadLine().Trim() != "10") sr.ReadLine();
                         double x, y;
-                        if ((line = sr.ReadLine().Trim()) != "10") throw new Exception();
                         x = double.Parse(sr.ReadLine());
                         if ((line = sr.ReadLine().Trim()) != "20") throw new Exception();
                         y = double.Parse(sr.ReadLine());

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Geometry;
 
 namespace DxfInterop
@@ -58,9 +59,10 @@ namespace DxfInterop
             sw.WriteLine("\t100");
             sw.WriteLine("AcDbSpline");
             sw.WriteLine("\t74");
-            sw.WriteLine(Points3D.Count.ToString());    // number of points
+            List<GroundPoint> points = Points3D ?? polyline.Points.Select(p => new GroundPoint(p.X, p.Y, 0)).ToList();
+            sw.WriteLine(points.Count.ToString());    // number of points
 
-            foreach (GroundPoint pt in Points3D)
+            foreach (GroundPoint pt in points)
             {
                 sw.WriteLine("\t11");
                 sw.WriteLine(pt.X.ToString());

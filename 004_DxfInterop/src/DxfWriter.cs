@@ -34,11 +34,6 @@ namespace DxfInterop
             this.binary = binary;
         }
 
-        ~DxfWriter()
-        {
-            Close();
-        }
-
         public void WriteDxf()
         {
             if (binary) WriteBinDxf();
@@ -81,8 +76,8 @@ namespace DxfInterop
             sw.WriteLine("TABLES");
             sw.WriteLine("\t0");
             sw.WriteLine("TABLE");
-            DxfLayer.WriteDefaultLayer(sw);
             List<DxfLayer> layers = findLayers();
+            DxfLayer.WriteDefaultLayer(sw, layers.Count);
             foreach (DxfLayer layer in layers) layer.WriteLayer(sw);
             sw.WriteLine("\t0");
             sw.WriteLine("ENDTAB");
@@ -99,7 +94,7 @@ namespace DxfInterop
             {
                 DxfLayer layer = totalLayers[0];
                 objLayers.Add(layer);
-                while (totalLayers.Remove(layer)) { }
+                totalLayers.RemoveAll(l => l.Name == layer.Name);
             }
             return objLayers;
         }

@@ -10,6 +10,14 @@ namespace Geometry
     {
         private GlobalPatchSurfaceParameters surfaceParameter;
 
+        /// <summary>
+        /// Surface made of the patches, which become the elements of the mesh
+        /// </summary>
+        public BicubicPatchSurface(BicubicPatch[] patches) : base(patches)
+        {
+            surfaceParameter = new GlobalPatchSurfaceParameters(this);
+        }
+
         public BicubicPatchVertex[] Vertices
         {
             get

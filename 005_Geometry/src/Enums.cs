@@ -44,7 +44,7 @@ namespace Geometry
         /// </summary>
         Unknown
     }
-	public enum TransfType { Unknown, Translation, Rotation, RotoTransl, Scale, Conformal = 7, Affine = 8, Homography = 16 }
+	public enum TransfType { Unknown, Translation, Rotation, RotoTransl, Scale, Conformal = 7, Similarity = Conformal, Affine = 8, Homography = 16, Projective = Homography }
 
 	public enum XYtransform { Linear, Homography, Full }
 

@@ -262,7 +262,7 @@ namespace Geometry
                         }
                     }
 
-                    line.TrimStart(comment);
+                    line = line.TrimStart(comment);
                     string[] sa = line.Split(delimiter, System.StringSplitOptions.RemoveEmptyEntries);
                     if (sa.Length >= (arlen))
                     {

@@ -146,7 +146,7 @@ namespace Geometry
         {
             oi.ReferenceSpace = imSpace;
             camMatrix = new Matrix(3, 4); // Camera Matrix 3x4
-            Matrix K = null;
+            Matrix K = Matrix.Null;
 
             switch (imSpace)
             {

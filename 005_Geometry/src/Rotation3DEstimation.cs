@@ -166,6 +166,7 @@ namespace Geometry
         }
         public double GetResidualNorm()
         {
+            GetResidual();
             int _n = this.residual.Length;
             double add = 0;
             for (int i = 0; i < _n; i++) add += this.residual[i] * this.residual[i];
@@ -237,7 +238,7 @@ namespace Geometry
             for (int i = 0; i < Np; i++)
             {
                 PointFloat3D pt12 = R.Apply(pt2[i]);
-                _residual[i] = Math.Sqrt(Math.Pow(pt12.X - pt1[i].X, 2) + Math.Pow(pt12.Y - pt1[i].Y, 2));
+                _residual[i] = Math.Sqrt(Math.Pow(pt12.X - pt1[i].X, 2) + Math.Pow(pt12.Y - pt1[i].Y, 2) + Math.Pow(pt12.Z - pt1[i].Z, 2));
             }
             return _residual;
         }

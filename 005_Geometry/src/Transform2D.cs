@@ -356,8 +356,8 @@ namespace Geometry
                 B.TransformationType < TransfType.Similarity)
                 return new RotoTraslation2D(A.TransfMatrix * B.TransfMatrix);
 
-            else if (A.TransformationType < TransfType.Homography &&
-                B.TransformationType < TransfType.Homography)
+            else if (A.TransformationType < TransfType.Affine &&
+                B.TransformationType < TransfType.Affine)
                 return new Helmert2D(A.TransfMatrix * B.TransfMatrix);
 
             else if (A.TransformationType < TransfType.Projective &&

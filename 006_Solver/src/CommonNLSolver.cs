@@ -64,7 +64,7 @@ namespace Solver
 		        void GetNpar()
         {
             activePar = 0;
-            for (int i = 0; i < lengthPar - 1; i++)
+            for (int i = 0; i < lengthPar; i++)
                 if (paramFlag[i])
                     activePar++;
         }

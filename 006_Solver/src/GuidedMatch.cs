@@ -166,6 +166,7 @@ namespace Solver
 		public virtual GuidedMatchResults Start(IGuidedMatch Object)
 		{
 			iter = 0;
+			result = GuidedMatchResults.OK;
 
 			this.Object = Object;
 			dataSetSize = this.Object.GuidedMatchDataSetSize;
@@ -220,7 +221,7 @@ namespace Solver
 					if (ninl == ninl_prev)
 						brk = true;
 
-					if (ninl > prevInlier)
+					if (ninl > inlier)
 					{
 						Sigma0 = S0;
 						// The clone keeps the best parameters from changing when the next estimate
@@ -236,10 +237,10 @@ namespace Solver
 			}
 			// Last iteration
 			UpdateResults();
-			if (iter >= MaxIterationAllowed)
+			if (iter >= maxIter)
 				result = GuidedMatchResults.MaximumIterationReached;
 
-			return GuidedMatchResults.OK;
+			return result;
 		}
 		/// <summary>
 		/// Returns index for the points which will be final outcome of the guided match
@@ -363,6 +364,7 @@ namespace Solver
 					break;
 
 				Result = newSol;
+				meanOfResiduals = residual.Average();
 				// On the final allowed pass Inlier is left unchanged, so it stays the set that
 				// produced Result.
 				Inlier = i == MaxIter - 1 ? Inlier : inlier;

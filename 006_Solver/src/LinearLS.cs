@@ -26,13 +26,14 @@ namespace Solver
 		Matrix Sol;
         Matrix Res;
 
-        bool CalcResiduals = false;
+        bool CalcResiduals = true;
 
 		public event NormMatrix EvalNormMatrix;
 		public event NormCoef EvalCoefMatrix;
         public event ResMatrix EvalResiduals;
 
 		public Matrix Solution { get { return Sol; } }
+        public Matrix Residuals { get { return Res; } }
 
 		public LinearLS() {}
         public void StartEstimation()

@@ -23,6 +23,10 @@ namespace Solver
         Observation = 0x1,
         Condition = 0x2,
         Mixed = 0x3,
+        /// <summary>
+        /// Gauss-Helmert model: the mixed model.
+        /// </summary>
+        GaussHelmert = Mixed,
     }
 
     public enum LSModuleType
@@ -58,17 +62,21 @@ namespace Solver
     public enum StopEvent
     {
         /// <summary>
+        /// No criterion chosen (an unselected list).
+        /// </summary>
+        NoEvent = -1,
+        /// <summary>
+        /// Norm of the gradient is smaller than some given value.
+        /// </summary>
+        NormGradient,
+        /// <summary>
         /// for a specific solution is smaller than some given values.
         /// </summary>
         DeltaSolution, 
         /// <summary>
         /// for a specific number of iterations is reached.
         /// </summary>
-        Iteration, 
-        /// <summary>
-        /// Norm of the gradient is smaller than some given value.
-        /// </summary>
-        NormGradient
+        Iteration
     }
 
     public interface INLLeastSquares : Algebra.IParams
@@ -197,7 +205,7 @@ namespace Solver
             ILinearSolver normalMatrix = null;
 
             // A negative norm from the problem object means it has none, so the residuals are
-            // computed here. Either way, f is half the residual norm, not half its square.
+            // computed here. Either way, f is half the sum of squared residuals.
             f = 0.5 * estimationClass.GetResidualNorm();
             if (f < 0)
                 f = 0.5 * GetResiduals(out residual);
@@ -209,7 +217,7 @@ namespace Solver
                 estimationClass.InvalidateSolution();
                 normalMatrix = estimationClass.GetNormalMatrix();
                 if (normalMatrix == null || normalMatrix.isNull)
-                    GetNormalMatrix(out jacobian);
+                    normalMatrix = GetNormalMatrix(out jacobian);
             }
 
             while (true)
@@ -254,7 +262,7 @@ namespace Solver
                             return Codes.CriteriaReached;
                         break;
                     case StopEvent.NormGradient: // Gradient
-                        double projF = f;
+                        double projF = normalMatrix.ProjectedResidual(solution);
                         double lim = StopEps * (1.0 + Math.Sqrt(2 * f));
                         if (projF <= StopEps * (1.0 + Math.Sqrt(2 * f)))
                             return Codes.CriteriaReached;
@@ -282,9 +290,9 @@ namespace Solver
 
             int Npar = tobs.Length;
 
-            // Residual i is the observation minus the known-vector value, and the result is their
-            // Euclidean norm: residuals {3, 4} give 5. The known vector must have at least as many
-            // entries as the observations.
+            // Residual i is the observation minus the known-vector value, and the result is the
+            // sum of their squares: residuals {3, 4} give 25. The known vector must have at least
+            // as many entries as the observations.
             residuals = new double[Npar];
             double res = 0;
             for (int i = 0; i < Npar; i++)
@@ -293,7 +301,7 @@ namespace Solver
                 res += residuals[i] * residuals[i];
             }
 
-            return Math.Sqrt(res);
+            return res;
 		}
 
         private double GetResiduals()
@@ -352,6 +360,8 @@ namespace Solver
                 estimationClass.CurrentSolution = new Matrix(estimationClass.LastSolution) + solution;
                 estimationClass.InvalidateResiduals();
                 double newf = 0.5 * estimationClass.GetResidualNorm();
+                if (newf < 0)
+                    newf = 0.5 * GetResiduals();
                 if (newf < f)
                 {
                     estimationClass.LastSolution = estimationClass.CurrentSolution;

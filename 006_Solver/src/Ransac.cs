@@ -183,13 +183,14 @@ namespace Solver
             dataSetSize = Object.RansacDataSetSize;
 
             if (dataSetSize < sampleSize) throw new Exception("Dataset size is less than the sample size required");
-            UpdateIteration();
+            this.inlier = 0;
+            this.bestParam = null;
             this.result = RansacResults.OK;
+            this.residuals = new double[dataSetSize];
 
             if (MultiProcessor) return Start2();
             #region Sequential RANSAC
 
-            this.residuals = new double[dataSetSize];
             Obs2Use = new int[sampleSize];
 
             double[][] solution = { };
@@ -280,8 +281,8 @@ namespace Solver
                             {
                                 Object.RansacResiduals(solution[j], ref residuals);
                                 currInlier = CalculateInlier(residuals);
-                                if (currInlier > inlier)
-                                    lock (this)
+                                lock (this)
+                                    if (currInlier > inlier)
                                     {
                                         inlier = currInlier;
                                         bestParam = (double[])solution[j].Clone();
@@ -297,8 +298,8 @@ namespace Solver
                         {
                             Object.RansacResiduals(currParam, ref residuals);
                             currInlier = CalculateInlier(residuals);
-                            if (currInlier > inlier)
-                                lock (this)
+                            lock (this)
+                                if (currInlier > inlier)
                                 {
                                     inlier = currInlier;
                                     bestParam = (double[])currParam.Clone();

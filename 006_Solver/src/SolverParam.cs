@@ -115,8 +115,7 @@ namespace Solver
             set
             {
                 if (value == null) return;
-                index2Track = value;
-                for (int i = 0; i != index2Track.Length; i++) index2Track[i] -= 1;
+                index2Track = value.Select(i => i - 1).ToArray();
             }
         }
         /// <summary>
@@ -176,6 +175,7 @@ namespace Solver
             // 7 - use line search
             // 8 - line search mu par
             // 9 - line search minimum alpha par
+            // 10 - indices to track, 11 - their stop values, 12 - single delta stop value
 
             System.IO.StreamReader File = new System.IO.StreamReader(FileName);
             SolverParam returned = new SolverParam();
@@ -193,11 +193,11 @@ namespace Solver
                         if (splitted[i].StartsWith("#") || splitted[i].StartsWith("%")) break;
                         switch (id)
                         {
-                            case 0: break;
+                            case 0: returned.SolveMethod = (Method)Enum.Parse(typeof(Method), splitted[i]); break;
                             case 1: returned.IsWeighted = bool.Parse(splitted[i]); break;
                             case 2: returned.JacobFixed = bool.Parse(splitted[i]); break;
                             case 3: returned.IterUpdate = bool.Parse(splitted[i]); break;
-                            case 4: break;
+                            case 4: returned.StopCriteria = (StopEvent)Enum.Parse(typeof(StopEvent), splitted[i]); break;
                             case 5: returned.IterMax = int.Parse(splitted[i]); break;
                             case 6: returned.StopEps  = double.Parse(splitted[i]); break;
                             case 7: returned.LineSearch  = bool.Parse(splitted[i]); break;
@@ -219,6 +219,7 @@ namespace Solver
                                     returned.MultiDeltaStopVal = (double[])values.ToArray(typeof(double));
                                 }
                                 break;
+                            case 12: returned.deltaStopVal = double.Parse(splitted[i]); break;
                         }
                         id++;
                         break;
@@ -301,6 +302,8 @@ namespace Solver
                 File.Write("\n");
             }
             else File.WriteLine("Null");
+            File.WriteLine("#Delta Stop Value (Delta Stop Criterion)");
+            File.WriteLine(DeltaStopVal.ToString());
             File.Close();
         }
     }

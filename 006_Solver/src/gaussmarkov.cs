@@ -139,7 +139,7 @@ namespace Solver
 							}
 							else
 							{
-								if (Sol[SolverParameter.Index2Track[i], 0] > SolverParameter.DeltaStopVal)
+								if (Sol[SolverParameter.Index2Track[i] - 1, 0] > SolverParameter.DeltaStopVal)
 									covergeOK = false;
 							}
 							
@@ -185,7 +185,7 @@ namespace Solver
 		}
 		public void UpdateSolveParam(SolverParam newPar)
 		{
-			SolverParameter = newPar;
+			LSclass.SolverParameters = SolverParameter = newPar;
 		}
 	}
 }

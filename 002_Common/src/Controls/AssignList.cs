@@ -172,7 +172,7 @@ namespace Common.Controls
 
         private void UpdateObjects()
         {
-            if (assignData.SelectedIndex == -1)
+            if (SelectedIndex == -1)
                 return;
 
             ListPicker.AvailableItems = assignData.Items[SelectedIndex];

@@ -96,8 +96,8 @@ namespace Common.Controls
             objects[0] = Object;
             this.items = new ArrayList[1];
             this.items[0] = new ArrayList(items);
-            selectedItems = new ArrayList[1];
-            selectedItemsIndices = new ArrayList[1];
+            selectedItems = new ArrayList[1] { new ArrayList() };
+            selectedItemsIndices = new ArrayList[1] { new ArrayList() };
 
         }
         /// <summary>

@@ -61,12 +61,14 @@ namespace Common.Controls
         public int[] SelectedIndices
         {
             get { return selectedIndices; }
+            set { selectedIndices = value; }
         }
 
         public CustomizableList(ArrayList items, string name)
         {
             this.name = name;
             this.items = items;
+            selectedItems = new ArrayList();
         }
     }
 }

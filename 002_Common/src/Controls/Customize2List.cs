@@ -4,7 +4,7 @@
  * or reorder the current list. Each entry is wrapped in a ListItem that remembers its position in
  * the list given to AvailableItems, so IndicesOfSelected can report the chosen entries as those
  * original positions, in on-screen order. UpdateChildControls recomputes the layout from the
- * control size, and UpdateButtons refreshes the enabled buttons after each single move.
+ * control size, and UpdateButtons refreshes the enabled buttons after each change.
  * AvailableItems must be set before CurrentItems, because the latter only moves entries that are
  * already available.
  */
@@ -236,6 +236,7 @@ namespace Common.Controls
             int count = items.Count;
             for (int i = 0; i < count; i++)
                 availableItemsListBox.Items.Add(new ListItem(items[i], i));
+            UpdateButtons();
         }
         private void SetCurrentItems(ArrayList items)
         {
@@ -256,14 +257,15 @@ namespace Common.Controls
                     }
                 }
             }
+            UpdateButtons();
         }
 
         #endregion
 
         #region events
         /// <summary>
-        /// Raised with null event data after the single add or remove handlers run. The move-up,
-        /// move-down, add-all and remove-all paths do not raise it.
+        /// Raised with null event data after each move made with a button: add, remove, add all,
+        /// remove all, move up and move down.
         /// </summary>
         public event EventHandler ValueMoved;
         #endregion
@@ -321,10 +323,16 @@ namespace Common.Controls
         private void addAllButton_Click(object sender, EventArgs e)
         {
             AddAllItems();
+            if (ValueMoved != null) ValueMoved(this, null);
         }
         private void removeAllButton_Click(object sender, EventArgs e)
         {
             RemoveAllItems();
+            if (ValueMoved != null) ValueMoved(this, null);
+        }
+        private void ListBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            UpdateButtons();
         }
         private void moveUpButton_Click(object sender, EventArgs e)
         {
@@ -340,6 +348,7 @@ namespace Common.Controls
             currentItemsListBox.Items.Insert(index - 1, o);
             currentItemsListBox.SelectedIndex = index - 1;
             UpdateButtons();
+            if (ValueMoved != null) ValueMoved(this, null);
 
         }
         private void moveDownButton_Click(object sender, EventArgs e)
@@ -356,6 +365,7 @@ namespace Common.Controls
             currentItemsListBox.Items.Insert(index + 1, o);
             currentItemsListBox.SelectedIndex = index + 1;
             UpdateButtons();
+            if (ValueMoved != null) ValueMoved(this, null);
         }
         private void addItem()
         {
@@ -365,10 +375,9 @@ namespace Common.Controls
                 return;
             ListItem o = (ListItem)availableItemsListBox.Items[j];
             i = currentItemsListBox.SelectedIndex;
-            // With nothing selected in the current list, the entry is inserted at Count - 1, just
-            // before the last entry. For example, with three current entries it goes to index 2.
+            // With nothing selected in the current list, the entry is appended at the end.
             if (i == -1)
-                i = (currentItemsListBox.Items.Count - 1);
+                i = currentItemsListBox.Items.Count;
             currentItemsListBox.Items.Insert(i, o);
             availableItemsListBox.Items.Remove(o);
             // Keeps a selection in the available list at the same position, or one place up when
@@ -400,7 +409,7 @@ namespace Common.Controls
                 // j is worked out once, so every entry in the batch is inserted at that same
                 // index, in front of the entries inserted before it.
                 if (j == -1)
-                    j = (currentItemsListBox.Items.Count - 1);
+                    j = currentItemsListBox.Items.Count;
                 currentItemsListBox.Items.Insert(j, temp);
                 availableItemsListBox.Items.Remove(temp);
                 if (i < availableItemsListBox.Items.Count)
@@ -417,6 +426,7 @@ namespace Common.Controls
                 return;
             ListItem o = (ListItem)currentItemsListBox.Items[i];
             currentItemsListBox.Items.Remove(o);
+            availableItemsListBox.Items.Add(o);
             // Chooses the entry to select next. Example: with four entries, removing index 1
             // leaves three and selects index 1, and removing index 2 also selects index 1.
             // Removing the only entry gives -1, which clears the selection.
@@ -431,7 +441,7 @@ namespace Common.Controls
         private void removeMultipleItems()
         {
             int i;
-            ListBox.SelectedIndexCollection selectedlist = availableItemsListBox.SelectedIndices;
+            ListBox.SelectedIndexCollection selectedlist = currentItemsListBox.SelectedIndices;
             ListItem temp;
             int selectedcount = selectedlist.Count;
             if (selectedcount == 0)
@@ -443,6 +453,7 @@ namespace Common.Controls
                     return;
                 temp = (ListItem)currentItemsListBox.Items[i];
                 currentItemsListBox.Items.Remove(temp);
+                availableItemsListBox.Items.Add(temp);
                 if (i < currentItemsListBox.Items.Count - 1)
                     currentItemsListBox.SelectedIndex = i;
                 else
@@ -457,10 +468,10 @@ namespace Common.Controls
         /// </summary>
         public void AddAllItems()
         {
-            // Appends every available entry in its current order and then clears the source. The
-            // buttons are not refreshed and ValueMoved is not raised.
+            // Appends every available entry in its current order and then clears the source.
             currentItemsListBox.Items.AddRange(availableItemsListBox.Items);
             availableItemsListBox.Items.Clear();
+            UpdateButtons();
         }
 
         /// <summary>
@@ -472,6 +483,7 @@ namespace Common.Controls
             // original Ids stay unchanged.
             availableItemsListBox.Items.AddRange(currentItemsListBox.Items);
             currentItemsListBox.Items.Clear();
+            UpdateButtons();
         }
 
         private void UpdateButtons()
@@ -492,14 +504,14 @@ namespace Common.Controls
 
             }
             if (availableItemsListBox.SelectedIndex == -1)
-                removeButton.Enabled = false;
+                addButton.Enabled = false;
             else
-                removeButton.Enabled = true;
+                addButton.Enabled = true;
 
             if (currentItemsListBox.Items.Count > 0)
-                addButton.Enabled = true;
+                removeButton.Enabled = true;
             else
-                addButton.Enabled = false;
+                removeButton.Enabled = false;
 
             // Move up needs at least two entries and a selection below the top. Move down needs a
             // selection above the last entry.
@@ -514,9 +526,9 @@ namespace Common.Controls
                 moveDownButton.Enabled = false;
 
             if (currentItemsListBox.Items.Count > 0 && currentItemsListBox.SelectedIndex >= 0)
-                addButton.Enabled = true;
+                removeButton.Enabled = true;
             else
-                addButton.Enabled = false;
+                removeButton.Enabled = false;
 
             // Add-all and remove-all are enabled only when their source list has entries.
             if (availableItemsListBox.Items.Count == 0)
@@ -640,6 +652,7 @@ namespace Common.Controls
             this.availableItemsListBox.Name = "availableItemsListBox";
             this.availableItemsListBox.Size = new System.Drawing.Size(190, 238);
             this.availableItemsListBox.TabIndex = 1;
+            this.availableItemsListBox.SelectedIndexChanged += new System.EventHandler(this.ListBox_SelectedIndexChanged);
             // 
             // currentItemsListBox
             // 
@@ -648,6 +661,7 @@ namespace Common.Controls
             this.currentItemsListBox.Name = "currentItemsListBox";
             this.currentItemsListBox.Size = new System.Drawing.Size(190, 238);
             this.currentItemsListBox.TabIndex = 2;
+            this.currentItemsListBox.SelectedIndexChanged += new System.EventHandler(this.ListBox_SelectedIndexChanged);
             // 
             // addButton
             // 
@@ -657,7 +671,7 @@ namespace Common.Controls
             this.addButton.TabIndex = 3;
             this.addButton.Text = "Add >>";
             this.addButton.UseVisualStyleBackColor = true;
-            this.addButton.Click += new System.EventHandler(this.removeButton_Click);
+            this.addButton.Click += new System.EventHandler(this.addButton_Click);
             // 
             // removeButton
             // 
@@ -667,7 +681,7 @@ namespace Common.Controls
             this.removeButton.TabIndex = 4;
             this.removeButton.Text = "<< Remove";
             this.removeButton.UseVisualStyleBackColor = true;
-            this.removeButton.Click += new System.EventHandler(this.addButton_Click);
+            this.removeButton.Click += new System.EventHandler(this.removeButton_Click);
             // 
             // moveUpButton
             // 

@@ -206,6 +206,9 @@ namespace Common.Controls
             this.TextBox.Size = new System.Drawing.Size(100, 20);
             this.TextBox.TabIndex = 8;
             this.TextBox.Text = "0.0";
+            this.TextBox.Validating += new System.ComponentModel.CancelEventHandler(this.TextBox_Validating);
+            this.TextBox.Enter += new System.EventHandler(this.TextBox_Enter);
+            this.TextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.TextBox_KeyPress);
             // 
             // Vert1DPicker
             // 

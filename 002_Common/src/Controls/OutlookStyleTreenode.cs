@@ -122,7 +122,7 @@ namespace Common.Controls
         //
         // the class is prepared to support nodes with various heights but the UI doesn't support it for now
         //
-        protected int headerHeight;
+        protected int headerHeight = 30;
 
         //
         // The container for this node.
@@ -157,8 +157,6 @@ namespace Common.Controls
             parentContainer = new OutlookStyleTreeNodesContainer();
             button = new OutlookStyleTreeNodeButton(this);
             nodes = new OutlookStyleTreeNodes(this);
-
-            TreeNodesContainer = new OutlookStyleTreeNodesContainer(this);
         }
 
         public OutlookStyleTreeNode(OutlookStyleTreeNode parent)
@@ -170,8 +168,6 @@ namespace Common.Controls
             parentNode = parent;
             button = new OutlookStyleTreeNodeButton(this);
             nodes = new OutlookStyleTreeNodes(this);
-
-            TreeNodesContainer = new OutlookStyleTreeNodesContainer(this);
         }
 
         
@@ -323,7 +319,7 @@ namespace Common.Controls
         private OutlookStyleTreeNodesContainer TreeNodesContainer;
         private void InitializeComponent()
         {
-            this.TreeNodesContainer = new OutlookStyleTreeNodesContainer(); 
+            this.TreeNodesContainer = new OutlookStyleTreeNodesContainer(this);
             this.SuspendLayout();
             // 
             // TreeNodesContainer

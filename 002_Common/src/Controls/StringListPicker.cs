@@ -178,6 +178,7 @@ namespace Common.Controls
         {
             //necessary for design mode
             InitializeComponent();
+            ListCustomizer.ValueMoved += new EventHandler(ListCustomizer_ValueMoved);
         }
 
         //Internalization, drawing and Dispose
@@ -212,6 +213,20 @@ namespace Common.Controls
             ListCustomizer.CurrentItems = lists[lastIndex].SelectedItems;
 
         }//CurrentListComboBox_SelectedIndexChanged
+
+        /// <summary>
+        /// Writes the user's choice back into the list shown in the combo box.
+        /// </summary>
+        private void ListCustomizer_ValueMoved(object sender, EventArgs e)
+        {
+            int index = CurrentListComboBox.SelectedIndex;
+            if (lists == null || index < 0)
+                return;
+
+            lists[index].SelectedItems = ListCustomizer.CurrentItems;
+            lists[index].SelectedIndices = ListCustomizer.IndicesOfSelected;
+            lists[index].AvailableItems = ListCustomizer.AvailableItems;
+        }
 
         private void StringListPicker_Resize(object sender, EventArgs e)
         {

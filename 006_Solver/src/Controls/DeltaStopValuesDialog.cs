@@ -105,7 +105,7 @@ namespace Solver.Controls
                     {
                         if (((ParamObject)list[cont2]).Use)
                         {
-                            ind[cont] = i;
+                            ind[cont] = i + 1;
                             cont++;
                         }
                         cont2++;

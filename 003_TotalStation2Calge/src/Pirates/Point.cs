@@ -1,0 +1,13 @@
+using System;
+
+namespace Pirates
+{
+    /// <summary>
+    /// A surveyed point that observations join
+    /// </summary>
+    [Serializable]
+    public class Point
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,167 @@
+/*
+ * Stand-in for an outside WinForms table control: the column model. Each Column becomes one
+ * DataGridView column of the Table and decides what its cells show and where a user edit is kept:
+ * TextColumn in Cell.Text, NumberColumn a decimal in Cell.Data, CheckBoxColumn in Cell.Checked,
+ * ColorColumn a Color in Cell.Data. Any change of a column or of the list refreshes the Table.
+ */
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Tables.Models
+{
+    public enum GridLines
+    {
+        None,
+        Columns,
+        Rows,
+        Both
+    }
+
+    public enum ColumnAlignment
+    {
+        Left,
+        Center,
+        Right
+    }
+
+    public class ColumnModel
+    {
+        public ColumnModel()
+        {
+            Columns = new ColumnCollection(this);
+        }
+
+        public ColumnCollection Columns { get; }
+
+        internal event EventHandler Changed;
+
+        internal void OnChanged()
+        {
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public class ColumnCollection : CollectionBase
+    {
+        readonly ColumnModel model;
+
+        internal ColumnCollection(ColumnModel model)
+        {
+            this.model = model;
+        }
+
+        public Column this[int index] => (Column)List[index];
+
+        public void Add(Column column) => List.Add(column);
+
+        public void AddRange(Column[] columns)
+        {
+            foreach (Column column in columns) Add(column);
+        }
+
+        protected override void OnInsertComplete(int index, object value)
+        {
+            ((Column)value).Model = model;
+            model.OnChanged();
+        }
+
+        protected override void OnRemoveComplete(int index, object value) => model.OnChanged();
+
+        protected override void OnClearComplete() => model.OnChanged();
+    }
+
+    public abstract class Column
+    {
+        string text, toolTipText;
+        bool visible = true;
+        int width = 75;
+        ColumnAlignment alignment;
+        internal ColumnModel Model;
+
+        public string Text { get => text; set { text = value; Model?.OnChanged(); } }
+        public string ToolTipText { get => toolTipText; set { toolTipText = value; Model?.OnChanged(); } }
+        public bool Visible { get => visible; set { visible = value; Model?.OnChanged(); } }
+        public int Width { get => width; set { width = value; Model?.OnChanged(); } }
+        public ColumnAlignment Alignment { get => alignment; set { alignment = value; Model?.OnChanged(); } }
+
+        internal DataGridViewColumn ToGridColumn()
+        {
+            DataGridViewColumn column = NewGridColumn();
+            column.HeaderText = text;
+            column.ToolTipText = toolTipText;
+            column.Visible = visible;
+            column.Width = width;
+            column.SortMode = DataGridViewColumnSortMode.NotSortable;
+            column.DefaultCellStyle.Alignment = alignment == ColumnAlignment.Center ? DataGridViewContentAlignment.MiddleCenter
+                : alignment == ColumnAlignment.Right ? DataGridViewContentAlignment.MiddleRight : DataGridViewContentAlignment.MiddleLeft;
+            return column;
+        }
+
+        internal virtual DataGridViewColumn NewGridColumn() => new DataGridViewTextBoxColumn();
+
+        /// <summary>The value the grid shows for the cell.</summary>
+        internal virtual object Display(Cell cell) => Convert.ToString(cell.Data ?? cell.Text);
+
+        /// <summary>Keeps a value the user entered in the cell; an entry that does not parse is dropped.</summary>
+        internal abstract void Store(Cell cell, object value);
+    }
+
+    public class TextColumn : Column
+    {
+        public TextColumn()
+        {
+        }
+
+        public TextColumn(string text)
+        {
+            Text = text;
+        }
+
+        internal override object Display(Cell cell) => cell.Text ?? Convert.ToString(cell.Data);
+
+        internal override void Store(Cell cell, object value) => cell.Text = Convert.ToString(value);
+    }
+
+    public class NumberColumn : Column
+    {
+        public decimal Maximum { get; set; } = decimal.MaxValue;
+
+        internal override void Store(Cell cell, object value)
+        {
+            if (decimal.TryParse(Convert.ToString(value), out decimal number))
+                cell.Data = Math.Min(number, Maximum);
+        }
+    }
+
+    public class CheckBoxColumn : Column
+    {
+        internal override DataGridViewColumn NewGridColumn() => new DataGridViewCheckBoxColumn();
+
+        internal override object Display(Cell cell) => cell.Checked;
+
+        internal override void Store(Cell cell, object value) => cell.Checked = true.Equals(value);
+    }
+
+    public class ColorColumn : Column
+    {
+        internal override object Display(Cell cell) => cell.Data is Color color ? ColorTranslator.ToHtml(color) : null;
+
+        internal override void Store(Cell cell, object value)
+        {
+            if (value is Color color)
+            {
+                cell.Data = color;
+                return;
+            }
+            try
+            {
+                cell.Data = ColorTranslator.FromHtml(Convert.ToString(value));
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

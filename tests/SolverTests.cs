@@ -1,0 +1,351 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Algebra;
+using Solver;
+using Solver.Controls;
+using Xunit;
+
+public class SolverTests
+{
+    static readonly double[] X = { 0, 1, 2, 3, 4 };
+    static readonly double[] Y = X.Select(x => 2 * Math.Exp(0.3 * x)).ToArray();
+
+    /// <summary>y = a·e^(b·x) fitted through GaussMarkov's events.</summary>
+    class ExpProblem : INLLeastSquares
+    {
+        public int nPar => 2;
+        public int nObs => X.Length;
+        public bool[] LSActiveParameters { get; set; } = { true, true };
+        public SolverParam SolverParameters { get; set; }
+        public Matrix InitialGuess { get; set; } = new Matrix(new double[] { 1, 0.1 });
+        public LSEquationType EquationType => LSEquationType.Observation;
+        public bool IsJacobianNumerical { get; set; }
+        public void EstObs(Matrix solution) { }
+        Matrix J, N, r;
+
+        public double Sigma0(Matrix p) => X.Select((x, i) => Math.Pow(Y[i] - p[0] * Math.Exp(p[1] * x), 2)).Sum();
+        public Matrix Normal(Matrix p)
+        {
+            J = new Matrix(X.Length, 2);
+            r = new Matrix(X.Length, 1);
+            for (int i = 0; i < X.Length; i++)
+            {
+                J[i, 0] = Math.Exp(p[1] * X[i]);
+                J[i, 1] = p[0] * X[i] * Math.Exp(p[1] * X[i]);
+                r[i, 0] = Y[i] - p[0] * J[i, 0];
+            }
+            return N = J.Trans() * J;
+        }
+        public Matrix Coef() => J.Trans() * r;
+        public double ProjF(Matrix sol) => N.ProjectedResidual(sol);
+        public double Grad(Matrix sol) => -Matrix.Dot(sol, J.Trans() * r);
+    }
+
+    static GaussMarkov NewGaussMarkov(ExpProblem p)
+    {
+        var gm = new GaussMarkov(p);
+        gm.EvalSigma0 += p.Sigma0;
+        gm.EvalNormMatrix += p.Normal;
+        gm.EvalCoefMatrix += p.Coef;
+        gm.EvalProjF += p.ProjF;
+        gm.EvalGrad += p.Grad;
+        return gm;
+    }
+
+    /// <summary>
+    /// Equations of every type for NonLinearLSSolverBase; the solver supplies the normal system,
+    /// since the problem returns none.
+    /// </summary>
+    class Problem : INonLinearLS
+    {
+        public LSEquationType EquationType { get; set; } = LSEquationType.Observation;
+        public double[] CurrentSolution { get; set; }
+        public double[] LastSolution { get; set; }
+        public double[] Obs, Weights;
+        public Func<double[], double[]> Known;
+        public Func<double[], Matrix> Kernel;
+        public Matrix? Condition;
+        public double GetResidualNorm() => -1;
+        public void InvalidateSolution() { }
+        public void InvalidateResiduals() { }
+        public ILinearSolver GetNormalMatrix() => null;
+        public double[] GetNormalizedResidual() => null;
+        public double[] GetObservationVector() => Obs;
+        public double[] GetKnownVector() => Known(CurrentSolution);
+        public Matrix GetKernelMatrix() => Kernel(CurrentSolution);
+        public Matrix? GetConditionKernelMatrix() => EquationType == LSEquationType.Condition ? Kernel(CurrentSolution) : Condition;
+        public bool GetWeightMatrix(out double[] W) { W = Weights; return W != null; }
+
+        public Problem(double[] start) { CurrentSolution = LastSolution = start; }
+    }
+
+    /// <summary>y = A·x with A = [[1,0],[0,1],[1,1]], y = (1, 2, 3.3): least squares x = (1.1, 2.1).</summary>
+    static Problem Linear(double[] obs = null) => new Problem(new double[] { 0, 0 })
+    {
+        Obs = obs ?? new[] { 1, 2, 3.3 },
+        Known = x => new[] { x[0], x[1], x[0] + x[1] },
+        Kernel = x => new Matrix(new double[,] { { 1, 0 }, { 0, 1 }, { 1, 1 } }),
+    };
+
+    static Problem Exponential() => new Problem(new double[] { 1, 0.1 })
+    {
+        Obs = Y,
+        Known = p => X.Select(x => p[0] * Math.Exp(p[1] * x)).ToArray(),
+        Kernel = p =>
+        {
+            var J = new Matrix(X.Length, 2);
+            for (int i = 0; i < X.Length; i++) { J[i, 0] = Math.Exp(p[1] * X[i]); J[i, 1] = p[0] * X[i] * J[i, 0]; }
+            return J;
+        },
+    };
+
+    static void Close(double[] expected, double[] actual, int digits = 6)
+    {
+        Assert.Equal(expected.Length, actual.Length);
+        for (int i = 0; i < expected.Length; i++) Assert.Equal(expected[i], actual[i], digits);
+    }
+
+    /// <summary>Mean of the inlier values, residual |v - mean|.</summary>
+    class MeanModel : IGuidedMatch, ISVDEstimation<double[], double>
+    {
+        public double[] Values;
+        public int GuidedMatchDataSetSize => Values.Length;
+        public int RansacSampleSize => 1;
+        public double GuidedMatchResiduals(double[] param, ref double[] residual)
+        {
+            for (int i = 0; i < Values.Length; i++) residual[i] = Math.Abs(Values[i] - param[0]);
+            return Math.Sqrt(residual.Select(v => v * v).Average());
+        }
+        public void GuidedMatchEstimateParam(int[] inlierIndex, ref double[] param) =>
+            param = new[] { inlierIndex.Select(i => Values[i]).Average() };
+        public void SetInlier(int[] inlierIndex) { }
+        public double[] EstimateSVD(IEnumerable<double> inlier, IEnumerable<double> dataset, out double[] residuals)
+        {
+            double mean = inlier.Average();
+            residuals = dataset.Select(v => Math.Abs(v - mean)).ToArray();
+            return new[] { mean };
+        }
+    }
+
+    static readonly double[] Sample = { 1, 1.1, 0.9, 1.05, 0.95, 10, 12 };
+
+    /// <summary>Runs action while a modal dialog of type T is open, then lets the dialog close.</summary>
+    static void WhenShown<T>(Action<T> action) where T : Form
+    {
+        EventHandler idle = null;
+        idle = (s, e) =>
+        {
+            var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            if (form == null) return;
+            Application.Idle -= idle;
+            action(form);
+        };
+        Application.Idle += idle;
+    }
+
+    static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
+
+    // ---- Jobs ----
+
+    [Fact]
+    public void LinearLeastSquaresFitsLineWithResiduals()
+    {
+        var A = new Matrix(new double[,] { { 1, 0 }, { 1, 1 }, { 1, 2 }, { 1, 3 } });
+        var y = new Matrix(new double[] { 1, 3, 5, 7 });
+        var ls = new LinearLS();
+        ls.EvalNormMatrix += () => A.Trans() * A;
+        ls.EvalCoefMatrix += () => A.Trans() * y;
+        ls.EvalResiduals += sol => y - A * sol;
+        ls.StartEstimation();
+        Close(new double[] { 1, 2 }, ls.Solution);
+        Close(new double[4], ls.Residuals);
+    }
+
+    [Theory]
+    [InlineData(StopEvent.NormGradient, true)]
+    [InlineData(StopEvent.NormGradient, false)]
+    [InlineData(StopEvent.DeltaSolution, true)]
+    [InlineData(StopEvent.DeltaSolution, false)]
+    [InlineData(StopEvent.Iteration, true)]
+    [InlineData(StopEvent.Iteration, false)]
+    public void GaussMarkovFitsExponential(StopEvent stop, bool lineSearch)
+    {
+        var sp = new SolverParam { StopCriteria = stop, LineSearch = lineSearch, StopEps = 1e-8, IterMax = 6 };
+        sp.Index2Track = new[] { 1, 2 };
+        sp.DeltaStopVal = 1e-7;
+        var p = new ExpProblem { SolverParameters = sp };
+        var gm = NewGaussMarkov(p);
+        gm.StartEstimation();
+        Assert.Equal(Codes.CriteriaReached, gm.Code);
+        Close(new[] { 2, 0.3 }, gm.Solution, 5);
+    }
+
+    [Theory]
+    [InlineData(LSEquationType.Observation)]
+    [InlineData(LSEquationType.Condition)]
+    [InlineData(LSEquationType.Mixed)]
+    public void NonLinearSolverRunsEveryEquationType(LSEquationType type)
+    {
+        Problem p;
+        double[] expected;
+        if (type == LSEquationType.Condition)
+        {
+            // x0² + x1² = 25, x0 - x1 = 1
+            p = new Problem(new double[] { 3, 2 })
+            {
+                EquationType = type,
+                Obs = new double[] { 25, 1 },
+                Known = x => new[] { x[0] * x[0] + x[1] * x[1], x[0] - x[1] },
+                Kernel = x => new Matrix(new[,] { { 2 * x[0], 2 * x[1] }, { 1, -1 } }),
+            };
+            expected = new double[] { 4, 3 };
+        }
+        else
+        {
+            p = Exponential();
+            p.EquationType = type;
+            if (type == LSEquationType.Mixed)
+            {
+                // g_i = y_i - a·e^(b·x_i): derivatives by the observations (x_i, y_i)
+                var B = new Matrix(X.Length, 2 * X.Length);
+                for (int i = 0; i < X.Length; i++) { B[i, 2 * i] = -0.6 * Y[i]; B[i, 2 * i + 1] = 1; }
+                p.Condition = B;
+            }
+            expected = new double[] { 2, 0.3 };
+        }
+        var solver = new NonLinearLSSolverBase(p) { StopCriterion = StopEvent.DeltaSolution, StopEps = 1e-9 };
+        Assert.Equal(Codes.CriteriaReached, solver.RunEstimation());
+        Close(expected, p.LastSolution);
+        Assert.True(solver.Iteration < solver.MaxIterations);
+    }
+
+    [Fact]
+    public void NonLinearSolverSettingsRoundTrip()
+    {
+        var a = new NonLinearLSSolverBase(null)
+        {
+            InverseCalculationMethod = InverseMethod.CholeskyDecomposition, StopCriterion = StopEvent.NormGradient,
+            UseLineSearch = false, IsJacobFixed = true, StopEps = 1e-4, Mu = 0.3, MinAlpha = 0.05, MaxIterations = 7,
+        };
+        var ms = new MemoryStream();
+        a.ToBinary(new BinaryWriter(ms));
+        ms.Position = 0;
+        var b = new NonLinearLSSolverBase(null);
+        NonLinearLSSolverBase.FromBinary(new BinaryReader(ms), b);
+        Assert.Equal((a.InverseCalculationMethod, a.StopCriterion, a.UseLineSearch, a.IsJacobFixed, a.StopEps, a.Mu, a.MinAlpha, a.MaxIterations),
+            (b.InverseCalculationMethod, b.StopCriterion, b.UseLineSearch, b.IsJacobFixed, b.StopEps, b.Mu, b.MinAlpha, b.MaxIterations));
+    }
+
+    [Fact]
+    public void RansacMeanValueRejectsOutliers()
+    {
+        var m = new RansacMeanValue(Sample, 0.3);
+        Assert.Equal(new[] { 0, 1, 2, 3, 4 }, m.InlierIndices);
+        Assert.Equal(new[] { 5, 6 }, m.OutlierIndices);
+        Assert.Equal(1.0, m.Mean, 10);
+    }
+
+    [Fact]
+    public void ParallelRansacFindsInliers()
+    {
+        var model = new RansacMeanValue(Sample, 0.3);
+        var r = new Ransac(0.3, true);
+        Assert.Equal(RansacResults.OK, r.Start(model));
+        r.GetInlierAndOutlierIndex(out int[] inl, out int[] outl, out int nIn, out int nOut);
+        Assert.Equal(new[] { 0, 1, 2, 3, 4 }, inl);
+        Assert.Equal(5, r.InlierNumber);
+        Assert.True(Math.Abs(r.BestParameters[0] - 1) < 0.3);
+    }
+
+    [Fact]
+    public void GuidedMatchRefinesToInlierMean()
+    {
+        var model = new MeanModel { Values = Sample };
+        var gm = new GuidedMatch(0.5, new[] { 1.5 });
+        Assert.Equal(GuidedMatchResults.OK, gm.Start(model));
+        Assert.Equal(1.0, gm.BestParameters[0], 10);
+        Assert.Equal(5, gm.InlierNumber);
+    }
+
+    [Fact]
+    public void IterativeSVDRejectsOutliers()
+    {
+        var svd = new IterativeSVD<double[], double>(new MeanModel(), Sample, null, 3);
+        Assert.Equal(1.0, svd.Result[0], 10);
+        Assert.Equal(Sample.Take(5), svd.Inlier);
+    }
+
+    [Fact]
+    public void Sigma0FromResiduals()
+    {
+        var r = new Matrix(new double[] { 3, 4 });
+        var w = new Matrix(new double[] { 4, 1 });
+        Assert.Equal(5, Statistics.Sigma0(r), 10);
+        Assert.Equal(Math.Sqrt(52), Statistics.Sigma0(r, w), 10);
+        Assert.Equal(Math.Sqrt(25 / 2.0), Statistics.Sigma0(r, 3, 1), 10);
+        Assert.Equal(Math.Sqrt(52 / 2.0), Statistics.Sigma0(r, w, 3, 1), 10);
+    }
+
+    [Fact]
+    public void SolverParamFileRoundTrip()
+    {
+        var a = new SolverParam
+        {
+            SolveMethod = Method.LevenbergMarquadt, IsWeighted = true, JacobFixed = true, IterUpdate = true,
+            StopCriteria = StopEvent.DeltaSolution, IterMax = 25, StopEps = 1e-5, LineSearch = false, Mu = 0.3, MinAlpha = 0.05,
+            Index2Track = new[] { 1, 3 }, DeltaStopVal = 0.5,
+        };
+        a.MultiDeltaStopVal = new[] { 0.1, 0.2 };
+        string file = Path.GetTempFileName();
+        a.Save(file);
+        var b = SolverParam.Load(file);
+        File.Delete(file);
+        Assert.Equal((a.SolveMethod, a.IsWeighted, a.JacobFixed, a.IterUpdate, a.StopCriteria, a.IterMax, a.StopEps, a.LineSearch, a.Mu, a.MinAlpha, a.DeltaStopVal, a.MultiDelta),
+            (b.SolveMethod, b.IsWeighted, b.JacobFixed, b.IterUpdate, b.StopCriteria, b.IterMax, b.StopEps, b.LineSearch, b.Mu, b.MinAlpha, b.DeltaStopVal, b.MultiDelta));
+        Assert.Equal(a.Index2Track, b.Index2Track);
+        Assert.Equal(a.MultiDeltaStopVal, b.MultiDeltaStopVal);
+    }
+
+    [Fact]
+    public void SolverParamControlShowsAndReturnsSettings()
+    {
+        using var form = new Form();
+        var ctrl = new ctrl_SolverParam { Dock = DockStyle.Fill, SolverParFlag = new[] { true, false, true }, ParameterName = new[] { "a", "b", "c" } };
+        form.Controls.Add(ctrl);
+        form.Show();
+        var sp = new SolverParam { SolveMethod = Method.LevenbergMarquadt, StopCriteria = StopEvent.NormGradient, IterMax = 12, JacobFixed = true, LineSearch = false, Mu = 0.3, MinAlpha = 0.05, StopEps = 0.002 };
+        ctrl.Parameters = sp;
+        Assert.Equal("Gradient", Find<ListBox>(ctrl, "Criteria2use").SelectedItem);
+        var back = ctrl.Parameters;
+        Assert.Equal((sp.SolveMethod, sp.StopCriteria, sp.IterMax, sp.JacobFixed, sp.LineSearch, sp.Mu, sp.MinAlpha, sp.StopEps),
+            (back.SolveMethod, back.StopCriteria, back.IterMax, back.JacobFixed, back.LineSearch, back.Mu, back.MinAlpha, back.StopEps));
+
+        // "Min Delta" opens the delta dialog, whose values come back through Parameters.
+        Find<ListBox>(ctrl, "Criteria2use").SelectedIndex = 1;
+        WhenShown<DeltaStopValuesDialog>(d => Find<Button>(d, "Okay").PerformClick());
+        Find<Button>(ctrl, "DeltaStopValButton").PerformClick();
+        Assert.Equal(StopEvent.DeltaSolution, ctrl.Parameters.StopCriteria);
+        Assert.Equal(new[] { 1, 3 }, ctrl.Parameters.Index2Track);
+        Assert.Equal(new[] { 0.001, 0.001 }, ctrl.Parameters.MultiDeltaStopVal);
+    }
+
+    [Fact]
+    public void DeltaStopDialogReturnsTrackedParameters()
+    {
+        using var d = new DeltaStopValuesDialog(new[] { "a", "b", "c" }, new[] { true, false, true });
+        d.Show();
+        WhenShown<UniqueValueDialog>(u => { u.Value = 0.05; u.AcceptButton.PerformClick(); });
+        Find<Button>(d, "UniqueVal").PerformClick();
+        ((DeltaStopValuesDialog.ParamObject)((IList)Find<DataGridView>(d, "dataGridView1").DataSource)[0]).Use = false;
+        Find<Button>(d, "Okay").PerformClick();
+        Assert.Equal(DialogResult.OK, d.DialogResult);
+        Assert.Equal(new[] { 3 }, d.Index2Track);
+        Assert.Equal(new[] { 0.05 }, d.StopValues);
+        Assert.False(d.isMulti);
+        Assert.Equal(0.05, d.StopVal);
+    }
+}
