@@ -6,7 +6,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Algebra;
 using MathNet.Numerics.LinearAlgebra;
-using MathNet.Numerics.LinearAlgebra.Double;
 using Xunit;
 using Matrix = Algebra.Matrix;
 
@@ -94,6 +93,7 @@ public class AlgebraTests
         Assert.Equal(im.RMS(), im.RMS(true), 9);
         Near(new double[,] { { 1, 1.5, 2, 2 }, { 2, 2.5, 3, 3 }, { 3, 3.5, 4, 4 }, { 3, 3.5, 4, 4 } },
             new Matrix(new double[,] { { 1, 2 }, { 3, 4 } }).DoubleDimension());
+        Assert.Equal(4, new IntMatrix(new byte[,] { { 1, 2 }, { 3, 4 } }).DoubleDimension()[3, 3]);
     }
 
     // Job 3
@@ -201,11 +201,14 @@ public class AlgebraTests
 
         var img = new byte[9, 7];
         img[4, 3] = 190;
+        img[8, 6] = 190;
         var g = new FastGaussianByteConvolution(1).Convolve(img);
         // Kernel [1,4,1] over 6 in each direction: 190·4/6 rounds to 127, then 127·4/6 → 84.
         Assert.Equal(84, g[4, 3]);
         Assert.Equal(21, g[3, 3]);
         Assert.Equal(5, g[3, 2]);
+        // The corner keeps its own tap: 190·4/5 = 152 along the row, then 152·4/5 → 121.
+        Assert.Equal(121, g[8, 6]);
         var flat = new byte[7, 10];
         for (int i = 0; i < 7; i++) for (int j = 0; j < 10; j++) flat[i, j] = 100;
         var half = new FastGaussianByteConvolution(2).Convolve(flat, 3);
@@ -223,7 +226,7 @@ public class AlgebraTests
         Assert.Equal(9, MatrixMath.FindMax(peak, out xi, out xj, true), 9);
         Assert.Equal(2.3, xi, 9);
         Assert.Equal(1.6, xj, 9);
-        Assert.Equal(9 - 1.7 * 1.7 - 2 * 2.4 * 2.4, MatrixMath.FindMin(peak, out xi, out xj, true), 9);
+        Assert.Equal(9 - 2.3 * 2.3 - 2 * 2.4 * 2.4, MatrixMath.FindMin(peak, out xi, out xj, true), 9);
         Assert.Equal(new[] { 0.0, 4 }, new[] { xi, xj });
         Assert.Equal(-9, MatrixMath.FindMin(-peak, out xi, out xj, true), 9);
         Assert.Equal(2.3, xi, 9);
@@ -277,7 +280,7 @@ public class AlgebraTests
     [Fact]
     public void VectorCrossProduct()
     {
-        var z = VectorMath.CrossProduct(new DenseVector(new double[] { 1, 0, 0 }), new double[] { 0, 1, 0 });
+        var z = VectorMath.CrossProduct(new MathNet.Numerics.LinearAlgebra.Double.DenseVector(new double[] { 1, 0, 0 }), new double[] { 0, 1, 0 });
         Assert.Equal(new double[] { 0, 0, 1 }, z.ToArray());
         Assert.Equal(new double[] { -3, 6, -3 }, VectorMath.CrossProduct(new double[] { 1, 2, 3 }, new double[] { 4, 5, 6 }).ToArray());
     }

@@ -177,7 +177,9 @@ public class SolverTests
         var sp = new SolverParam { StopCriteria = stop, LineSearch = lineSearch, StopEps = 1e-8, IterMax = 6 };
         sp.Index2Track = new[] { 1, 2 };
         sp.DeltaStopVal = 1e-7;
-        var p = new ExpProblem { SolverParameters = sp };
+        // The full Gauss-Newton step from (1, 0.1) raises the objective, so without line search
+        // the run starts nearer.
+        var p = new ExpProblem { SolverParameters = sp, InitialGuess = new Matrix(lineSearch ? new[] { 1, 0.1 } : new[] { 1.7, 0.4 }) };
         var gm = NewGaussMarkov(p);
         gm.StartEstimation();
         Assert.Equal(Codes.CriteriaReached, gm.Code);
@@ -267,7 +269,9 @@ public class SolverTests
         var model = new MeanModel { Values = Sample };
         var gm = new GuidedMatch(0.5, new[] { 1.5 });
         Assert.Equal(GuidedMatchResults.OK, gm.Start(model));
-        Assert.Equal(1.0, gm.BestParameters[0], 10);
+        // 1.075, the mean of the two starting inliers, is the first estimate that gives 5 inliers;
+        // the refit to 1.0 keeps the count, so the run stops there.
+        Assert.Equal(1.075, gm.BestParameters[0], 10);
         Assert.Equal(5, gm.InlierNumber);
     }
 
@@ -347,5 +351,174 @@ public class SolverTests
         Assert.Equal(new[] { 0.05 }, d.StopValues);
         Assert.False(d.isMulti);
         Assert.Equal(0.05, d.StopVal);
+    }
+
+    // ---- Rules and error paths ----
+
+    [Fact]
+    public void GaussMarkovRejectsStepThatRaisesObjective()
+    {
+        var p = new ExpProblem { SolverParameters = new SolverParam { LineSearch = false } };
+        var gm = NewGaussMarkov(p);
+        gm.StartEstimation();
+        Assert.Equal(Codes.ReductionNotReached, gm.Code);
+        Close(new[] { 1, 0.1 }, gm.Solution);
+    }
+
+    [Fact]
+    public void GaussMarkovDeltaStopComparesMagnitudes()
+    {
+        // The first step from here lowers both parameters; a signed test would stop at once.
+        var sp = new SolverParam { StopCriteria = StopEvent.DeltaSolution, IterMax = 30, Index2Track = new[] { 1, 2 } };
+        sp.MultiDeltaStopVal = new[] { 1e-7, 1e-7 };
+        var gm = NewGaussMarkov(new ExpProblem { SolverParameters = sp, InitialGuess = new Matrix(new[] { 1.85, 0.73 }) });
+        gm.StartEstimation();
+        Assert.Equal(Codes.CriteriaReached, gm.Code);
+        Close(new[] { 2, 0.3 }, gm.Solution, 5);
+    }
+
+    [Fact]
+    public void GaussMarkovUsesUpdatedSettings()
+    {
+        var p = new ExpProblem { SolverParameters = new SolverParam { StopCriteria = StopEvent.Iteration, IterMax = 6 } };
+        var gm = NewGaussMarkov(p);
+        gm.UpdateSolveParam(new SolverParam { StopCriteria = StopEvent.Iteration, IterMax = 2 });
+        gm.StartEstimation();
+        Assert.Equal(2, gm.Iter);
+    }
+
+    [Theory]
+    [InlineData(true, false)]
+    [InlineData(false, false)]
+    [InlineData(true, true)]
+    public void NonLinearSolverTakesExactGaussNewtonStep(bool lineSearch, bool jacobFixed)
+    {
+        var p = Linear();
+        var solver = new NonLinearLSSolverBase(p) { UseLineSearch = lineSearch, IsJacobFixed = jacobFixed, MaxIterations = 1 };
+        Assert.Equal(Codes.CriteriaReached, solver.RunEstimation());
+        Close(new[] { 1.1, 2.1 }, p.LastSolution);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void NonLinearSolverRejectsStepThatRaisesResiduals(bool lineSearch)
+    {
+        var p = Linear();
+        p.Kernel = x => -new Matrix(new double[,] { { 1, 0 }, { 0, 1 }, { 1, 1 } });
+        var solver = new NonLinearLSSolverBase(p) { UseLineSearch = lineSearch };
+        Assert.Equal(Codes.ReductionNotReached, solver.RunEstimation());
+        Close(new double[] { 0, 0 }, p.LastSolution);
+    }
+
+    [Fact]
+    public void NonLinearSolverWeightsEquations()
+    {
+        var p = new Problem(new double[] { 0, 0 })
+        {
+            Obs = new double[] { 1, 3, 5, 100 },
+            Weights = new double[] { 1, 1, 1, 0 },
+            Known = x => new[] { x[0], x[0] + x[1], x[0] + 2 * x[1], x[0] + 3 * x[1] },
+            Kernel = x => new Matrix(new double[,] { { 1, 0 }, { 1, 1 }, { 1, 2 }, { 1, 3 } }),
+        };
+        new NonLinearLSSolverBase(p) { UseLineSearch = false, MaxIterations = 1 }.RunEstimation();
+        Close(new double[] { 1, 2 }, p.LastSolution);
+    }
+
+    [Fact]
+    public void NonLinearSolverStopsOnGradient()
+    {
+        // Noisy data: the residuals stay, so only the projected gradient can meet the test.
+        var p = Exponential();
+        p.Obs = Y.Select((y, i) => y + (i % 2 == 0 ? 0.1 : -0.1)).ToArray();
+        var solver = new NonLinearLSSolverBase(p) { StopCriterion = StopEvent.NormGradient };
+        Assert.Equal(Codes.CriteriaReached, solver.RunEstimation());
+        Close(new[] { 2, 0.3 }, p.LastSolution, 1);
+    }
+
+    [Fact]
+    public void NonLinearSolverRefusesUnknownEquationType()
+    {
+        var p = Linear();
+        p.EquationType = LSEquationType.Unknown;
+        Assert.ThrowsAny<Exception>(() => new NonLinearLSSolverBase(p).RunEstimation());
+    }
+
+    [Fact]
+    public void RansacRunsSetIterationsWithoutAdaptation()
+    {
+        var model = new RansacMeanValue(Sample, 0.3);
+        var r = new Ransac(0.3) { AdaptiveIterationNumber = false, MaxIteration = 20 };
+        r.Start(model);
+        Assert.Equal(20, r.Iteration);
+        Assert.Equal(5, r.InlierNumber);
+    }
+
+    [Fact]
+    public void RansacStartsAfreshOnEachRun()
+    {
+        var r = new Ransac(0.3);
+        r.Start(new RansacMeanValue(Sample, 0.3));
+        r.Start(new RansacMeanValue(new[] { 5, 5.1, 4.9, 20 }, 0.3));
+        Assert.Equal(3, r.InlierNumber);
+        Assert.True(Math.Abs(r.BestParameters[0] - 5) < 0.3);
+    }
+
+    [Fact]
+    public void RansacRefusesBadSettings()
+    {
+        Assert.Throws<ArgumentException>(() => new Ransac(0));
+        Assert.Throws<ArgumentException>(() => new Ransac().MaxIteration = 1);
+        Assert.ThrowsAny<Exception>(() => new Ransac().SetMaxIterationByOutlierPercentage(1));
+        Assert.ThrowsAny<Exception>(() => new Ransac().Start(new RansacMeanValue(new double[0], 1)));
+    }
+
+    [Fact]
+    public void GuidedMatchReportsIterationCap()
+    {
+        // Values 0..9 from 0 with threshold 3 need three passes to settle at 2.
+        var model = new MeanModel { Values = Enumerable.Range(0, 10).Select(i => (double)i).ToArray() };
+        var gm = new GuidedMatch(3, new[] { 0.0 }) { MaxIteration = 2 };
+        Assert.Equal(GuidedMatchResults.MaximumIterationReached, gm.Start(model));
+        gm.MaxIteration = 10;
+        Assert.Equal(GuidedMatchResults.OK, gm.Start(model));
+        Assert.Equal(5, gm.InlierNumber);
+    }
+
+    /// <summary>Keeps every item but returns larger residuals on each call.</summary>
+    class GrowingResiduals : ISVDEstimation<double[], double>
+    {
+        int calls;
+        public double[] EstimateSVD(IEnumerable<double> inlier, IEnumerable<double> dataset, out double[] residuals)
+        {
+            calls++;
+            residuals = dataset.Select(v => 0.01 * calls).ToArray();
+            return new double[] { calls };
+        }
+    }
+
+    [Fact]
+    public void IterativeSVDStopsWhenResidualsGrow()
+    {
+        var svd = new IterativeSVD<double[], double>(new GrowingResiduals(), Sample, null, 1);
+        Assert.Equal(1, svd.Iterations);
+        Assert.Equal(new double[] { 1 }, svd.Result);
+    }
+
+    [Fact]
+    public void SolverParamIndexRules()
+    {
+        var idx = new[] { 1, 2 };
+        var sp = new SolverParam { Index2Track = idx };
+        Assert.Equal(new[] { 1, 2 }, idx);
+        Assert.Equal(new[] { 1, 2 }, sp.Index2Track);
+        Assert.Throws<OverflowException>(() => sp.MultiDeltaStopVal = new[] { 0.1 });
+        sp.StopCriteria = StopEvent.NoEvent;
+        Assert.Equal(StopEvent.NormGradient, sp.StopCriteria);
+
+        string file = Path.GetTempFileName();
+        new SolverParam { IterMax = 0 }.Save(file);
+        Assert.Equal(0, new FileInfo(file).Length);
+        File.Delete(file);
     }
 }

@@ -1,8 +1,8 @@
 /*
  * Holds a convolution mask of rank one, two or three, checking at construction that every
  * dimension has an odd length so the mask has a centre element. The constructor records the rank
- * and the per-dimension half sizes. Convolution reads MaskRank and Mask1D to decide how to apply
- * the mask. Size is derived from the half sizes rather than stored.
+ * and the per-dimension half sizes. Convolution reads MaskRank, then Mask1D or Mask2D, to decide
+ * how to apply the mask. Size is derived from the half sizes rather than stored.
  */
 using System;
 

@@ -100,7 +100,7 @@ namespace Geometry
                         
             public void Load()
             {
-                template = new DataTemplateCollection(new GroundPointDataTemplate());
+                template = new DataTemplateCollection(GroundPointDataTemplate.DefaultTemplate());
                 fileName = GetLoadFileName();
                 LoadData();
             }
@@ -230,7 +230,7 @@ namespace Geometry
 
             private void BGW_LoadText_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
             {
-                LoadGroundPointsText form = new LoadGroundPointsText(fileName, template);
+                LoadGroundPointsText form = new LoadGroundPointsText(fileName, template ?? new DataTemplateCollection(GroundPointDataTemplate.DefaultTemplate()));
                 if (form.ShowDialog() != DialogResult.OK) return;
 
                 string[] fields = form.ActiveTags;
@@ -286,18 +286,16 @@ namespace Geometry
                                     gpt.z = double.Parse(sa[i]);
                                     break;
                                 case "R":
-                                    gpt.r = byte.Parse(sa[i]);
+                                    gpt.Red = byte.Parse(sa[i]);
                                     break;
                                 case "G":
-                                    gpt.g = byte.Parse(sa[i]);
+                                    gpt.Green = byte.Parse(sa[i]);
                                     break;
                                 case "B":
-                                    gpt.b = byte.Parse(sa[i]);
+                                    gpt.Blue = byte.Parse(sa[i]);
                                     break;
                                 case "Luminance":
-                                    gpt.r = byte.Parse(sa[i]);
-                                    gpt.g = byte.Parse(sa[i]);
-                                    gpt.b = byte.Parse(sa[i]);
+                                    gpt.Intensity = byte.Parse(sa[i]);
                                     break;
                             }
                         }
@@ -543,12 +541,13 @@ namespace Geometry
             z = Clone.z;
             w = Clone.w;
             name = Clone.name;
-            r = 127;
-            g = 127;
-            b = 127;
+            id = Clone.id;
+            r = Clone.r;
+            g = Clone.g;
+            b = Clone.b;
 
-            hasIntensity = false;
-            hasRGB = false;
+            hasIntensity = Clone.hasIntensity;
+            hasRGB = Clone.hasRGB;
         }
 
         public GroundPoint(Matrix pt)
@@ -977,9 +976,9 @@ namespace Geometry
                             double.Parse(raw[0], nfi),
                             double.Parse(raw[1], nfi),
                             double.Parse(raw[2], nfi));
-                        tmp.r = byte.Parse(raw[3]);
-                        tmp.g = byte.Parse(raw[4]);
-                        tmp.b = byte.Parse(raw[5]);
+                        tmp.Red = byte.Parse(raw[3]);
+                        tmp.Green = byte.Parse(raw[4]);
+                        tmp.Blue = byte.Parse(raw[5]);
                         points.Add(tmp);
                     }
                 }
@@ -1029,7 +1028,7 @@ namespace Geometry
         {
             return string.Format("X: {0}; Y: {1}; Z: {2}; RGB: #{3}",
                 X.ToString("F03"), Y.ToString("F03"), Z.ToString("F03"),
-                r.ToString("X") + g.ToString("X") + b.ToString("X"));
+                r.ToString("X2") + g.ToString("X2") + b.ToString("X2"));
         }
 
         #endregion

@@ -450,9 +450,7 @@ namespace Geometry
 		/// </summary>
 		static ImPoint[] LoadTextFile(string fname, DataTemplateCollection template)
 		{
-			LoadImagePointsText lipt;
-			if (template != null)	lipt = new LoadImagePointsText(fname, template);
-			else	lipt = new LoadImagePointsText(fname);
+			LoadImagePointsText lipt = new LoadImagePointsText(fname, template ?? new DataTemplateCollection(ImagePointDataTemplate.DefaultTemplate()));
 			if (lipt.ShowDialog() != DialogResult.OK)	return null;
 			string[] tags = lipt.ActiveTags;
 			char[] cc = lipt.CommentChar;
@@ -460,10 +458,11 @@ namespace Geometry
 			StreamReader sr = new StreamReader(fname);
 			System.Collections.ArrayList temp = new System.Collections.ArrayList(lipt.LineCount);
 			int n = tags.Length;
+			for (int h = 0; h < lipt.HeaderLines; h++) sr.ReadLine();
 			string inLine;
 			while ((inLine = sr.ReadLine()) != null)
 			{
-				inLine.TrimStart(cc);
+				inLine = inLine.TrimStart(cc);
 				string[] inItems = inLine.Split(dc, StringSplitOptions.RemoveEmptyEntries);	//(Achtung Compatibilitätsproblem .NET < 1.1)
 				// Lines with fewer fields than tags are skipped, for example a blank line; fields
 				// past the tag count are ignored.
@@ -485,13 +484,13 @@ namespace Geometry
 						Pt.Y = float.Parse(inItems[i]);
 						break;
 					case "R":
-						Pt.r = byte.Parse(inItems[i]);
+						Pt.Red = byte.Parse(inItems[i]);
 						break;
 					case "G":
-						Pt.g = byte.Parse(inItems[i]);
+						Pt.Green = byte.Parse(inItems[i]);
 						break;
 					case "B":
-						Pt.b = byte.Parse(inItems[i]);
+						Pt.Blue = byte.Parse(inItems[i]);
 						break;
 					}
 				}
@@ -614,13 +613,13 @@ namespace Geometry
 			return new ImPoint(x, y);
 		}
 		/// <summary>
-		/// Applies the same terms to a raw {x, y} array; here frame y is formed as pixel·PixelSizeY
-		/// − PPy, and pixels are recovered by dividing by PixelSize and by PixelSize·AspectRatio.
+		/// Applies the same terms to a raw {x, y} array, with the same frame axes as the ImPoint
+		/// overload.
 		/// </summary>
 		public static double[] ElDist(double[] pt, OiParam param)
 		{
 			double tX = pt[0] * param.PixelSizeX - param.PPx;
-			double tY = pt[1] * param.PixelSizeY - param.PPy;
+			double tY = param.PPy - pt[1] * param.PixelSizeY;
 			//  Radiale Verzeichnung
 			double r2 = Math.Pow(tX, 2.0) + Math.Pow(tY, 2.0);
 			double radial = param.K1 * r2 + param.K2 * Math.Pow(r2, 2.0) + param.K3 * Math.Pow(r2, 3.0);
@@ -628,8 +627,8 @@ namespace Geometry
 			double exX = param.P1 * (r2 + 2 * Math.Pow(tX, 2.0)) + 2 * param.P2 * tX * tY;
 			double exY = param.P2 * (r2 + 2 * Math.Pow(tY, 2.0)) + 2 * param.P1 * tX * tY;
 			//	Korrigierten Verzeichnung:
-			double x = (param.PPx + (tX + tX * radial + exX)) / param.PixelSize;
-			double y = (param.PPy - (tY + tY * radial + exY)) / (param.PixelSize * param.AspectRatio);
+			double x = (param.PPx + (tX + tX * radial + exX)) / param.PixelSizeX;
+			double y = (param.PPy - (tY + tY * radial + exY)) / param.PixelSizeY;
 			return new double[] {x,y};
 		}
 		/// <summary>

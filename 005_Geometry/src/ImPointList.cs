@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Geometry
@@ -122,8 +123,10 @@ namespace Geometry
 			
 			bool emptySpace = false;
 			bool recalculate = false;
+			// Highest index first, so that each removal leaves the lower indices in place.
+			indices = indices.OrderByDescending(k => k).ToArray();
 
-			if(lngth > 0.375 * pointList.Count)
+			if(lngth > 0.375 * pointList.Count || boundingSquare.isNull)
 				recalculate = true;
 
 			for(int i = 0; i < lngth; i++)
@@ -226,7 +229,7 @@ namespace Geometry
 		public void Insert(int index, ImPoint item)
 		{
 			pointList.Insert(index, item);
-			boundingSquare = new BoundingSquare(boundingSquare, new BoundingSquare((PointD2D)item));
+			boundingSquare = boundingSquare.isNull ? new BoundingSquare((PointD2D)item) : new BoundingSquare(boundingSquare, new BoundingSquare((PointD2D)item));
 		}
 
 		/// <summary>
@@ -236,7 +239,7 @@ namespace Geometry
 		public void RemoveAt(int index)
 		{
 			bool recalculate = false;
-			if (boundingSquare.isOnBorder((PointD2D)this[index]))
+			if (boundingSquare.isNull || boundingSquare.isOnBorder((PointD2D)this[index]))
 				recalculate = true;
 			pointList.RemoveAt(index);
 			if (recalculate)
@@ -255,7 +258,7 @@ namespace Geometry
 		public void Add(ImPoint item)
 		{
 			pointList.Add(item);
-			boundingSquare = new BoundingSquare(BoundingSquare, new BoundingSquare((PointD2D)item.Point));
+			boundingSquare = boundingSquare.isNull ? new BoundingSquare((PointD2D)item.Point) : new BoundingSquare(BoundingSquare, new BoundingSquare((PointD2D)item.Point));
 		}
 
 		public void Clear()

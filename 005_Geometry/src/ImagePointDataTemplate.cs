@@ -21,5 +21,13 @@ namespace Geometry
 		{
 			return new ImagePointDataTemplate();
 		}
+
+		public static ImagePointDataTemplate DefaultTemplate()
+		{
+			ImagePointDataTemplate temp = new ImagePointDataTemplate();
+			temp.SetActiveElements(new string[] { "X", "Y" });
+			temp.Name = "X,Y";
+			return temp;
+		}
 	}
 }

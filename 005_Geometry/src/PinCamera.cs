@@ -578,12 +578,14 @@ namespace Geometry
         public GroundPoint[] ProjectFrameOnZPlane(double Z)
         {
             oe.CameraCenter.TranslZ(-Z);
+            UpdateCam();
             Homography2D H = GetHomographyPlaneZ();
             PointFloat2D[] p = H.ApplyInverse(this.FrameVertexPixel);
             GroundPoint[] X = new GroundPoint[4];
             for (int i = 0; i < 4; i++)
                 X[i] = new GroundPoint(p[i].X, p[i].Y, Z);
             oe.CameraCenter.TranslZ(Z);
+            UpdateCam();
             return X;
         }
 

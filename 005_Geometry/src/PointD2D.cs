@@ -383,7 +383,7 @@ namespace Geometry
 
             double S = System.Math.Sqrt(2.0 / AvgPolarInertia(x));
 
-            return new Helmert2D(T.Pt, 0, S);
+            return new Helmert2D(new double[] { -T.X, -T.Y }, 0, S);
         }
 
         /// <summary>

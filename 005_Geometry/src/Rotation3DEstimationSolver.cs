@@ -2,7 +2,8 @@
  * Rotation3DEstimation's non-linear half: the rotation R that maps Points2 onto Points1 is refined
  * by NonLinearLSSolverBase over the nine entries of R (row by row, as CurrentSolution holds them).
  * The equations are R·p2 = p1, three per point pair, linear in the entries, so J holds the p2
- * coordinates; every trial solution is turned back into a rotation by Rotation3D.FromArray.
+ * coordinates; the step is kept tangent to the rotations at R, and every trial solution is turned
+ * back into a rotation by Rotation3D.FromArray.
  * Levenberg-Marquardt adds a damping term to the normal matrix that shrinks after each accepted
  * step; Gauss-Newton uses the plain normal matrix.
  */
@@ -47,8 +48,8 @@ namespace Geometry
         }
 
         /// <summary>
-        /// Fills J (derivatives of R·p2 by the entries of R), N = Jt·J (damped for Levenberg-Marquardt)
-        /// and JF = Jt·(p1 - R·p2) at the current rotation.
+        /// Fills J (derivatives of R·p2 by the entries of R), the normal matrix N (damped for
+        /// Levenberg-Marquardt) and JF, from Jt·J and Jt·(p1 - R·p2) at the current rotation.
         /// </summary>
         private void CompileKernelMatrices()
         {
@@ -70,8 +71,23 @@ namespace Geometry
                     }
                 }
             }
+            // The steps that keep R a rotation to first order are the entries of [w]x·R. For the
+            // three axes w these are orthogonal with norm sqrt(2), so P = G·Gt/2 projects a step on
+            // them: N = P·Jt·J·P + (I - P) and JF = P·Jt·r give a step with no other component.
+            Algebra.Matrix G = new Algebra.Matrix(9, 3);
+            for (int a = 0; a < 3; a++)
+            {
+                Algebra.Matrix S = new Algebra.Matrix(3, 3);
+                S[(a + 2) % 3, (a + 1) % 3] = 1;
+                S[(a + 1) % 3, (a + 2) % 3] = -1;
+                Algebra.Matrix SR = S * R;
+                for (int k = 0; k < 3; k++)
+                    for (int j = 0; j < 3; j++)
+                        G[3 * k + j, a] = SR[k, j];
+            }
+            Algebra.Matrix P = 0.5 * G * G.Trans();
             Algebra.Matrix Jt = J.Trans();
-            N = Jt * J;
+            N = P * Jt * J * P;
             if (damping > 0)
             {
                 double trace = 0;
@@ -79,7 +95,8 @@ namespace Geometry
                 for (int d = 0; d < 9; d++) N[d, d] += damping * trace / 9;
                 damping /= 10;
             }
-            JF = Jt * r;
+            N = N + new Algebra.Matrix(9, 9, Algebra.MatrixType.Eye) - P;
+            JF = P * (Jt * r);
             updateSolution = false;
         }
 

@@ -50,7 +50,7 @@ namespace Geometry
         /// <summary>
         /// Apply the transformation to a ground point, keeping its name and id
         /// </summary>
-        public GroundPoint Apply(GroundPoint x)
+        public virtual GroundPoint Apply(GroundPoint x)
         {
             var pt = Apply(x.X, x.Y, x.Z);
             return new GroundPoint(pt[0], pt[1], pt[2]) { Name = x.Name, Id = x.Id };

@@ -134,12 +134,12 @@ namespace Solver
 						{
 							if (SolverParameter.MultiDelta)
 							{
-								if (Sol[SolverParameter.Index2Track[i] - 1, 0] > SolverParameter.MultiDeltaStopVal[i])
+								if (Math.Abs(Sol[SolverParameter.Index2Track[i] - 1, 0]) > SolverParameter.MultiDeltaStopVal[i])
 									covergeOK = false;
 							}
 							else
 							{
-								if (Sol[SolverParameter.Index2Track[i] - 1, 0] > SolverParameter.DeltaStopVal)
+								if (Math.Abs(Sol[SolverParameter.Index2Track[i] - 1, 0]) > SolverParameter.DeltaStopVal)
 									covergeOK = false;
 							}
 							

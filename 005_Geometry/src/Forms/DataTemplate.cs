@@ -45,6 +45,14 @@ namespace Geometry.Forms
 		}
 		
 		/// <summary>
+		/// The master collection of the possible data elements, shown by <see cref="DataTemplateDialog"/>
+		/// </summary>
+		internal DataTemplateTagCollection TagCollection
+		{
+			get { return tagCollection; }
+		}
+
+		/// <summary>
 		/// Returns the number of the IDs that currently are active (ie used)
 		/// </summary>
 		public int NumberActiveElements { 

@@ -214,6 +214,8 @@ namespace Geometry.Forms
 				bw.Write(template.Name);
 				int activeElements = template.NumberActiveElements;
 				bw.Write(activeElements);
+				foreach (string tag in template.GetActiveStringsAsArray())
+					bw.Write(tag);
 			}
 			if (selectedTemplateIndex == -1)
 				selectedTemplateIndex = 0;

@@ -1,4 +1,6 @@
 		using System;
+using System.Collections.Generic;
+using Common.Controls;
 using System.Windows.Forms;
 
 namespace Geometry.Forms
@@ -58,8 +60,8 @@ namespace Geometry.Forms
 		public DataTemplateDialog(DataTemplate defaultDataTemplate)
 		{
 			InitializeComponent();
-			this.defaultDataTemplate = defaultDataTemplate;
-			this.dataTemplateCollection = new DataTemplateCollection(this.defaultDataTemplate);
+			this.DefaultDataTemplate = defaultDataTemplate;
+			this.DataTemplateCollection = new DataTemplateCollection(this.defaultDataTemplate);
 		}
 		
 		/// <summary>
@@ -70,12 +72,17 @@ namespace Geometry.Forms
 		public DataTemplateDialog(DataTemplateCollection collection)
 		{
 			InitializeComponent();
-			this.dataTemplateCollection = collection;
+			this.DefaultDataTemplate = collection.DefaultTemplate;
+			this.DataTemplateCollection = collection;
 		}
 		#region Methods
 
+		/// <summary>
+		/// Offers every column of the default template to the list picker
+		/// </summary>
 		private void UpdateValues()
 		{
+			ListPicker.ListCollection = new List<CustomizableList> { new CustomizableList(defaultDataTemplate.TagCollection.GetTagStringsAsArrayList(), ListPicker.ListLabel) };
 		}
 		
 		#endregion Methods
@@ -121,6 +128,10 @@ namespace Geometry.Forms
 		private DataTemplate GetTemplateDefinition()
 		{
 			DataTemplate retVal = defaultDataTemplate.Clone();
+			// The columns chosen in the list picker, in their order; the template is named after them
+			string[] columns = (string[])ListPicker.ListCollection[0].SelectedItems.ToArray(typeof(string));
+			retVal.SetActiveElements(columns);
+			retVal.Name = string.Join(",", columns);
 
 			return retVal;
 		}

@@ -17,6 +17,10 @@ namespace Geometry.Forms
         private List<GroundPoint> list;
         GroundPoint[] incomingArray;
         PointCloud incomingCloud;
+        /// <summary>
+        /// Row i of the table shows list[rows[i]]
+        /// </summary>
+        private int[] rows;
         private bool SuspendChangeRGB;
 
         private Table table1;
@@ -138,8 +142,11 @@ namespace Geometry.Forms
         {
             table1.RowModel.Rows.Clear();
             table1.RowModel.Rows.Capacity = list.Count;
-            foreach (GroundPoint point in list)
+            IEnumerable<int> order = Enumerable.Range(0, list.Count);
+            rows = (SortNameAlphabetical ? order.OrderBy(k => list[k].Name) : order).ToArray();
+            foreach (int k in rows)
             {
+                GroundPoint point = list[k];
                 Cell[] cells = new Cell[11];
                 cells[1] = new Cell(point.Id);
                 cells[2] = new Cell(point.Name);
@@ -191,9 +198,10 @@ namespace Geometry.Forms
                     gp.Red = (byte)(decimal)r.Cells[6].Data;
                     gp.Green = (byte)(decimal)r.Cells[7].Data;
                     gp.Blue = (byte)(decimal)r.Cells[8].Data;
-                    if (!gp.HasRGB)
+                    // An intensity that no longer follows from the R, G, B cells was edited by itself
+                    if (gp.Intensity != (byte)(decimal)r.Cells[9].Data)
                         gp.Intensity = (byte)(decimal)r.Cells[9].Data;
-                    list[gp.Id] = gp;
+                    list[rows[i]] = gp;
                 }
             }
         }
@@ -231,12 +239,24 @@ namespace Geometry.Forms
         private void Apply_Click(object sender, EventArgs e)
         {
             UpdateList();
+            // Hands the edits back to the caller's array or cloud
+            IList<GroundPoint> target = (IList<GroundPoint>)incomingArray ?? incomingCloud;
+            for (int i = 0; target != null && i < list.Count; i++)
+                target[i] = list[i];
             DialogResult = DialogResult.OK;
+            if (!Modal) Close();
         }
 
         private void Cancel_Click(object sender, EventArgs e)
         {
             DialogResult = DialogResult.Cancel;
+            if (!Modal) Close();
+        }
+
+        private void SortAlphaCheckBox_CheckedChanged(object sender, EventArgs e)
+        {
+            UpdateList();
+            InitializeTable();
         }
         
 
@@ -546,6 +566,7 @@ namespace Geometry.Forms
             this.showIdCheckBox.TabIndex = 0;
             this.showIdCheckBox.Text = "Show Id";
             this.showIdCheckBox.UseVisualStyleBackColor = true;
+            this.showIdCheckBox.Checked = true;
             this.showIdCheckBox.CheckedChanged += new EventHandler(this.showIdCheckBox_CheckedChanged);
             // 
             // ShowModified
@@ -582,6 +603,7 @@ namespace Geometry.Forms
             this.SortAlphaCheckBox.TabIndex = 0;
             this.SortAlphaCheckBox.Text = "Sort Name Alphabetically";
             this.SortAlphaCheckBox.UseVisualStyleBackColor = true;
+            this.SortAlphaCheckBox.CheckedChanged += new EventHandler(this.SortAlphaCheckBox_CheckedChanged);
             // 
             // ShowColorCheckBox
             // 
@@ -594,6 +616,7 @@ namespace Geometry.Forms
             this.ShowColorCheckBox.Text = "Show Color Info";
             this.ShowColorCheckBox.ThreeState = true;
             this.ShowColorCheckBox.UseVisualStyleBackColor = true;
+            this.ShowColorCheckBox.CheckState = CheckState.Checked;
             this.ShowColorCheckBox.CheckStateChanged += new EventHandler(this.ShowColorCheckBox_CheckedChanged);
             // 
             // ExportButton

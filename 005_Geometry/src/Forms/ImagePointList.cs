@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using System.Linq;
 using Tables.Models;
 using Tables.Events;
 
@@ -13,6 +14,14 @@ namespace Geometry.Forms
     {
         #region Private Fields
         private List<ImPoint> list;
+        /// <summary>
+        /// The caller's points, which Apply updates when the list is an MDI child
+        /// </summary>
+        private IList<ImPoint> incoming;
+        /// <summary>
+        /// Row i of the table shows list[rows[i]]
+        /// </summary>
+        private int[] rows;
         private Table table1;
         private ColumnModel columnModel1;
         private TextColumn NameColumn;
@@ -87,6 +96,7 @@ namespace Geometry.Forms
             if (ParentForm != null)
                 this.MdiParent = ParentForm;
             list = new List<ImPoint>(points.Length);
+            incoming = points;
             InitializeList(points);
             InitializeComponent();
             InitializeTable();
@@ -97,6 +107,7 @@ namespace Geometry.Forms
             if (ParentForm != null)
                 this.MdiParent = ParentForm;
             list = new List<ImPoint>(pointCloud.Count);
+            incoming = pointCloud;
             InitializeList(pointCloud.ToArray());
             InitializeComponent();
             InitializeTable();
@@ -123,8 +134,11 @@ namespace Geometry.Forms
         {
             table1.RowModel.Rows.Clear();
             ((System.Collections.CollectionBase)table1.RowModel.Rows).Capacity = list.Count;
-            foreach (ImPoint p in list)
+            IEnumerable<int> order = Enumerable.Range(0, list.Count);
+            rows = (SortNameAlphabetical ? order.OrderBy(k => list[k].Name) : order).ToArray();
+            foreach (int k in rows)
             {
+                ImPoint p = list[k];
                 Cell[] cells = new Cell[5] { new Cell((object)false), new Cell((object)p.Id), new Cell(p.Name), new Cell(p.X.ToString()), new Cell(p.Y.ToString())};
                 cells[1].Editable = false;
                 cells[2].PropertyChanged += ImagePointList_PropertyChanged;
@@ -152,7 +166,7 @@ namespace Geometry.Forms
                     ImPoint P = new ImPoint( double.Parse(TheRow.Cells[3].Text), double.Parse (TheRow.Cells[4].Text));
                     P.Id = (int)TheRow.Cells[1].Data;
                     P.Name = TheRow.Cells[2].Text;
-                    list[P.Id] = P;
+                    list[rows[i]] = P;
                 }
             }
         }
@@ -160,12 +174,22 @@ namespace Geometry.Forms
         private void Apply_Click(object sender, EventArgs e)
         {
             UpdateList();
+            for (int i = 0; incoming != null && i < list.Count; i++)
+                incoming[i] = list[i];
             DialogResult = DialogResult.OK;
+            if (!Modal) Close();
         }
 
         private void Cancel_Click(object sender, EventArgs e)
         {
             DialogResult = DialogResult.Cancel;
+            if (!Modal) Close();
+        }
+
+        private void SortAlphaCheckBox_CheckedChanged(object sender, EventArgs e)
+        {
+            UpdateList();
+            InitializeTable();
         }
 
         private void SettingPanel_MouseLeave(object sender, EventArgs e)
@@ -347,6 +371,7 @@ namespace Geometry.Forms
             this.showIdCheckBox.TabIndex = 0;
             this.showIdCheckBox.Text = "Show Id";
             this.showIdCheckBox.UseVisualStyleBackColor = true;
+            this.showIdCheckBox.Checked = true;
             this.showIdCheckBox.CheckedChanged += new System.EventHandler(this.showIdCheckBox_CheckedChanged);
             // 
             // ShowModified
@@ -397,6 +422,7 @@ namespace Geometry.Forms
             this.SortAlphaCheckBox.TabIndex = 0;
             this.SortAlphaCheckBox.Text = "Sort Name Alphabetically";
             this.SortAlphaCheckBox.UseVisualStyleBackColor = true;
+            this.SortAlphaCheckBox.CheckedChanged += new System.EventHandler(this.SortAlphaCheckBox_CheckedChanged);
             // 
             // SettingButton
             // 

@@ -94,20 +94,12 @@ namespace Geometry.Forms
         protected abstract DataTemplate GetDataTemplate();
 
 
-        public LoadDataDialog(string fileName)
-        {
-            defaultDataTemplate = GetDataTemplate();
-            this.DataTemplateCollection= new DataTemplateCollection(defaultDataTemplate);
-            templateDlg = new DataTemplateDialog(defaultDataTemplate);
-            this.fileName = fileName;
-            InitializeComponent();
-            ReadFile();
-        }
+        public LoadDataDialog(string fileName) : this(fileName, null) { }
 
         public LoadDataDialog(string fileName, DataTemplateCollection Templates)
         {
             defaultDataTemplate = GetDataTemplate();
-            this.DataTemplateCollection = Templates;
+            this.DataTemplateCollection = Templates ?? new DataTemplateCollection(defaultDataTemplate);
             templateDlg = new DataTemplateDialog(defaultDataTemplate);
             this.fileName = fileName;
             // Leading % and # characters are trimmed from each previewed line before it is split.
@@ -287,7 +279,7 @@ namespace Geometry.Forms
             UpdatePreview();
         }
 
-        private void SepCharTextBox_KeyPress(object sender, KeyPressEventArgs e)
+        private void SepCharTextBox_TextChanged(object sender, EventArgs e)
         {
             if (OtherCheckBox.Checked) UpdatePreview();
         }
@@ -452,7 +444,7 @@ namespace Geometry.Forms
             this.SepCharTextBox.Name = "SepCharTextBox";
             this.SepCharTextBox.Size = new System.Drawing.Size(30, 20);
             this.SepCharTextBox.TabIndex = 6;
-            this.SepCharTextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.SepCharTextBox_KeyPress);
+            this.SepCharTextBox.TextChanged += new System.EventHandler(this.SepCharTextBox_TextChanged);
             //
             // OtherCheckBox
             //
