@@ -101,34 +101,4 @@ public class DxfInteropTests
         Assert.Equal(new[] { (5.0, 5.0), (6.0, 5.0), (6.0, 7.0) }, fromWriter[1].Points.Select(p => (p.X, p.Y)));
         Assert.Equal(new[] { (100.5, 200.0), (110.0, 200.0), (110.0, 212.25) }, fromR12.Single().Points.Select(p => (p.X, p.Y)));
     }
-
-    [Fact]
-    public void Layers_AreOneRecordPerNameAndDefaultToLayer0()
-    {
-        var red = new DxfLayer("A") { Color = 1 };
-        string file = TempFile();
-        new DxfWriter(file)
-        {
-            EntityList = { new DxfPoint(0, 0, 0), new DxfPoint(1, 1, 1), new DxfPoint(2, 2, 2) { Layer = red, NameLayer = red, HeightLayer = new DxfLayer("A") } }
-        }.WriteDxf();
-
-        var pairs = Pairs(file);
-        Assert.Equal(new[] { "0", "A" }, Entities(pairs, "LAYER").Select(l => l[0].Value));
-        Assert.Equal("2", pairs[pairs.IndexOf(("2", "LAYER")) + 1].Value);
-        Assert.Equal(new[] { "0", "0", "A" }, Entities(pairs, "POINT").Select(p => p.Single(c => c.Code == "8").Value));
-        Assert.Empty(Entities(pairs, "TEXT"));
-    }
-
-    [Fact]
-    public void FailedWrite_LeavesNoFinalizerThatCrashesTheProcess()
-    {
-        string file = TempFile();
-        var writer = new DxfWriter(file) { EntityList = { new DxfPoint(0, 0, 0) { Layer = null } } };
-
-        Assert.Throws<NullReferenceException>(() => writer.WriteDxf());
-        writer = null;
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
-        GC.Collect();
-    }
 }

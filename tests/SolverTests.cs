@@ -485,6 +485,31 @@ public class SolverTests
         Assert.Equal(5, gm.InlierNumber);
     }
 
+    /// <summary>Estimates 1, 2, 3, 4 in turn; parameter k leaves Counts[k] of ten items as inliers.</summary>
+    class ScriptedMatch : IGuidedMatch
+    {
+        static readonly int[] Counts = { 2, 5, 3, 4, 4 };
+        int calls;
+        public int GuidedMatchDataSetSize => 10;
+        public int RansacSampleSize => 1;
+        public double GuidedMatchResiduals(double[] param, ref double[] residual)
+        {
+            for (int i = 0; i < 10; i++) residual[i] = i < Counts[(int)param[0]] ? 0 : 1;
+            return 0;
+        }
+        public void GuidedMatchEstimateParam(int[] inlierIndex, ref double[] param) => param = new double[] { ++calls };
+        public void SetInlier(int[] inlierIndex) { }
+    }
+
+    [Fact]
+    public void GuidedMatchKeepsLargestInlierSet()
+    {
+        var gm = new GuidedMatch(0.5, new[] { 0.0 });
+        gm.Start(new ScriptedMatch());
+        Assert.Equal(new[] { 1.0 }, gm.BestParameters);
+        Assert.Equal(5, gm.InlierNumber);
+    }
+
     /// <summary>Keeps every item but returns larger residuals on each call.</summary>
     class GrowingResiduals : ISVDEstimation<double[], double>
     {

@@ -221,7 +221,7 @@ namespace Solver
 					if (ninl == ninl_prev)
 						brk = true;
 
-					if (ninl > inlier)
+					if (ninl > prevInlier)
 					{
 						Sigma0 = S0;
 						// The clone keeps the best parameters from changing when the next estimate

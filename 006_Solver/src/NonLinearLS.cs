@@ -262,7 +262,7 @@ namespace Solver
                             return Codes.CriteriaReached;
                         break;
                     case StopEvent.NormGradient: // Gradient
-                        double projF = f;
+                        double projF = normalMatrix.ProjectedResidual(solution);
                         double lim = StopEps * (1.0 + Math.Sqrt(2 * f));
                         if (projF <= StopEps * (1.0 + Math.Sqrt(2 * f)))
                             return Codes.CriteriaReached;
