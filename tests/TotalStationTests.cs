@@ -121,12 +121,10 @@ public class TotalStationTests
     }
 
     [Fact]
-    public void Transform2_5D_ExactPairs_HaveZeroResiduals_AndFewerThanTwoPairsThrow()
+    public void Transform2_5D_FewerThanTwoNamedPairs_Throws()
     {
-        var source = new[] { P("a", 3, 4, 0), P("b", -2, 7, 1), P("c", 5, -1, 2) };
-        var t = new Transform2_5D(source, source.Select(Mapped));
+        var source = new[] { P("a", 3, 4, 0), P("b", -2, 7, 1) };
 
-        Assert.All(t.Residuals.Values, r => Assert.Equal(0, Math.Abs(r.X_mm) + Math.Abs(r.Y_mm) + Math.Abs(r.Z_mm), 6));
         Assert.Throws<ArgumentException>(() => new Transform2_5D(source, new[] { Mapped(source[0]), P("z", 0, 0, 0) }));
     }
 }

@@ -30,6 +30,7 @@ namespace Geometry.Controls
             this.angleTypeSel.Name = "angleTypeSel";
             this.angleTypeSel.Size = new System.Drawing.Size(121, 21);
             this.angleTypeSel.TabIndex = 9;
+            this.angleTypeSel.SelectedIndexChanged += new System.EventHandler(this.angleTypeSel_SelectedIndexChanged);
             // 
             // AngleBox
             // 
@@ -39,6 +40,7 @@ namespace Geometry.Controls
             this.AngleBox.Size = new System.Drawing.Size(193, 26);
             this.AngleBox.TabIndex = 10;
             this.AngleBox.Value = 0D;
+            this.AngleBox.Leave += new System.EventHandler(this.AngleTextBox_Leave);
             // 
             // CntAnglePicker
             // 

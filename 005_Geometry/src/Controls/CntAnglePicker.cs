@@ -53,8 +53,9 @@ namespace Geometry.Controls
             set 
             {
                 angle2disp = value;
+                AngleBox.Value = angle2disp;
                 UpdateAngle();
-                
+
             }
             get
             {
