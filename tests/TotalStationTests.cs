@@ -107,11 +107,11 @@ public class TotalStationTests
 
         Assert.Equal(new[] { "1", "2", "3", "4" }, t.Residuals.Keys.OrderBy(k => k));
         Assert.Equal("3", t.Residuals["3"].Name);
-        // least squares: residuals sum to zero, and the off point keeps the largest part of its 4 mm
+        // least squares: residuals sum to zero, and the off point has the largest
         Assert.Equal(0, t.Residuals.Values.Sum(r => r.X_mm), 9);
         Assert.Equal(0, t.Residuals.Values.Sum(r => r.Y_mm), 9);
         Assert.Equal("3", t.Residuals.Values.OrderBy(r => r.X_mm * r.X_mm + r.Y_mm * r.Y_mm).Last().Name);
-        Assert.InRange(t.Residuals["3"].X_mm, 2, 4);
+        Assert.Equal(2, t.Residuals["3"].X_mm, 6);   // a square's corner has redundancy 1/2
         Assert.All(t.Residuals.Values, r => Assert.Equal(0, r.Z_mm, 9));
         var free = t.Apply(source[4]);
         var expected = Mapped(source[4]);

@@ -177,7 +177,8 @@ namespace Geometry
 						ArrayList intersection = new ArrayList();
 						foreach (Edge2D E in coincident)
 						{
-							intersection.Add(Edge2D.Intesection(E, Edge));
+							Edge2D I = Edge2D.Intesection(E, Edge);
+							if (I != null) intersection.Add(I);
 						}
 						foreach (Edge2D E in intersection)
 						{
@@ -186,14 +187,14 @@ namespace Geometry
 							else
 								CoincidentDiff.Add(E);
 						}
-						Edge2D[] diff = Edge2D.Difference(Edge, intersection.ToArray(typeof(Edge2D)) as Edge2D[]);
+						Edge2D[] diff = intersection.Count == 0 ? new[] { Edge } : Edge2D.Difference(Edge, intersection.ToArray(typeof(Edge2D)) as Edge2D[]);
 						if (diff != null)
 						{
 							int nDiff = diff.Length;
 							for (int i = 0; i < nDiff; i++)
 							{
-								GetLeftPartition(left, diff[i], Left, Right, CoincidentSame, CoincidentDiff, CrossId);
-								GetRightPartition(right, diff[i], Left, Right, CoincidentSame, CoincidentDiff, CrossId);
+								GetLeftPartition(this, diff[i], Left, Right, CoincidentSame, CoincidentDiff, CrossId);
+								GetRightPartition(this, diff[i], Left, Right, CoincidentSame, CoincidentDiff, CrossId);
 							}
 						}
 					}

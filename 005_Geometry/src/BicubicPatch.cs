@@ -55,7 +55,7 @@ namespace Geometry
             {
                 return nodeParameters[i];
             }
-            set { nodeParameters[i] = value; }
+            set { nodeParameters[i] = value; if (surface != null) UpdateVertex(i / 4); }
         }
 
         public double[] ParametersArray
@@ -63,7 +63,7 @@ namespace Geometry
             get { return nodeParameters; }
         }
 
-        public BicubicPatchSurface Surface { get => surface; set { surface = value; } }
+        public BicubicPatchSurface Surface { get => surface; set { surface = value; UpdateParameters(nodeParameters); } }
 
         public GlobalPatchSurfaceParameters() { }
 
@@ -82,6 +82,18 @@ namespace Geometry
         public void UpdateParameters(double[] newParam)
         {
             nodeParameters = newParam;
+            if (surface != null && newParam != null)
+                for (int i = 0; i < surface.NumberNodes; i++) UpdateVertex(i);
+        }
+
+        /// <summary>
+        /// Copies the four parameters of node id to the surface vertex and drops the matrices of the patches sharing it
+        /// </summary>
+        private void UpdateVertex(int id)
+        {
+            BicubicPatchVertex v = (BicubicPatchVertex)surface.Nodes[id];
+            v.Parameters = new double[] { nodeParameters[4 * id], nodeParameters[4 * id + 1], nodeParameters[4 * id + 2], nodeParameters[4 * id + 3] };
+            foreach (BicubicPatch patch in v.ElementsSharingNode) patch.ResetMatrices();
         }
 
     }
@@ -171,7 +183,7 @@ namespace Geometry
         private static readonly Matrix Mu = new Matrix(new double[,]
                     {{0, 0, 0, 0},
                      {6, -6, 3, 3},
-                     {-6, 6, -4, 2},
+                     {-6, 6, -4, -2},
                      {0, 0, 1, 0 }
                     });
 
@@ -428,6 +440,7 @@ namespace Geometry
             int nNodes = mesh2DElement.NumberNodes;
             BicubicPatch pt = new BicubicPatch(mesh2DElement.Id);
             for (int i = 0; i < nNodes; i++) pt.AddNode(BicubicPatchVertex.FromNode(mesh2DElement.Nodes[i]));
+            pt.UpdateTransformXY();
             return pt;
         }
 

@@ -46,10 +46,11 @@ namespace Geometry
             {
                 BicubicPatchVertex v = nodes[i] as BicubicPatchVertex;
                 int j = 4 * nodes[i].Id;
-                surfaceParameter[j] = v.Z;
-                surfaceParameter[j + 1] = v.ZdX;
-                surfaceParameter[j + 2] = v.ZdY;
-                surfaceParameter[j + 3] = v.ZdXY;
+                double[] p = surfaceParameter.ParametersArray;
+                p[j] = v.Z;
+                p[j + 1] = v.ZdX;
+                p[j + 2] = v.ZdY;
+                p[j + 3] = v.ZdXY;
             }
         }
 

@@ -144,7 +144,7 @@ namespace Geometry
 
         public bool isNull
         {
-            get { return (sizeX == 0) && (sizeY == 0) && (sizeZ == 0); }
+            get { return numberPoints == 0; }
         }
 
         #endregion

@@ -50,10 +50,10 @@ namespace Geometry
                 if (startRow < 0) startRow = 0;
                 int stopColumn = (int)((triangle.BoundingSquare.Right - bound.Left) / gridStep) + 1;
                 if (stopColumn < 0) continue;
-                if (stopColumn > maxCol) stopColumn = maxCol;
+                if (stopColumn > nCol) stopColumn = nCol;
                 int stopRow = (int)((bound.Bottom - triangle.BoundingSquare.Top) / gridStep) + 1;
                 if (stopRow < 0) continue;
-                if (stopRow > maxRow) stopRow = maxRow;
+                if (stopRow > nRow) stopRow = nRow;
 
                 for (var column = startColumn; column < stopColumn; column++)
                 {
@@ -79,7 +79,7 @@ namespace Geometry
         /// <returns></returns>
         public static DSM Transform(DSM dsm, Transform3D T)
         {
-            DSM t = new DSM();
+            DSM t = new DSM { DsmOffset = dsm.DsmOffset, DsmDataStructure = dsm.DsmDataStructure, DsmVertexStructure = dsm.DsmVertexStructure, HasRGBdata = dsm.HasRGBdata };
             int nVertices = dsm.vertices.Count;
             int nFaces = dsm.faces.Count;
             t.vertices = new Dictionary<Guid, DSMVertex>(nVertices);
@@ -150,6 +150,8 @@ namespace Geometry
         public DSM()
         {
             DsmOffset = new PointFloat3D();
+            DsmDataStructure = DsmDataStructure.TriangularFaces;
+            DsmVertexStructure = DsmVertexStructure.Position | DsmVertexStructure.Normals;
             vertices = new Dictionary<Guid, DSMVertex>();
             faces = new List<DSMFace>();
         }
@@ -447,6 +449,7 @@ namespace Geometry
                                 vertex.R = br.ReadByte();
                                 vertex.G = br.ReadByte();
                                 vertex.B = br.ReadByte();
+                                vertex.HasRGBData = dsm.HasRGBdata = true;
                             }
                             dsm.vertices.Add(vertex.GetKey(), vertex);
                         }
@@ -614,6 +617,7 @@ namespace Geometry
 
                 uint index = 3;
                 uint colorIndex = 3;
+                if (ret.HasRGBdata = hasRgb) ret.DsmVertexStructure |= DsmVertexStructure.Color;
 
                 if (hasNormals && hasRgb)
                     if (header.FindIndex(s => s.Contains("property uchar red")) <
@@ -653,6 +657,7 @@ namespace Geometry
                         temp.R = byte.Parse(s[(int)colorIndex]);
                         temp.G = byte.Parse(s[1 + (int)colorIndex]);
                         temp.B = byte.Parse(s[2 + (int)colorIndex]);
+                        temp.HasRGBData = true;
                     }
 
                     // aggiusto il problema di vertici coincidenti
@@ -709,6 +714,7 @@ namespace Geometry
                               (lines.FirstOrDefault(s => s.StartsWith("property uchar green")) != null) &&
                               (lines.FirstOrDefault(s => s.StartsWith("property uchar blue")) != null);
 
+                if (ret.HasRGBdata = hasRgb) ret.DsmVertexStructure |= DsmVertexStructure.Color;
                 int endHeaderIndex = lines.FindIndex(s => s.StartsWith("end_header"));
                 int vertexCountIndex = lines.FindIndex(s => s.StartsWith("element vertex "));
                 int faceCountIndex = lines.FindIndex(s => s.StartsWith("element face "));
@@ -735,6 +741,7 @@ namespace Geometry
                         temp.R = reader.ReadByte();
                         temp.G = reader.ReadByte();
                         temp.B = reader.ReadByte();
+                        temp.HasRGBData = true;
                     }
 
                     if (ret.vertices.ContainsKey(temp.GetKey()))
@@ -772,13 +779,13 @@ namespace Geometry
             // la normale alla faccia e confronto questo valore con il coseno di maxAngle
             newFaces = new List<DSMFace>(faces.Count);
             maxAngle *= Math.PI / 180.0;
-            if (cam != null & (maxAngle != 90))
+            if (cam != null & (maxAngle != Math.PI / 2))
             {
                 foreach (DSMFace face in faces)
                 {
                     var faceNormalVector = new Matrix(new double[] { face.FaceNormal[0], face.FaceNormal[1], face.FaceNormal[2] });
-                    var cosAngle = Math.Abs(Matrix.Dot(cam.OpticalVersor, faceNormalVector));
-                    var angle = Math.Asin(cosAngle);
+                    var cosAngle = Math.Abs(Matrix.Dot(cam.OpticalVersor, faceNormalVector / faceNormalVector.Norm()));
+                    var angle = Math.Acos(cosAngle);
 
                     if (angle < maxAngle)
                         newFaces.Add(face);
@@ -841,6 +848,8 @@ namespace Geometry
                     return ReadBinarySTL(fileName);
                 case ".dsm":
                     return LoadFromBinary(fileName);
+                case ".ply":
+                    return File.ReadLines(fileName).Skip(1).First().Contains("ascii") ? LoadAsciiPly(fileName) : LoadBinaryPly(fileName);
                 case ".txt":
                 case ".asc":
                 default:

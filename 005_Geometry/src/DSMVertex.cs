@@ -89,7 +89,7 @@ namespace Geometry
         public static DSMVertex Transform(Transform3D T, DSMVertex v)
         {
             PointFloat3D pt = T.Apply((PointFloat3D)v);
-            PointFloat3D N = T.Apply(new PointFloat3D(v.nx, v.ny, v.nz));
+            PointFloat3D N = T.Apply(new PointFloat3D(v.nx, v.ny, v.nz)) - T.Apply(new PointFloat3D());
             return new DSMVertex()
             {
                 X = pt.X,
@@ -101,6 +101,7 @@ namespace Geometry
                 r = v.r,
                 g = v.g,
                 b = v.b,
+                HasRGBData = v.HasRGBData,
                 Id = v.Id
             };
         }

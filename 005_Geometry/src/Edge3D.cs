@@ -228,7 +228,7 @@ namespace Geometry
 
         public object Clone()
         {
-            return new Edge2D(new PointD2D(x1.X, x1.Y), new PointD2D(x2.X, x2.Y));
+            return new Edge3D(new PointFloat3D(x1.X, x1.Y, x1.Z), new PointFloat3D(x2.X, x2.Y, x2.Z));
         }
 
         #endregion

@@ -216,7 +216,7 @@ namespace Geometry
 		{
 			double[] temp = new double[nPt];
 			for(int i = 0; i != nPt; ++i)
-				temp[i] = nodes[i].Value;
+				temp[i] = nodes[i] == null ? double.NaN : nodes[i].Value;
 			return temp;
 		}
 

@@ -29,6 +29,10 @@ namespace Geometry
 		/// </summary>
 		private int[] OrganizedPtr;
 		/// <summary>
+		/// Next ungridded point at the same grid node (-1 ends the chain)
+		/// </summary>
+		private int[] nextPtr;
+		/// <summary>
 		/// No. ofdimensions of the grid
 		/// </summary>
 		private int Ndim;
@@ -169,6 +173,7 @@ namespace Geometry
 		private void Organize()
 		{
 			OrganizedPtr = new int[nPt];
+			nextPtr = new int[unGrid.Length];
 			int fit;
 			for(int i = 0; i != nPt; ++i)
 				OrganizedPtr[i] = -1;
@@ -183,6 +188,7 @@ namespace Geometry
 					fit = fit * grd.NXX[dimension];
 					fitGlobal += fit;
 				}
+				nextPtr[elemento] = OrganizedPtr[fitGlobal];
 				OrganizedPtr[fitGlobal] = elemento;
 			}
 		}
@@ -217,8 +223,8 @@ namespace Geometry
 					}
 				}
 				if(flagBound)
-					if(OrganizedPtr[numdim] != -1)
-						risCerca.Add(OrganizedPtr[numdim]);
+					for(int p = OrganizedPtr[numdim]; p != -1; p = nextPtr[p])
+						risCerca.Add(p);
 				//Se superassi indicizzo di riga,LATI OPPOSTI!!!!(ad indicizzo di colonna)
 				numGlobal[0]++;//Incrimino di un passo il primo
 				for(int dimensione = 0; dimensione != Ndim; ++dimensione)

@@ -101,7 +101,8 @@ namespace Geometry
         {
             if (ransac.Start(this) == RansacResults.MaximumIterationReached)
                 System.Windows.Forms.MessageBox.Show("Maximum iteration Reached during Ransac Execution!!!", "Warning!!!");
-            line.Parameter = ransac.BestParameters;
+            ransac.GetInlierAndOutlierIndex(out int[] inlier, out _, out _, out _);
+            line.Parameter = ransac.BestParameters ?? new LineEstimation(inlier.Select(i => pt[i]).ToArray()).Line.Parameter;
         }
         void IRansac.RansacResiduals(double[] Param, ref double[] residuals)
         {
@@ -176,8 +177,9 @@ namespace Geometry
         private void NormOneConstraint()
         {
             double w = Math.Min(Math.Pow(10, (double)pt.Length), 10000000);
-            N += w;
-            CN += w;
+            Matrix v = new SVD(N).VSolution(1);
+            N += w * v * v.Trans();
+            CN += w * v;
         }
         public void RansacMinParamMultiSolutions(int[] Indices, out double[][] Param)
         {

@@ -371,8 +371,16 @@ namespace Geometry
         {
             node.AddElement(this);
             nodes.Add(node);
+            node.CoordinateChanged += NodeMoved;
+            UpdateBound();
             if (VertexAdded != null)
                 VertexAdded();
+        }
+
+        private void NodeMoved()
+        {
+            UpdateBound();
+            if (VertexChanged != null) VertexChanged();
         }
 
         protected void UpdateBound()

@@ -594,7 +594,7 @@ namespace Geometry
         /// </summary>
         public PolygonD2D ComputeOverlapArea(GroundPoint[] dtm, PinCamera camera2)
         {
-            var p2fwd = this.Project(camera2.ProjectFrameOnDTM(dtm));
+            var p2fwd = this.Project(camera2.ProjectFrameOnDTM(dtm), false);
             PointFloat2D[] p1 = new PointFloat2D[p2fwd.Length];
             for (int i = 0; i < p2fwd.Length; i++)
                 p1[i] = new PointFloat2D(p2fwd[i].X, p2fwd[i].Y);

@@ -237,8 +237,8 @@ namespace Geometry
             v12 = Matrix.Dot(n1, n2);
             k = 1 - v12 * v12;
 
-            D1 = D;
-            D2 = plane2.D;
+            D1 = D / Math.Sqrt(A * A + B * B + C * C);
+            D2 = plane2.D / Math.Sqrt(plane2.A * plane2.A + plane2.B * plane2.B + plane2.C * plane2.C);
 
             t1 = (D2 * v12 - D1) / k;
             t2 = (D1 * v12 - D2) / k;
@@ -440,8 +440,7 @@ namespace Geometry
         {
             get
             {
-                if (Res.isNull)
-                    CompileResiduals();
+                CompileResiduals();
 
                 return Res;
             }
@@ -450,7 +449,7 @@ namespace Geometry
         #endregion
 
         #region Costruttori
-        public PlaneEstimation(IEnumerable<PointFloat3D> Points) : this(Points, Method.LeastSquares, -1) { }
+        public PlaneEstimation(IEnumerable<PointFloat3D> Points) : this(Points, Method.LeastSquares) { }
         public PlaneEstimation(IEnumerable<PointFloat3D> Points, Method method) : this(Points, method, new Ransac(1, false)) { }
         public PlaneEstimation(IEnumerable<PointFloat3D> Points, Method method, double RansacThresh) : this(Points, method, new Ransac(RansacThresh, false)) { }
         public PlaneEstimation(IEnumerable<PointFloat3D> Points, Method method, Ransac ransac)//Metodo Principale
@@ -474,7 +473,7 @@ namespace Geometry
 
                 pt = inlier;
 
-                plane.Parameter = Ransac.BestParameters;
+                plane.Parameter = Ransac.BestParameters ?? EstimateSVD(pt, pt, out _).Parameter;
                 CompileResiduals();
             }
 
@@ -611,7 +610,7 @@ namespace Geometry
 
             Matrix V = svdS.VSolution(1);
 
-            plane.Parameter = (double[])(V.Trans() * Trasf.TransfMatrix).Trans();
+            Plane plane = new Plane((double[])(V.Trans() * Trasf.TransfMatrix).Trans());
             residuals = CompileResiduals(plane, dataset.ToArray());
 
             return plane;
@@ -727,8 +726,9 @@ namespace Geometry
 
         private void NormOneConstraint()
         {
-            N += 1e10;
-            CN += 1e10;
+            Matrix v = new SVD(N).VSolution(1);
+            N += 1e10 * v * v.Trans();
+            CN += 1e10 * v;
         }
 
         #endregion

@@ -61,6 +61,8 @@ namespace Geometry
 
         protected override void UpdateEdges()
         {
+            if (pts[0].Equals(pts[nPts - 1]))
+                Array.Resize(ref pts, --nPts);
             edges = new Edge2D[nPts];
 
             for (int i = 0; i < nPts - 1; i++)
@@ -69,11 +71,8 @@ namespace Geometry
                 edges[i].ID = i;
             }
 
-            if (!pts[0].Equals(pts[nPts - 1]))
-            {
-                edges[nPts - 1] = new Edge2D(new PointD2D(pts[nPts - 1].X, pts[nPts - 1].Y), new PointD2D(pts[0].X, pts[0].Y));
-                edges[nPts - 1].ID = nPts - 1;
-            }
+            edges[nPts - 1] = new Edge2D(new PointD2D(pts[nPts - 1].X, pts[nPts - 1].Y), new PointD2D(pts[0].X, pts[0].Y));
+            edges[nPts - 1].ID = nPts - 1;
         }
         private void CheckPolygon()
         {
@@ -263,10 +262,10 @@ namespace Geometry
 
             if (setGraphicClip)
             {
-                float scale = (float)Math.Min(g.VisibleClipBounds.Width / this.BoundingSquare.SizeY, g.VisibleClipBounds.Height / this.BoundingSquare.SizeX);
+                float scale = (float)Math.Min(g.VisibleClipBounds.Width / this.BoundingSquare.SizeX, g.VisibleClipBounds.Height / this.BoundingSquare.SizeY);
                 Matrix matrix = new Matrix();
-                matrix.Translate((float)this.BoundingSquare.Left, (float)this.BoundingSquare.Top);
-                matrix.Scale(scale, scale);
+                matrix.Translate(-(float)this.BoundingSquare.Left, -(float)this.BoundingSquare.Top);
+                matrix.Scale(scale, scale, MatrixOrder.Append);
                 g.Transform = matrix;
             }
 

@@ -90,7 +90,7 @@ namespace Geometry
                         foreach (Edge2D edge in above)
                         {
                             Node n1 = new Node();
-                            Node n2 = new Node();
+                            Node n2 = null;
                             
                             // Check if first edge in polygon2 collides with one of two poylgon 1's edge vertexes
                             if ((knownV = isKnownVertex(edge.X1, edgeList1[i])) == -1)
@@ -104,7 +104,7 @@ namespace Geometry
                                     n1.point = edge.X1;
                                     //Adding the edge ID according to the number of nodes already in "AddedNodeList"
                                     n1.AddEdge(n + AddedNodeList.Count);
-                                    n2.point = edge.X2;
+                                    n2 = new Node(edge.X2);
                                     n2.AddEdge(n + AddedNodeList.Count + 1);
 
                                     // Index of the Intersection. Required on the intersection order to the edge reversing subsequent to PolygonCuttingBy2
@@ -216,7 +216,7 @@ namespace Geometry
                                     // Erase that line on the table
                                     IntersTable.RemoveAt(tableIndex);
                                     // Add edge n1+i (Poly1 edges count plus i)
-                                    (AddedNodeList[tableIndex] as Node).AddEdge(n1 + i);
+                                    (AddedNodeList[index] as Node).AddEdge(n1 + i);
                                     // Add edge n + index (because we found the intersection on the table, and all the intersections are end up added to the (above) list
                                     (NodeList[n1 + i] as Node).AddEdge(n + index);
                                     break;
@@ -227,7 +227,7 @@ namespace Geometry
                                     // Erase that line on the table
                                     IntersTable.RemoveAt(tableIndex);
                                     // Add edge n1+id (Poly1 edges count plus id)
-                                    (AddedNodeList[tableIndex] as Node).AddEdge(n1 + id);
+                                    (AddedNodeList[index] as Node).AddEdge(n1 + id);
                                     // Add edge n + index (because we found the intersection on the table, and all the intersections are end up added to the (above) list
                                     (NodeList[n1 + id] as Node).AddEdge(n + index);
                                     break;

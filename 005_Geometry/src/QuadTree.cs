@@ -154,7 +154,7 @@ namespace Geometry
 
         public List<IQuadTreeAble> AreaQuery(PolygonD2D poly)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return AreaQuery(Array.ConvertAll(poly.Points, p => new PointFloat2D((float)p.X, (float)p.Y)));
         }
         public List<IQuadTreeAble> AreaQuery(PointFloat2D[] poly)
         {

@@ -61,6 +61,7 @@ namespace Geometry
         {
             if (!full)
             {
+                if (count == elements.Length) Array.Resize(ref elements, count + 1);
                 elements[count] = element;
                 count++;
 

@@ -31,7 +31,7 @@ namespace Geometry
             RasterTriangleInterpolator.step = step;
             RasterTriangleInterpolator.mD = mD;
             RasterTriangleInterpolator.nD = nD;
-            xlim = nD - 1; ylim = mD - 1;
+            xlim = nD; ylim = mD;
 
             output = new float[mD, nD];
 
@@ -100,7 +100,7 @@ namespace Geometry
 
         private static PointFloat3D GetNormalizedPoint(PointFloat3D v)
         {
-            return new PointFloat3D((v.X - minX) / step, mD - (v.Y - minY) / step, v.Z);
+            return new PointFloat3D((v.X - minX) / step, mD - 1 - (v.Y - minY) / step, v.Z);
         }
 
         private static IEnumerable<Point> PointsInTriangle()

@@ -274,7 +274,7 @@ namespace Geometry
         /// </summary>
         /// <param name="X">3D point to be rotated</param>
         /// <returns>The resulting point after the rotation</returns>
-        public PointFloat3D Apply(PointFloat3D X)
+        public override PointFloat3D Apply(PointFloat3D X)
         {
             Matrix m = new Matrix(new double[] { X.X, X.Y, X.Z });
             Matrix r = this.RotationMatrix * m;
@@ -309,7 +309,7 @@ namespace Geometry
         /// </summary>
         /// <param name="X">3D ground point to be rotated</param>
         /// <returns>The resulting ground point after the rotation</returns>
-        public GroundPoint Apply(GroundPoint X)
+        public override GroundPoint Apply(GroundPoint X)
         {
             Matrix y = (Matrix)X;
             Matrix r = this * y;

@@ -28,6 +28,7 @@ namespace Geometry
                     throw new ArgumentException("2D Homography Matrix must be 3*3");
 
                 h = value;
+                invH = h.Inv();
             }
         }
 
@@ -342,6 +343,7 @@ namespace Geometry
         /// <returns></returns>
         public static Transform2D operator *(Transform2D A, Transform2D B)
         {
+            (A, B) = (B, A); // every branch below forms A.H·B.H, and B(A(x)) needs B.H·A.H
             if (A.TransformationType == TransfType.Translation && B.transformationType == TransfType.Translation)
                 return new Translation2D(A.TransfMatrix * B.TransfMatrix);
 

@@ -221,7 +221,7 @@ namespace Solver
 					if (ninl == ninl_prev)
 						brk = true;
 
-					if (ninl > prevInlier)
+					if (ninl > inlier)
 					{
 						Sigma0 = S0;
 						// The clone keeps the best parameters from changing when the next estimate

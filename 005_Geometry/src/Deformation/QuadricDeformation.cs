@@ -22,13 +22,13 @@ namespace Geometry.Deformation
         public double CenterX
         {
             get { return centerx; }
-            set { centerx = value; }
+            set { centerx = value; CalculateDisplField(); }
         }
 
         public double CenterY
         {
             get { return centery; }
-            set { centery = value; }
+            set { centery = value; CalculateDisplField(); }
         }
 
         /// <summary>
@@ -81,6 +81,7 @@ namespace Geometry.Deformation
             centery = dialog.CenterY;
             DxParam = dialog.XParameters;
             DyParam = dialog.YParameters;
+            CalculateDisplField();
 
         }
 

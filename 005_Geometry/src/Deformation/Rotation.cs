@@ -63,6 +63,7 @@ namespace Geometry.Deformation
             cx = dialog.CenterX;
             cy = dialog.CenterY;
             angle = dialog.Angle;
+            CalculateDisplField();
         }
 
         public TreeNode GetTransformationNode(string rootPrefix)

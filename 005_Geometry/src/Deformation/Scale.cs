@@ -19,25 +19,25 @@ namespace Geometry.Deformation
         public double CenterX
         {
             get { return this.centerX; }
-            set { this.centerX = value; }
+            set { this.centerX = value; CalculateDisplField(); }
         }
 
         public double CenterY
         {
             get { return this.centerY; }
-            set { this.centerY = value; }
+            set { this.centerY = value; CalculateDisplField(); }
         }
 
         public double ScaleX
         {
             get { return this.scaleX; }
-            set { this.scaleX = value; }
+            set { this.scaleX = value; CalculateDisplField(); }
         }
 
         public double ScaleY
         {
             get { return this.scaleY; }
-            set { this.scaleY = value; }
+            set { this.scaleY = value; CalculateDisplField(); }
         }
 
         /// <summary>
@@ -84,6 +84,7 @@ namespace Geometry.Deformation
 
         public Scale(double centerX, double centerY, double scaleX, double scaleY)
         {
+            this.displField = new Displacement();
             this.centerX = centerX;
             this.centerY = centerY;
             this.scaleX = scaleX;
@@ -104,6 +105,7 @@ namespace Geometry.Deformation
             centerY = dialog.CenterY;
             scaleX = dialog.ScaleX;
             scaleY = dialog.ScaleY;
+            CalculateDisplField();
         }
 
         public TreeNode GetTransformationNode(string rootPrefix)

@@ -23,6 +23,7 @@ namespace Geometry.Deformation
                 return displField;
 
             displField = DisplacementGrid.CloneGrid ();
+            displField.GenerateDisplField += new DisplacementGenerator(CalculateDisplField);
             CalculateDisplField ();   
 
             return this.displField;

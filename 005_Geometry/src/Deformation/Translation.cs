@@ -46,6 +46,7 @@ namespace Geometry.Deformation
 
             tx = dialog.TranslationX;
             ty = dialog.TranslationY;
+            CalculateDisplField();
 
         }
 
