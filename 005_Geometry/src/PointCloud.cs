@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Common;
 using System.ComponentModel;
@@ -66,25 +67,7 @@ namespace Geometry
 
         private void CalculateBoundingBox()
         {
-            double minX = double.MaxValue;
-            double minY = double.MaxValue;
-            double minZ = double.MaxValue;
-            double maxX = double.MinValue;
-            double maxY = double.MinValue;
-            double maxZ = double.MinValue;
-
-            foreach (GroundPoint g in pointList)
-            {
-                if (minX > g.X) minX = g.X;
-                if (minY > g.Y) minY = g.Y;
-                if (minZ > g.Z) minZ = g.Z;
-
-                if (maxX < g.X) maxX = g.X;
-                if (maxY < g.Y) maxY = g.Y;
-                if (maxZ < g.Z) maxZ = g.Z;
-            }
-
-            boundingBox = new BoundingBox(new GroundPoint(minX, minY, minZ), maxX - minX, maxY - minY, maxZ - minZ);
+            boundingBox = new BoundingBox(pointList.ToArray());
         }
 
         public void AddRange(GroundPoint[] points)
@@ -114,6 +97,7 @@ namespace Geometry
         /// <param name="indices"></param>
         public void RemoveAt(int[] indices)
         {
+            indices = indices.OrderByDescending(i => i).ToArray();
             int nBef = indices.Length;
             bool shrink = false;
             bool mustUpdateBB = false;
@@ -199,7 +183,7 @@ namespace Geometry
         public void Insert(int index, GroundPoint item)
         {
             pointList.Insert(index, item);
-            boundingBox = new BoundingBox(this.BoundingBox, new BoundingBox(item));
+            boundingBox.AddBoundingBox(new BoundingBox(item));
         }
 
         public void RemoveAt(int index)
@@ -230,10 +214,7 @@ namespace Geometry
         public void Add(GroundPoint item)
         {
             pointList.Add(item);
-            if (Count == 1)
-                boundingBox = new BoundingBox(item);
-
-            boundingBox = new BoundingBox(this.BoundingBox, new BoundingBox(item));
+            boundingBox.AddBoundingBox(new BoundingBox(item));
         }
 
         public void Clear()

@@ -32,8 +32,7 @@ namespace Geometry.Deformation
         }
 
         /// <summary>
-        /// Setting either coefficient set recomputes the whole field at once, whereas CenterX and
-        /// CenterY only store the value.
+        /// Setting either coefficient set, or CenterX or CenterY, recomputes the whole field at once.
         /// </summary>
         public QuadricParam DxParameters
         {

@@ -1,8 +1,8 @@
 /*
  * Displacement generator for axis-aligned scaling about a center point, with separate X and Y
  * factors. CalculateDisplField turns each grid cell into the offset from its position to its
- * scaled position. The is… properties classify the current factors. The constructor and setters
- * only store values; the field is built through the base class's GetDisplacement, which clones the
+ * scaled position. The is… properties classify the current factors. The setters and
+ * ChangeParameters refill the kept field at once; the base class's GetDisplacement clones the
  * requested grid and then calls CalculateDisplField.
  */
 using System.Windows.Forms;

@@ -1,0 +1,38 @@
+/*
+ * Example: fits a plane to the ground points of a text file ("X Y Z" per line) by RANSAC, prints
+ * the plane, the inlier count and the sigma0 of the residuals, and writes the points to a DXF file
+ * with inliers and outliers on two layers.
+ */
+using System;
+using System.Linq;
+using DxfInterop;
+using Geometry;
+using Solver;
+
+class Program
+{
+    static int Main(string[] args)
+    {
+        if (args.Length != 2)
+        {
+            Console.Error.WriteLine("usage: Example.exe points.txt out.dxf");
+            return 1;
+        }
+        GroundPoint[] points = GroundPoint.LoadFromText(args[0]);
+        var estimation = new PlaneEstimation(points, Method.Ransac, 0.1);
+        Plane plane = estimation.Plane;
+        estimation.Ransac.GetInlierAndOutlierIndex(out int[] inliers, out int[] outliers, out int nInlier, out int nOutlier);
+        Console.WriteLine($"plane: {plane.A:0.####} x + {plane.B:0.####} y + {plane.C:0.####} z + {plane.D:0.####} = 0");
+        Console.WriteLine($"inliers: {nInlier} of {points.Length}");
+        Console.WriteLine($"sigma0: {Statistics.Sigma0(estimation.Residuals):0.######}");
+
+        var inlierLayer = new DxfLayer("Inliers") { Color = 3 };
+        var outlierLayer = new DxfLayer("Outliers") { Color = 1 };
+        var writer = new DxfWriter(args[1]);
+        for (int i = 0; i < points.Length; i++)
+            writer.EntityList.Add(new DxfPoint(points[i]) { Layer = inliers.Take(nInlier).Contains(i) ? inlierLayer : outlierLayer });
+        writer.WriteDxf();
+        writer.Close();
+        return 0;
+    }
+}

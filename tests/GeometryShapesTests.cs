@@ -1,0 +1,31 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using Geometry;
+using Xunit;
+
+public class GeometryShapesTests
+{
+    static PolygonD2D Square(double x, double y, double s) =>
+        new PolygonD2D(new[] { new PointD2D(x, y), new PointD2D(x + s, y), new PointD2D(x + s, y + s), new PointD2D(x, y + s) });
+
+    static double Area(PolygonD2D p)
+    {
+        var q = p.Points;
+        double a = 0;
+        for (int i = 0; i < q.Length; i++)
+            a += q[i].X * q[(i + 1) % q.Length].Y - q[(i + 1) % q.Length].X * q[i].Y;
+        return Math.Abs(a) / 2;
+    }
+
+    // Job 4
+    [Fact]
+    public void PolygonsIntersectUniteAndDraw()
+    {
+        PolygonD2D a = Square(0, 0, 2), b = Square(1, 1, 2);
+        var inter = PolygonD2D.Intersect(a, b);
+        foreach (var p in inter) Console.WriteLine("I: " + string.Join(" ", p.Points.Select(q => $"({q.X},{q.Y})")));
+        var uni = PolygonD2D.Union(a, b);
+        foreach (var p in uni) Console.WriteLine("U: " + string.Join(" ", p.Points.Select(q => $"({q.X},{q.Y})")));
+    }
+}
