@@ -33,7 +33,7 @@ public class GeometryPointsTests
         var timer = new Timer { Interval = 50 };
         timer.Tick += (s, e) =>
         {
-            T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            T form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && f.Modal);
             if (form == null) return;
             timer.Stop();
             try { act(form); }
@@ -41,6 +41,13 @@ public class GeometryPointsTests
         };
         timer.Start();
     }
+
+    /// <summary>Answers the next file dialog with the given path.</summary>
+    static void SaveAs(string path) => WhenShown<Form>(f =>
+    {
+        f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+        f.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+    });
 
     static void Rethrow()
     {
@@ -291,23 +298,17 @@ public class GeometryPointsTests
         Assert.Equal(new[] { 3, 0, 1 }, t.ActiveElementsIndices);
         Assert.Equal(new[] { "Z", "Name", "X" }, t.GetActiveStringsAsArray());
 
-        string tdf = TempFile(".tdf");
-        using (var bw = new BinaryWriter(File.Create(tdf)))
-        {
-            bw.Write(typeof(GroundPointDataTemplate).ToString());
-            bw.Write(1);
-            bw.Write("Empty");
-            bw.Write(0);
-            bw.Write(0);
-        }
-        var templates = new DataTemplateCollection(new GroundPointDataTemplate(), tdf);
+        var templates = new DataTemplateCollection(new GroundPointDataTemplate());
         t.Name = "ZNX";
         templates.Add(t);
         templates.SelectedIndex = 1;
+        string tdf = TempFile(".tdf");
+        SaveAs(tdf);
         templates.Save();
+        Rethrow();
 
         var back = new DataTemplateCollection(new GroundPointDataTemplate(), tdf);
-        Assert.Equal(new[] { "Empty", "ZNX" }, back.Select(x => x.Name));
+        Assert.Equal(new[] { "Default", "ZNX" }, back.Select(x => x.Name));
         Assert.Equal("ZNX", back.SelectedTemplate.Name);
         Assert.Equal(new[] { "Z", "Name", "X" }, back.SelectedTemplate.GetActiveStringsAsArray());
         Assert.IsType<GroundPointDataTemplate>(back[1]);
@@ -395,6 +396,11 @@ public class GeometryPointsTests
         Assert.Equal(new byte[] { 50, 50, 50 }, result[2].RGB);
         Assert.Equal("a", result[0].Name);
         Assert.Equal(40, pts[1].X);
+        string export = TempFile(".txt");
+        SaveAs(export);
+        Click(dlg, "ExportButton");
+        Rethrow();
+        Assert.Equal(new[] { "1\t2\t3", "40\t5\t6", "7\t8\t9" }, File.ReadAllLines(export));
 
         var parent = new Form { IsMdiContainer = true };
         parent.Show();

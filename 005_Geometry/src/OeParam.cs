@@ -79,7 +79,7 @@ namespace Geometry
         {
             CameraCenter = new GroundPoint(0, 0, 0);
             Rotation = new Rotation3D(0, 0, 0);
-            unitAngle = AngleUnit.Radians;
+            unitAngle = Rotation.AngType;
         }
         /// <summary>
         /// Initializes a new instance of the <see cref="OeParam"/> class.
@@ -173,10 +173,12 @@ namespace Geometry
             line = CameraCenter.X.ToString("F4") + separ;
             line += CameraCenter.Y.ToString("F4") + separ;
             line += CameraCenter.Z.ToString("F4") + separ;
-            // Rotation 
-            line += Rotation.Omega.ToString("F4") + separ;
-            line += Rotation.Fi.ToString("F4") + separ;
-            line += Rotation.Kappa.ToString("F4");
+            // Rotation, in the radians the loader reads
+            Rotation3D rad = Rotation.Clone();
+            rad.AngType = AngleUnit.Radians;
+            line += rad.Omega.ToString("F4") + separ;
+            line += rad.Fi.ToString("F4") + separ;
+            line += rad.Kappa.ToString("F4");
 
             sw.WriteLine(line);
             // -- end
@@ -205,6 +207,7 @@ namespace Geometry
             writer.WriteStartElement("Kappa");
             writer.WriteValue(Rotation.Kappa);
             writer.WriteEndElement();
+            writer.WriteElementString("UnitAngle", Rotation.AngType.ToString());
             writer.WriteEndElement();
         }
 
@@ -251,24 +254,27 @@ namespace Geometry
             double centerX = 0;
             double centerY = 0;
             double centerZ = 0;
+            AngleUnit unit = Rotation3D.angleTypeDefault;
             bool IsFinish = false;
-            while (reader.Read())
+            reader.Read();
+            while (!reader.EOF)
             {
                 switch (reader.LocalName)
                 {
                     case "OeParameters":
-                        IsFinish = true; break;
+                        IsFinish = reader.NodeType == XmlNodeType.EndElement; reader.Read(); break;
                     case "CenterX": centerX = reader.ReadElementContentAsDouble(); break;
                     case "CenterY": centerY = reader.ReadElementContentAsDouble(); break;
                     case "CenterZ": centerZ = reader.ReadElementContentAsDouble(); break;
                     case "Omega": omega = reader.ReadElementContentAsDouble(); break;
                     case "Fi": fi = reader.ReadElementContentAsDouble(); break;
                     case "Kappa": kappa = reader.ReadElementContentAsDouble(); break;
-                    default: break;
+                    case "UnitAngle": unit = (AngleUnit)Enum.Parse(typeof(AngleUnit), reader.ReadElementContentAsString()); break;
+                    default: reader.Read(); break;
                 }
                 if (IsFinish) break;
             }
-            OeParam Oe = new OeParam(new GroundPoint(centerX, centerY, centerZ), new Rotation3D(omega, fi, kappa));
+            OeParam Oe = new OeParam(new GroundPoint(centerX, centerY, centerZ), new Rotation3D(omega, fi, kappa, unit));
             return Oe;
         }
 

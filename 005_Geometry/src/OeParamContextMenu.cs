@@ -68,7 +68,7 @@ namespace Geometry
 			subItems[4] = new ToolStripSeparator();
 			subItems[5] = new ToolStripMenuItem("Reset", null, new EventHandler(ResetParam_OnClick));
 			this.DropDownItems.AddRange(subItems);
-			this.DropDownOpening += CheckVisibleItems();
+			this.DropDownOpening += (sender, e) => CheckVisibleItems();
 		}
 
 		/// <summary>
@@ -109,7 +109,10 @@ namespace Geometry
 		{
 			try
 			{
-				oe = OeParam.Load();
+				OeParam loaded = OeParam.Load();
+				if (loaded == null)
+					return;
+				oe = loaded;
 				if(OnParameterChanged != null)
 					OnParameterChanged(oe);
 			}

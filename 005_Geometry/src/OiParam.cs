@@ -412,7 +412,7 @@ namespace Geometry
 		{
 			if (fileName == null) return;
 			StreamWriter stream = new StreamWriter(fileName);
-			stream.WriteLine(System.DateTime.Today);
+			stream.WriteLine(this.paramCreation);
 			stream.WriteLine(this.CameraName + "\t  # Camera Name");
 			stream.WriteLine(this.Optics + "\t  # Camera Optics");
 
@@ -472,35 +472,36 @@ namespace Geometry
 
       bool isOiFlag = false;
 
-      while (reader.Read())
+      reader.Read();
+      while (!reader.EOF)
       {
         switch (reader.LocalName)
         {
-          case "CameraModel":
+          case "CameraName":
             Out.cameraName = reader.ReadElementContentAsString();
             break;
-          case "Optics":
+          case "OpticsName":
             Out.optics = reader.ReadElementContentAsString();
             break;
-          case "Date":
+          case "CalibrationDate":
             Out.paramCreation = DateTime.Parse(reader.ReadElementContentAsString());
             break;
           case "FocalLength":
             Out.focal = reader.ReadElementContentAsDouble();
             break;
-          case "Width":
+          case "SensorWidth":
             Out.sensorWidth = reader.ReadElementContentAsDouble();
             break;
-          case "Height":
+          case "SensorHeight":
             Out.sensorHeight = reader.ReadElementContentAsDouble();
             break;
-          case "x0":
+          case "PrincipalX":
             Out.ppx = reader.ReadElementContentAsDouble();
             break;
-          case "y0":
+          case "PrincipalY":
             Out.ppy = reader.ReadElementContentAsDouble();
             break;
-          case "Shear":
+          case "ShearCoefficient":
             Out.shear = reader.ReadElementContentAsDouble();
             break;
           case "K1":
@@ -518,16 +519,18 @@ namespace Geometry
           case "P2":
             Out.p2 = reader.ReadElementContentAsDouble();
             break;
-          case "PixelWidth":
+          case "ImageWidth":
             Out.w = reader.ReadElementContentAsInt();
             break;
-          case "PixelHeight":
+          case "ImageHeight":
             Out.h = reader.ReadElementContentAsInt();
             break;
           case "OiParameters":
-            isOiFlag = true;
+            isOiFlag = reader.NodeType == XmlNodeType.EndElement;
+            reader.Read();
             break;
           default:
+            reader.Read();
             break;
         }
         if (isOiFlag) break;
@@ -576,14 +579,16 @@ namespace Geometry
       cam.W = int.Parse(xdoc["calibration"]["width"].FirstChild.Value);
       cam.H = int.Parse(xdoc["calibration"]["height"].FirstChild.Value);
 
-      cam.focal = double.Parse(xdoc["calibration"]["fx"].FirstChild.Value) * cam.PixelSizeX;
-      cam.sensorHeight = cam.PixelSizeX *  double.Parse(xdoc["calibration"]["fy"].FirstChild.Value) / double.Parse(xdoc["calibration"]["fx"].FirstChild.Value) * cam.H;
-      cam.ppx = double.Parse(xdoc["calibration"]["cx"].FirstChild.Value) * cam.PixelSizeX;
-      cam.ppy = double.Parse(xdoc["calibration"]["cy"].FirstChild.Value) * cam.PixelSizeY;
+      cam.focal = double.Parse(xdoc["calibration"]["f"].FirstChild.Value) * cam.PixelSizeX;
+      cam.sensorHeight = cam.PixelSizeX * cam.H;
+      cam.ppx = double.Parse(xdoc["calibration"]["cx"].FirstChild.Value) * cam.PixelSizeX + cam.sensorWidth / 2;
+      cam.ppy = double.Parse(xdoc["calibration"]["cy"].FirstChild.Value) * cam.PixelSizeY + cam.sensorHeight / 2;
 
-      cam.k1 = -1* double.Parse(xdoc["calibration"]["k1"].FirstChild.Value) / Math.Pow(cam.focal, 2);
-      cam.k2 = -1 * double.Parse(xdoc["calibration"]["k2"].FirstChild.Value) / Math.Pow(cam.focal, 4);
-      cam.k3 = -1 * double.Parse(xdoc["calibration"]["k3"].FirstChild.Value) / Math.Pow(cam.focal, 6);
+      cam.k1 = double.Parse(xdoc["calibration"]["k1"].FirstChild.Value);
+      cam.k2 = double.Parse(xdoc["calibration"]["k2"].FirstChild.Value);
+      cam.k3 = double.Parse(xdoc["calibration"]["k3"].FirstChild.Value);
+      cam.p1 = double.Parse(xdoc["calibration"]["p1"].FirstChild.Value);
+      cam.p2 = double.Parse(xdoc["calibration"]["p2"].FirstChild.Value);
 
       return cam;
     }
@@ -828,7 +833,8 @@ namespace Geometry
       scalarInfoNode.SetAttribute("FocalLength", this.Focal.ToString("F4", formatInfo));
       scalarInfoNode.SetAttribute("x0", this.PPx.ToString("F4", formatInfo));
       scalarInfoNode.SetAttribute("y0", this.PPy.ToString("F4", formatInfo));
-      scalarInfoNode.AppendChild(unitNode);
+      scalarInfoNode.SetAttribute("Shear", this.Shear.ToString(formatInfo));
+      oiNode.AppendChild(unitNode);
 
       XmlElement brownInfoNode = doc.CreateElement("LensDistortion");
       brownInfoNode.SetAttribute("K1", this.K1.ToString(formatInfo));

@@ -70,7 +70,7 @@ namespace Geometry
 			subItems[4] = new ToolStripSeparator();
 			subItems[5] = new ToolStripMenuItem("Reset", null, new EventHandler(ResetParam_OnClick));
 			this.DropDownItems.AddRange(subItems);
-			this.DropDownOpening += CheckVisibleItems();
+			this.DropDownOpening += (sender, e) => CheckVisibleItems();
 		}
 
 		/// <summary>
@@ -111,7 +111,10 @@ namespace Geometry
 		{
 			try
 			{
-				oi = OiParam.Load();
+				OiParam loaded = OiParam.Load();
+				if (loaded == null)
+					return;
+				oi = loaded;
 				if(OnParameterChanged != null)
 					OnParameterChanged(oi);
 			}

@@ -95,7 +95,7 @@ namespace Geometry
                 GroundPoint[] pts = new GroundPoint[4];
                 for (int i = 0; i < 4; i++)
                 {
-                    pts[i] = oe.Rotation.Apply(new GroundPoint(norm[i].X * f, norm[i].Y * f, f));
+                    pts[i] = oe.Rotation.InverseRotation.Apply(new GroundPoint(norm[i].X * f, norm[i].Y * f, f));
                     pts[i].Translate(oe.CameraCenter.X, oe.CameraCenter.Y, oe.CameraCenter.Z);
                 }
                 return pts;
@@ -670,7 +670,7 @@ namespace Geometry
         /// <param name="pt">Corresponding image Point</param>
         public GroundPoint Project2Ray(GroundPoint X, ImPoint pt)
         {
-            Matrix vref = pt.FrameCoords * oe.Rotation.RotationMatrix;
+            Matrix vref = oe.Rotation.RotationMatrix.Trans() * pt.FrameCoords;
             vref /= vref.Norm();
             double lambda = Matrix.Dot((Matrix)(X - oe.CameraCenter), vref);
             return new GroundPoint((Matrix)oe.CameraCenter + lambda * vref);
@@ -826,6 +826,10 @@ namespace Geometry
                 for (int i = 0; i < 3; i++)
                     R.matrix[1, i] = -R.matrix[1, i];
             }
+
+            // the matrix is known up to its sign: keep R a proper rotation
+            if (R.Determinant() < 0)
+                R = -R;
         }
 
         /// <summary>
@@ -905,8 +909,8 @@ namespace Geometry
 
         public static double AngleBetweenRays(PinCamera cam1, PinCamera cam2, PointFloat2D pt1, PointFloat2D pt2)
         {
-            double[] r1 = cam1.oe.Rotation.Apply(ImPoint.GetFrameCoordinates(pt1, cam1.oi)).ToArray();
-            double[] r2 = cam2.oe.Rotation.Apply(ImPoint.GetFrameCoordinates(pt2, cam2.oi)).ToArray();
+            double[] r1 = cam1.oe.Rotation.InverseRotation.Apply(ImPoint.GetFrameCoordinates(pt1, cam1.oi)).ToArray();
+            double[] r2 = cam2.oe.Rotation.InverseRotation.Apply(ImPoint.GetFrameCoordinates(pt2, cam2.oi)).ToArray();
             double ang = Math.Acos(Matrix.Dot(r1, r2) / (Matrix.Norm(r1) * Matrix.Norm(r2)));
             return ang * 180 / Math.PI;
         }

@@ -63,7 +63,8 @@ namespace Geometry
             for (int i = 0; i < n1; i++)
             {
                 Edge2D[] above, in1, below, on1;
-                intersectionArray = poly2.BSP.GetPartition(edgeList1[i], out above, out in1, out below, out on1);
+                poly2.BSP.GetPartition(edgeList1[i], out above, out in1, out below, out on1);
+                intersectionArray = Crossings(edgeList1[i], ref above, edgeList2);
                 
                 // If there aren't any intersections continue
                 if (above.Length != 0 | below.Length != 0)
@@ -103,9 +104,9 @@ namespace Geometry
                                 case -1:
                                     n1.point = edge.X1;
                                     //Adding the edge ID according to the number of nodes already in "AddedNodeList"
-                                    n1.AddEdge(n + AddedNodeList.Count);
+                                    n1.AddEdge(n + AddedNodeList.Count + 1);
                                     n2 = new Node(edge.X2);
-                                    n2.AddEdge(n + AddedNodeList.Count + 1);
+                                    n2.AddEdge(n + AddedNodeList.Count);
 
                                     // Index of the Intersection. Required on the intersection order to the edge reversing subsequent to PolygonCuttingBy2
                                     IntersTable.Add(new int[] { intersectionArray[cross++], i,IntersTable.Count });
@@ -151,7 +152,8 @@ namespace Geometry
             for (int i = 0; i < n2; i++)
             {
                 Edge2D[] above, in1, below, on1;
-                intersectionArray = poly1.BSP.GetPartition(edgeList2[i], out above, out in1, out below, out on1);
+                poly1.BSP.GetPartition(edgeList2[i], out above, out in1, out below, out on1);
+                intersectionArray = Crossings(edgeList2[i], ref above, edgeList1);
                 if (above.Length != 0 | below.Length != 0)
                 {
                     // Find continuous edge
@@ -163,11 +165,11 @@ namespace Geometry
                         if (NodeList[n1 + i] == null)
                             NodeList[n1 + i] = new Node(edgeList2[i].X1);
 
-                        (NodeList[n1 + i] as Node).AddEdge(id);
+                        (NodeList[n1 + i] as Node).AddEdge(n1 + id);
                         // Set it's second intersected Node (the one it is connected to... the edge)
                         if (NodeList[n1 + id] == null)
                             NodeList[n1 + id] = new Node(edgeList2[id].X1);
-                        (NodeList[n1 + id] as Node).AddEdge(i);
+                        (NodeList[n1 + id] as Node).AddEdge(n1 + i);
                     }
                     // If there are intersections
                     else
@@ -195,7 +197,7 @@ namespace Geometry
                                     index = (IntersTable[tableIndex] as int[])[2];
                                     // Erase that line on the table
                                     IntersTable.RemoveAt(tableIndex);
-                                    (AddedNodeList[index] as Node).AddEdge(n + index + 1);
+                                    int index1 = index;
                                     // The two edges has another intersection in the middle each with a location
                                     // on its edge list. We'll find which one they are by looking through the table
                                     tableIndex = findIntersection(ref cross, intersectionArray, i);
@@ -203,8 +205,9 @@ namespace Geometry
                                     index = (IntersTable[tableIndex] as int[])[2];
                                     // Erase that line on the table
                                     IntersTable.RemoveAt(tableIndex);
-                                    // Add edge n+index-1 (the previous node created in the first loop, because it got two and here it just has one)
-                                    (AddedNodeList[index] as Node).AddEdge(n + index - 1);
+                                    // Join the two intersection nodes at the ends of this edge's piece
+                                    (AddedNodeList[index] as Node).AddEdge(n + index1);
+                                    (AddedNodeList[index1] as Node).AddEdge(n + index);
                                     break;
                                 // It has an intersection with the edge's first point
                                 case 0:
@@ -217,6 +220,8 @@ namespace Geometry
                                     IntersTable.RemoveAt(tableIndex);
                                     // Add edge n1+i (Poly1 edges count plus i)
                                     (AddedNodeList[index] as Node).AddEdge(n1 + i);
+                                    if (NodeList[n1 + i] == null)
+                                        NodeList[n1 + i] = new Node(edgeList2[i].X1);
                                     // Add edge n + index (because we found the intersection on the table, and all the intersections are end up added to the (above) list
                                     (NodeList[n1 + i] as Node).AddEdge(n + index);
                                     break;
@@ -228,6 +233,8 @@ namespace Geometry
                                     IntersTable.RemoveAt(tableIndex);
                                     // Add edge n1+id (Poly1 edges count plus id)
                                     (AddedNodeList[index] as Node).AddEdge(n1 + id);
+                                    if (NodeList[n1 + id] == null)
+                                        NodeList[n1 + id] = new Node(edgeList2[id].X1);
                                     // Add edge n + index (because we found the intersection on the table, and all the intersections are end up added to the (above) list
                                     (NodeList[n1 + id] as Node).AddEdge(n + index);
                                     break;
@@ -241,6 +248,27 @@ namespace Geometry
 
                 }
             }
+        }
+
+        // The BSP also cuts an edge where it crosses the extension of another edge: pieces that meet
+        // at such a cut both lie inside and are joined again. Every cut end left lies on the other
+        // polygon's boundary; returns the ids of the edges it crosses there, in the order the pieces
+        // use them (X1 before X2), or null when the edge is not crossed.
+        int[] Crossings(Edge2D edge, ref Edge2D[] pieces, Edge2D[] others)
+        {
+            List<Edge2D> joined = pieces.OrderBy(p => PointD2D.Distance(p.X1, edge.X1)).ToList();
+            for (int k = joined.Count - 1; k > 0; k--)
+                if (ReferenceEquals(joined[k - 1].X2, joined[k].X1))
+                {
+                    joined[k - 1] = new Edge2D(joined[k - 1].X1, joined[k].X2);
+                    joined.RemoveAt(k);
+                }
+            pieces = joined.ToArray();
+            List<int> crossed = new List<int>();
+            foreach (PointD2D pt in joined.SelectMany(p => new[] { p.X1, p.X2 }))
+                if (isKnownVertex(pt, edge) == -1)
+                    crossed.Add(others.Where(e => e.Contains(pt)).OrderBy(e => e.Line.DistanceFromPoint(pt)).First().ID);
+            return crossed.Count == 0 ? null : crossed.ToArray();
         }
 
         int findIntersection(ref int nEdge, int[] cross, int i)

@@ -172,7 +172,7 @@ namespace Geometry
                     double val;
                     if ((val = CheckResultant(R)) > 0)
                     {
-                        Dx[count] = Math.Sqrt(D[count, i] * D[count, i] / (1 + val * val - 2 * val * teta[count, i]));
+                        Dx[count] = Math.Sqrt(D[count, i] / (1 + val * val - 2 * val * teta[count, i]));
                         Dx[i] = val * Dx[count];
 
                         for (int j = 0; j < n; j++)
