@@ -25,12 +25,14 @@ public class GeometryPointsTests
     static void Click(Control c, string name) => Find<Button>(c, name).PerformClick();
 
     static Exception failure;
+    static Timer pending;
 
     /// <summary>Runs act on the first visible form of type T once a modal loop shows it; a failure cancels the form.</summary>
     static void WhenShown<T>(Action<T> act) where T : Form
     {
         failure = null;
-        var timer = new Timer { Interval = 50 };
+        pending?.Stop();
+        var timer = pending = new Timer { Interval = 50 };
         timer.Tick += (s, e) =>
         {
             T form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && f.Modal);
@@ -74,14 +76,18 @@ public class GeometryPointsTests
         }
     }
 
-    static DataTemplateCollection GroundTemplates(params string[] columns)
+    /// <summary>A collection of the first template and one with the given columns, the first selected.</summary>
+    static DataTemplateCollection Templates<T>(DataTemplate first, params string[] columns) where T : DataTemplate, new()
     {
-        var templates = new DataTemplateCollection(GroundPointDataTemplate.DefaultTemplate());
-        var t = new GroundPointDataTemplate { Name = string.Join(",", columns) };
+        var templates = new DataTemplateCollection(first);
+        var t = new T { Name = string.Join(",", columns) };
         t.SetActiveElements(columns);
         templates.Add(t);
         return templates;
     }
+
+    static DataTemplateCollection GroundTemplates(params string[] columns) =>
+        Templates<GroundPointDataTemplate>(GroundPointDataTemplate.DefaultTemplate(), columns);
 
     static OiParam Camera() => new OiParam { W = 1000, H = 800, SensorWidth = 5, SensorHeight = 4, PPx = 2.5, PPy = 2.0, Focal = 10 };
 
@@ -246,10 +252,7 @@ public class GeometryPointsTests
         Assert.Equal(new[] { 3f, 4f }, new[] { back[1].X, back[1].Y });
         Assert.Equal(new byte[] { 9, 0, 0 }, back[0].RGB);
 
-        var templates = new DataTemplateCollection(new ImagePointDataTemplate());
-        var nxy = new ImagePointDataTemplate { Name = "Name,X,Y" };
-        nxy.SetActiveElements(new[] { "Name", "X", "Y" });
-        templates.Add(nxy);
+        var templates = Templates<ImagePointDataTemplate>(new ImagePointDataTemplate(), "Name", "X", "Y");
         templates.SelectedIndex = 1;
         string txt = TextFile(".txt", "Name X Y", "p1 10 20", "%p2\t30\t40");
         WhenShown<LoadDataDialog>(dlg =>
@@ -387,6 +390,11 @@ public class GeometryPointsTests
         table.RowModel.Rows[1].Cells[6].Data = 200m;
         table.RowModel.Rows[2].Cells[9].Data = 50m;
         Assert.Equal(Color.FromArgb(200, 127, 127), table.RowModel.Rows[1].Cells[10].Data);
+        string export = TempFile(".txt");
+        SaveAs(export);
+        Click(dlg, "ExportButton");
+        Rethrow();
+        Assert.Equal(new[] { "1\t2\t3", "40\t5\t6", "7\t8\t9" }, File.ReadAllLines(export));
         Click(dlg, "Apply");
 
         Assert.Equal(DialogResult.OK, dlg.DialogResult);
@@ -396,11 +404,6 @@ public class GeometryPointsTests
         Assert.Equal(new byte[] { 50, 50, 50 }, result[2].RGB);
         Assert.Equal("a", result[0].Name);
         Assert.Equal(40, pts[1].X);
-        string export = TempFile(".txt");
-        SaveAs(export);
-        Click(dlg, "ExportButton");
-        Rethrow();
-        Assert.Equal(new[] { "1\t2\t3", "40\t5\t6", "7\t8\t9" }, File.ReadAllLines(export));
 
         var parent = new Form { IsMdiContainer = true };
         parent.Show();
@@ -459,5 +462,175 @@ public class GeometryPointsTests
         Click(dlg, "Okay");
         Assert.Equal(DialogResult.OK, dlg.DialogResult);
         Assert.Equal(new object[] { ElementType.Triangular, 5, 7 }, new object[] { dlg.ElementType, dlg.Xelements, dlg.Yelements });
+    }
+
+    // ---- rules and error paths ----
+
+    [Fact]
+    public void GroundPointCopiesKeepAttributesAndBadInputThrows()
+    {
+        var p = new GroundPoint(1, 2, 3) { Name = "P", Id = 7, Red = 1, Green = 2, Blue = 255 };
+        foreach (var copy in new[] { p.GetTranslated(1, 0, 0), -p })
+        {
+            Assert.Equal(new object[] { "P", 7, true }, new object[] { copy.Name, copy.Id, copy.HasRGB });
+            Assert.Equal(new byte[] { 1, 2, 255 }, copy.RGB);
+        }
+        Assert.Equal(-2, (-p).Y);
+        Assert.EndsWith("RGB: #0102FF", p.ToString());
+
+        var h = new GroundPoint(2, 4, 6, 2.0);
+        h.Translate(1, 0, 0);
+        Assert.Equal(new[] { 2.0, 2, 3 }, h.Point);
+
+        Assert.Throws<ArgumentException>(() => p.Translate(new double[] { 1, 2 }));
+        Assert.Throws<ArgumentException>(() => p.Point = new double[] { 1 });
+        Assert.ThrowsAny<Exception>(() => GroundPoint.Translate(p, new double[] { 1 }));
+        Assert.ThrowsAny<Exception>(() => new GroundPoint(new Algebra.Matrix(new double[] { 1, 2 })));
+
+        string gpd = TempFile(".gpd");
+        GroundPoint.SaveGPD(new GroundPoint[0], gpd);
+        Assert.False(File.Exists(gpd));
+        var both = new GroundPoint(0, 0, 0) { Intensity = 9, Red = 200 };
+        GroundPoint.SaveGPD(new[] { both }, gpd);
+        var back = GroundPoint.Load(gpd)[0];
+        Assert.Equal(new object[] { true, false }, new object[] { back.HasRGB, back.HasIntensity });
+        Assert.Equal(new byte[] { 200, 9, 9 }, back.RGB);
+    }
+
+    [Fact]
+    public void EveryNormMatrixOverloadCentresAndScales()
+    {
+        var raw = new double[,] { { 10, 0 }, { 12, 2 }, { 14, 0 }, { 12, 6 } };
+        var n1 = PointD2D.NormMatrix(raw).Apply(raw);
+        var f = new float[,] { { 10, 0 }, { 12, 2 }, { 14, 0 }, { 12, 6 } };
+        var n2 = PointF2D.NormMatrix(f).Apply(raw);
+        var pf = Enumerable.Range(0, 4).Select(i => new PointF2D(f[i, 0], f[i, 1])).ToArray();
+        var n3 = PointF2D.NormMatrix(pf).Apply(pf);
+        var pl = pf.Select(q => new PointFloat2D(q.X, q.Y)).ToArray();
+        var n4 = PointFloat2D.NormMatrix(pl).Apply(pl);
+        var pd = pf.Select(q => new PointD2D(q.X, q.Y)).ToArray();
+        var n5 = PointD2D.NormMatrix(pd).Apply(pd);
+        foreach (double[,] n in new[] { n1, n2, PointF2D.ToDouble(n3), PointFloat2D.ToDouble(n4), PointD2D.ToDouble(n5) })
+        {
+            Assert.Equal(0, Enumerable.Range(0, 4).Sum(i => n[i, 0]), 4);
+            Assert.Equal(0, Enumerable.Range(0, 4).Sum(i => n[i, 1]), 4);
+            Assert.Equal(2, PointD2D.AvgPolarInertia(n), 4);
+        }
+    }
+
+    [Fact]
+    public void TextLoadingDefaultsCancelAndColours()
+    {
+        string xyz = TextFile(".txt", "1 2 3", "4 5 6");
+        WhenShown<LoadDataDialog>(dlg => Click(dlg, "Okay"));
+        var pts = GroundPoint.Load(xyz);
+        Rethrow();
+        Assert.Equal(new[] { 4.0, 5, 6 }, pts[1].Point);
+        WhenShown<LoadDataDialog>(dlg => Click(dlg, "Okay"));
+        Assert.Equal(2, PointCloud.Load(xyz).Count);
+        Rethrow();
+
+        WhenShown<LoadDataDialog>(dlg => Click(dlg, "Cancel"));
+        Assert.Null(GroundPoint.Load(xyz, GroundTemplates("X", "Y")));
+        var stuck = DialogResult.None;
+        WhenShown<LoadDataDialog>(dlg =>
+        {
+            Find<ComboBox>(dlg, "TemplateComboBox").SelectedIndex = 1;
+            Click(dlg, "Okay");
+            stuck = dlg.DialogResult;
+            Click(dlg, "Cancel");
+        });
+        Assert.Null(ImPoint.Load(xyz, Templates<ImagePointDataTemplate>(ImagePointDataTemplate.DefaultTemplate(), "Name", "X", "Y", "R")));
+        Rethrow();
+        Assert.Equal(DialogResult.None, stuck);
+
+        WhenShown<LoadDataDialog>(dlg =>
+        {
+            Find<ComboBox>(dlg, "TemplateComboBox").SelectedIndex = 1;
+            Click(dlg, "Okay");
+        });
+        var grey = GroundPoint.Load(TextFile(".txt", "1 2 3 90"), GroundTemplates("X", "Y", "Z", "Luminance"));
+        Rethrow();
+        Assert.True(grey[0].HasIntensity);
+        Assert.Equal(90, grey[0].Intensity);
+
+        var templates = Templates<ImagePointDataTemplate>(new ImagePointDataTemplate(), "X", "Y", "R", "G", "B");
+        templates.SelectedIndex = 1;
+        WhenShown<LoadDataDialog>(dlg => Click(dlg, "Okay"));
+        var coloured = ImPoint.Load(TextFile(".txt", "1 2 30 40 50"), templates);
+        Rethrow();
+        string ipd = TempFile(".ipd");
+        ImPoint.SaveIPD(coloured, ipd);
+        Assert.Equal(new byte[] { 30, 40, 50 }, ImPoint.Load(ipd)[0].RGB);
+
+        Assert.Null(ImPoint.Load(TempFile(".xyz")));
+        Assert.Null(ImPoint.Load(TempFile(".dat")));
+    }
+
+    [Fact]
+    public void TemplateCollectionsReplaceByNameAndCheckTheirType()
+    {
+        var templates = GroundTemplates("X", "Y");
+        templates.Add(GroundTemplates("X", "Y")[1]);
+        Assert.Equal(2, templates.Count);
+        templates.SelectedIndex = 5;
+        Assert.Equal(0, templates.SelectedIndex);
+
+        string tdf = TempFile(".tdf");
+        SaveAs(tdf);
+        templates.Save();
+        Rethrow();
+        Assert.Empty(new DataTemplateCollection(new ImagePointDataTemplate(), tdf));
+
+        var loaded = new DataTemplateCollection(new GroundPointDataTemplate(), tdf);
+        using var dlg = Shown(new DataTemplateDialog(loaded));
+        Assert.Equal(new[] { "Default", "X,Y" }, Find<ComboBox>(dlg, "templateCollectionBox").Items.Cast<string>());
+        PickColumns(dlg, "B");
+        Click(dlg, "AddTemplate");
+        Assert.IsType<GroundPointDataTemplate>(loaded[2]);
+        Assert.Equal(2, loaded.SelectedIndex);
+    }
+
+    [Fact]
+    public void ImagePointRulesAndListBounds()
+    {
+        var pt = new ImPoint(1, 2, Camera());
+        Assert.Throws<MethodAccessException>(() => pt.NCC = 1.5);
+        Assert.Throws<ArgumentException>(() => new ImPoint(new double[] { 1 }));
+        Assert.Same(pt.OI, pt.GetTranslated(1, 1).OI);
+        Assert.True(pt.isInside(new RectangleF(0, 0, 1, 2)));
+        Assert.Throws<ArgumentException>(() => new ImPoint(1, 2, new OiParam { W = 10, H = 10 }).xFrame = 1);
+
+        var list = new ImPointList(new[] { new ImPoint(0, 0), new ImPoint(4, 4) });
+        list.Clear();
+        list.Add(new ImPoint(3, 5));
+        Assert.Equal(new[] { 3.0, 5, 0 }, new[] { list.BoundingSquare.Left, list.BoundingSquare.Top, list.BoundingSquare.SizeX });
+        list.Add(new ImPoint(1, 1));
+        list.Remove(list[1]);
+        Assert.Equal(0, list.BoundingSquare.SizeY, 9);
+    }
+
+    [Fact]
+    public void PointListCancelKeepsDataAndSortedEditsHitTheirPoint()
+    {
+        var parent = new Form { IsMdiContainer = true };
+        parent.Show();
+        var pts = new[] { new GroundPoint(1, 1, 1) { Name = "b", Id = -1 }, new GroundPoint(2, 2, 2) { Name = "a", Id = -1 } };
+        var child = new GroundPointList(pts, parent);
+        child.Show();
+        TableOf(child).RowModel.Rows[0].Cells[3].Text = "9";
+        Click(child, "Cancel");
+        Application.DoEvents();
+        Assert.Equal(1, pts[0].X);
+        Assert.True(child.IsDisposed || !child.Visible);
+
+        child = new GroundPointList(pts, parent) { SortNameAlphabetical = true };
+        child.Show();
+        TableOf(child).RowModel.Rows[0].Cells[3].Text = "9";
+        child.SortNameAlphabetical = false;
+        Assert.Equal("9", TableOf(child).RowModel.Rows[1].Cells[3].Text);
+        Click(child, "Apply");
+        Assert.Equal(new[] { 1.0, 9 }, pts.Select(p => p.X));
+        parent.Close();
     }
 }

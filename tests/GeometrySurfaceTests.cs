@@ -64,19 +64,19 @@ public class GeometrySurfaceTests
         Assert.All(dsm.Vertices.Values, v => Assert.Equal(new[] { -1f, -1f, 1f }, new[] { v.Nx, v.Ny, v.Nz }));
 
         dsm.AddFace(V(1, 0), V(10, 0), V(1, 1));
-        dsm.FilterFaces(2f);
+        dsm.FilterFaces(3f);
         Assert.Equal(2, dsm.Faces.Count);
         Assert.Equal(4, dsm.Vertices.Count);
 
         dsm.AddFace(V(1, 0), V(10, 0), V(1, 1));
         dsm.AddFace(V(0, 0, 0), V(1, 0, 0), V(0, 0, 1));    // vertical face, seen edge-on from above
-        dsm.CleanDSM(2.0);
+        dsm.CleanDSM(3.0);
         Assert.Equal(3, dsm.Faces.Count);
 
         var camera = new PinCamera(new OeParam(new GroundPoint(0, 0, 10), new Rotation3D()), new OiParam());
-        dsm.CleanDSM(2.0, 90, camera);
+        dsm.CleanDSM(3.0, 90, camera);
         Assert.Equal(3, dsm.Faces.Count);
-        dsm.CleanDSM(2.0, 60, camera);
+        dsm.CleanDSM(3.0, 60, camera);
         Assert.Equal(Faces(Plane(1)), Faces(dsm));
     }
 

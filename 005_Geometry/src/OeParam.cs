@@ -357,7 +357,7 @@ namespace Geometry
         public XmlNode AppendXml(XmlDocument doc, double[,] Cxx = null)
         {
             // creo le unità di misura
-            XmlElement node = UnitOfMeasure.CreateXmlUnitDefinition(doc, this.unitLength, this.unitAngle);
+            XmlElement node = UnitOfMeasure.CreateXmlUnitDefinition(doc, this.unitLength, this.Rotation.AngType);
 
             // creo il nodo Oe
 

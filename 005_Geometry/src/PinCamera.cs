@@ -911,7 +911,7 @@ namespace Geometry
         {
             double[] r1 = cam1.oe.Rotation.InverseRotation.Apply(ImPoint.GetFrameCoordinates(pt1, cam1.oi)).ToArray();
             double[] r2 = cam2.oe.Rotation.InverseRotation.Apply(ImPoint.GetFrameCoordinates(pt2, cam2.oi)).ToArray();
-            double ang = Math.Acos(Matrix.Dot(r1, r2) / (Matrix.Norm(r1) * Matrix.Norm(r2)));
+            double ang = Math.Acos(Math.Min(1, Matrix.Dot(r1, r2) / (Matrix.Norm(r1) * Matrix.Norm(r2))));
             return ang * 180 / Math.PI;
         }
         #endregion

@@ -204,7 +204,7 @@ namespace Geometry
 
         public static PolygonD2D[] Union(PolygonD2D Poly1, PolygonD2D Poly2)
         {
-            return Negate(Intersect(Negate(Poly1), Negate(Poly2)));
+            return Intersect(Negate(Poly1), Negate(Poly2));
         }
 
         /// <summary>

@@ -170,7 +170,7 @@ namespace Geometry
                     if (i == count) continue;
                     Matrix R = GetResultantMatrixKrauss(D, teta, count, i);
                     double val;
-                    if ((val = CheckResultant(R)) > 0)
+                    if ((val = CheckResultantKrauss(R, teta[count, i])) > 0)
                     {
                         Dx[count] = Math.Sqrt(D[count, i] / (1 + val * val - 2 * val * teta[count, i]));
                         Dx[i] = val * Dx[count];
@@ -211,6 +211,28 @@ namespace Geometry
             }
 
             return sum;
+        }
+
+        /// <summary>
+        /// The rows of the Krauss resultant are quartics in the distance ratio t, so (1, t, t^2, t^3, t^4) is in
+        /// their null space; so is w = (-1, -1/(2 cos), 0, 1/(2 cos), 1) for every data set. Returns t from the
+        /// null space component p orthogonal to w, or -1 if t is not positive or the data disagree.
+        /// </summary>
+        private static double CheckResultantKrauss(Matrix A, double cos)
+        {
+            SVD svd = new SVD(A);
+            Matrix v = svd.VSolution(1), u = svd.VSolution(2);
+            double[] w = { -1, -0.5 / cos, 0, 0.5 / cos, 1 };
+            double wv = 0, wu = 0;
+            for (int i = 0; i < 5; i++) { wv += w[i] * v[i]; wu += w[i] * u[i]; }
+            double[] p = new double[5];
+            for (int i = 0; i < 5; i++) p[i] = wu * v[i] - wv * u[i];
+            double s = (p[1] + p[3]) / p[2]; // t + 1/t
+            double d = (p[4] - p[0] - 2 * cos * (p[3] - p[1])) / p[2] / (s - 2 * cos); // t - 1/t
+            double t = (d + Math.Sqrt(d * d + 4)) / 2;
+            if (!(t > 0) || Math.Abs(t + 1 / t - s) / s > 0.01)
+                return -1;
+            return t;
         }
 
         private static Matrix GetResultantMatrix(double[,] D, double[,] teta, int ptId)

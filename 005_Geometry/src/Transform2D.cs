@@ -343,7 +343,7 @@ namespace Geometry
         /// <returns></returns>
         public static Transform2D operator *(Transform2D A, Transform2D B)
         {
-            (A, B) = (B, A); // every branch below forms A.H·B.H, and B(A(x)) needs B.H·A.H
+            (A, B) = (B, A); // the products below then read B.H·A.H, so A is applied first
             if (A.TransformationType == TransfType.Translation && B.transformationType == TransfType.Translation)
                 return new Translation2D(A.TransfMatrix * B.TransfMatrix);
 

@@ -141,13 +141,13 @@ namespace Geometry
 			double distancefromPlane2Zero;
 			if (component[2] > 0)
 			{
-				distancefromPlane2Zero = System.Math.Acos(component[0]);//The inverse of the components gives you the angle in a right handed sys
+				distancefromPlane2Zero = System.Math.Acos(component[0] / Math.Sqrt(component[0] * component[0] + component[1] * component[1]));//the angle of the horizontal projection in a right handed sys
 				if (component[1] < 0)
 					distancefromPlane2Zero = 2 * Math.PI - distancefromPlane2Zero;
 			}
 			else
 			{
-				distancefromPlane2Zero = System.Math.Acos(-component[0]);//the inverse of any component must be take for the angle for the opposite projected vector measured
+				distancefromPlane2Zero = System.Math.Acos(-component[0] / Math.Sqrt(component[0] * component[0] + component[1] * component[1]));//the inverse of any component must be take for the angle for the opposite projected vector measured
 				if (component[1] < 0)
 					distancefromPlane2Zero = Math.PI + distancefromPlane2Zero;
 				else
