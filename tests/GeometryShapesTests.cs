@@ -332,7 +332,7 @@ public class GeometryShapesTests
         Rethrow();
         Assert.Equal(7, move.GetDisplacement(grid).FieldX[0, 1]);
 
-        WhenShown<RotationDialog>(d => { Type(d, "Center X:", "3"); Type(d, " (deg):", "45"); Click(d, "OK"); });
+        WhenShown<RotationDialog>(d => { Type(d, "Center X:", "3"); Type(d, "Rotation (deg):", "45"); Click(d, "OK"); });
         var turn = Rotation.SetRotation();
         Rethrow();
         Assert.Equal(new[] { 3.0, 0, 45 }, new[] { turn.CenterX, turn.CenterY, turn.Angle });

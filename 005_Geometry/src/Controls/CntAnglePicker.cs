@@ -65,8 +65,8 @@ namespace Geometry.Controls
         public CntAnglePicker()
         {
             InitializeComponent();
-            angleTypeSel.SelectedIndex = 0;
             label = "Rotation";
+            angleTypeSel.SelectedIndex = 0;
         }
 
         private void angleTypeSel_SelectedIndexChanged(object sender, EventArgs e)
