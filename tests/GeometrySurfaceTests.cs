@@ -362,14 +362,107 @@ public class GeometrySurfaceTests
         Assert.Equal(2.0, cloud.BoundingBox.SizeX);
         Assert.Equal(1.0, cloud.BoundingBox.CenterOfMass.X, 9);
 
-        foreach (string ext in new[] { ".txt", ".gpd" })
-        {
-            string file = TempFile(ext);
-            cloud.Save(file);
-            PointCloud back = PointCloud.Load(file);
-            Assert.Equal(2, back.Count);
-            Assert.Equal(2.0, back[1].Z, 5);
-            Assert.Equal(2.0, back.BoundingBox.SizeY, 5);
-        }
+        string gpd = TempFile(".gpd"), txt = TempFile(".txt");
+        cloud.Save(gpd);
+        PointCloud back = PointCloud.Load(gpd);
+        Assert.Equal(2, back.Count);
+        Assert.Equal(2.0, back[1].Z, 5);
+        Assert.Equal(2.0, back.BoundingBox.SizeY, 5);
+        cloud.Save(txt);
+        Assert.Equal(new[] { 2.0, 2, 2 }, GroundPoint.LoadFromText(txt)[1].Point);    // the dialog-driven text load is GeometryPointsTests'
+    }
+
+    // ---- rules and error paths ----
+
+    [Fact]
+    public void DsmReaders_RejectUnknownOrBrokenFiles()
+    {
+        Assert.ThrowsAny<Exception>(() => DSM.ReadFromFile(TempFile(".asc")));
+        string junk = TempFile(".dsm");
+        File.WriteAllBytes(junk, new byte[] { 1, 2, 3 });
+        Assert.ThrowsAny<Exception>(() => DSM.ReadFromFile(junk));
+        string empty = TempFile(".stl");
+        new DSM().SaveSTL(empty, true);
+        Assert.Null(DSM.ReadSTL(empty, true));
+        string ply = TempFile(".ply");
+        File.WriteAllLines(ply, new[] { "ply", "format ascii 1.0", "element vertex 0", "property float x", "end_header" });
+        Assert.ThrowsAny<Exception>(() => DSM.ReadFromFile(ply));
+    }
+
+    [Fact]
+    public void GridRules_RejectBadCornersDimensionsAndWeights()
+    {
+        Assert.Throws<FormatException>(() => new Grid(new double[] { 0, 2 }, new double[] { 2, 0 }, 1));
+        var grid = new Grid(new double[] { 0, 0 }, new double[] { 2, 2 }, 1);
+        Assert.Throws<InvalidOperationException>(() => new GridInterpolate(grid, new[] { new FunctionValue(new double[] { 0, 0, 0 }) }, 1));
+        var samples = new[] { new FunctionValue(new double[] { 0, 0 }) };
+        Assert.Throws<ArgumentException>(() => new GridInterpolate(grid, samples, 1, new double[] { 1, 2 }));
+    }
+
+    [Fact]
+    public void SpatialIndexRules_BoundsThresholdsAndDisjointCollinearEdges()
+    {
+        var points = Enumerable.Range(0, 6).Select(i => new Pt { XQuadTree = i, YQuadTree = i % 2 }).ToArray();
+        var tree = new QuadTree(10, points);
+        Assert.Throws<Exception>(() => tree.Add(new Pt { XQuadTree = 9, YQuadTree = 0 }));
+        Assert.Null(tree.PointQuery(-1, 0, QuadTreeSelectCriteria.SmallestDistance));
+        Assert.Null(tree.PointQuery(2.5, 0.5, QuadTreeSelectCriteria.SmallestDistance, 0.5));
+        Assert.Same(points[0], tree.PointQuery(3, 0, QuadTreeSelectCriteria.First));
+        Assert.Same(points[5], tree.PointQuery(3, 0, QuadTreeSelectCriteria.Last));
+
+        Assert.Null(Edge2D.Intesection(new Edge2D(P(0, 0), P(1, 0)), new Edge2D(P(2, 0), P(3, 0))));
+        PointD2D[] c = { P(0, 0), P(2, 0), P(2, 2), P(0, 2) };
+        var bsp = new BinarySpacePartition2D(Enumerable.Range(0, 4).Select(i => new Edge2D(c[i], c[(i + 1) % 4])).ToArray());
+        bsp.GetPartition(new Edge2D(P(3, 0), P(5, 0)), out Edge2D[] left, out Edge2D[] right, out Edge2D[] same, out Edge2D[] diff);
+        Assert.Empty(same.Concat(diff));
+        Assert.Contains(left.Concat(right), e => e.Equals(new Edge2D(P(3, 0), P(5, 0))));
+        Assert.Throws<Exception>(() => new BoundingBox(new GroundPoint(0, 0, 0), -1, 1, 1));
+    }
+
+    [Fact]
+    public void ElevationRules_OutsideHolesEmptyGridsAndRaggedRows()
+    {
+        var dem = new DemGridBase(new float?[,] { { 4, 5, 6 }, { 1, 2, null } }, 2.0, P(10, 20));
+        Assert.Null(dem.GetHeight(9, 23));
+        Assert.Null(dem.GetHeight(13, 23));       // a corner of the cell has no value
+        Assert.Throws<Exception>(() => new DemGridBase(new float?[1, 1], 1).GetHeightsExtension(out _, out _));
+        string asc = TempFile(".asc");
+        File.WriteAllLines(asc, new[] { "ncols 2", "nrows 1", "xllcorner 0", "yllcorner 0", "cellsize 1", "NODATA_value -1", "1 2 3" });
+        Assert.Throws<Exception>(() => ASCGridInterop.ReadASC(asc, out _, out _));
+    }
+
+    [Fact]
+    public void MeshRules_OutsidePatchesUnknownElementsAndAssignedParameters()
+    {
+        BicubicPatchSurface surface = CubicSurface();
+        Assert.True(double.IsNaN(surface.Patches[0].GetZ(1.5, 0.5)));
+        Assert.True(double.IsNaN(surface.Patches[0].GetdZx(0.5, 1.5)));
+        Assert.Throws<ArgumentException>(() => Mesh2D.FromRectangle(new RectangleD(0, 0, 1, 1), 1, 1, ElementType.Unknown));
+
+        var flat = new GlobalPatchSurfaceParameters(surface);
+        for (int i = 0; i < surface.NumberNodes; i++) flat[4 * i] = 5;
+        surface.SurfaceParameter = flat;
+        Assert.Equal(5.0, surface.Patches[1].GetZ(1.5, 0.5), 9);
+        Assert.Equal(0.0, surface.Patches[1].GetdZy(1.5, 0.5), 9);
+    }
+
+    [Fact]
+    public void PointCloudRules_EmptyInsertUnorderedRemovalAndWeightedMerges()
+    {
+        var cloud = new PointCloud();
+        cloud.Insert(0, new GroundPoint(1, 1, 1));
+        cloud.AddRange(new[] { new GroundPoint(3, 3, 3) });
+        Assert.Equal(2.0, cloud.BoundingBox.SizeX);
+        Assert.Equal(2, cloud.BoundingBox.NumberPoints);
+
+        cloud = new PointCloud(Enumerable.Range(0, 5).Select(i => new GroundPoint(i, 0, 0)).ToArray());
+        cloud.RemoveAt(new[] { 1, 3 });
+        Assert.Equal(new[] { 0.0, 2, 4 }, cloud.Select(p => p.X));
+
+        cloud = new PointCloud(new[] { new GroundPoint(0, 0, 0), new GroundPoint(0, 0, 0), new GroundPoint(6, 0, 0) });
+        cloud.RemoveAt(2);    // on the border: the box is recalculated
+        cloud.Add(new GroundPoint(3, 0, 0));
+        Assert.Equal(3, cloud.BoundingBox.NumberPoints);
+        Assert.Equal(1.0, cloud.BoundingBox.CenterOfMass.X, 9);
     }
 }

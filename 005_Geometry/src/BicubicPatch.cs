@@ -260,6 +260,7 @@ namespace Geometry
         {
             xyDomainTransform = XYtransform.Homography;
             VertexChanged += UpdateVertexData;
+            VertexAdded += () => { if (NumberNodes == vertexUV.Length) UpdateTransformXY(); };
         }
 
 
@@ -440,7 +441,6 @@ namespace Geometry
             int nNodes = mesh2DElement.NumberNodes;
             BicubicPatch pt = new BicubicPatch(mesh2DElement.Id);
             for (int i = 0; i < nNodes; i++) pt.AddNode(BicubicPatchVertex.FromNode(mesh2DElement.Nodes[i]));
-            pt.UpdateTransformXY();
             return pt;
         }
 

@@ -617,7 +617,8 @@ namespace Geometry
 
                 uint index = 3;
                 uint colorIndex = 3;
-                if (ret.HasRGBdata = hasRgb) ret.DsmVertexStructure |= DsmVertexStructure.Color;
+                ret.HasRGBdata = hasRgb;
+                if (hasRgb) ret.DsmVertexStructure |= DsmVertexStructure.Color;
 
                 if (hasNormals && hasRgb)
                     if (header.FindIndex(s => s.Contains("property uchar red")) <
@@ -714,7 +715,8 @@ namespace Geometry
                               (lines.FirstOrDefault(s => s.StartsWith("property uchar green")) != null) &&
                               (lines.FirstOrDefault(s => s.StartsWith("property uchar blue")) != null);
 
-                if (ret.HasRGBdata = hasRgb) ret.DsmVertexStructure |= DsmVertexStructure.Color;
+                ret.HasRGBdata = hasRgb;
+                if (hasRgb) ret.DsmVertexStructure |= DsmVertexStructure.Color;
                 int endHeaderIndex = lines.FindIndex(s => s.StartsWith("end_header"));
                 int vertexCountIndex = lines.FindIndex(s => s.StartsWith("element vertex "));
                 int faceCountIndex = lines.FindIndex(s => s.StartsWith("element face "));

@@ -117,8 +117,8 @@ namespace Geometry
             float horiz = (float)((x - UpperLeftCorner.X) / CellSize);
 
             // Indices
-            int i_vert = (int)vert;
-            int j_horiz = (int)horiz;
+            int i_vert = (int)Math.Floor(vert);
+            int j_horiz = (int)Math.Floor(horiz);
 
             // Check if out of range
             if (i_vert > (Nrows - 2) || i_vert < 0 || j_horiz > (Ncolumns - 2) || j_horiz < 0)
