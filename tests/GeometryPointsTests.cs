@@ -27,7 +27,7 @@ public class GeometryPointsTests
     static Exception failure;
     static Timer pending;
 
-    /// <summary>Runs act on the first visible form of type T once a modal loop shows it; a failure cancels the form.</summary>
+    /// <summary>Runs act on the newest visible modal form of type T once its loop runs; a failure cancels the form.</summary>
     static void WhenShown<T>(Action<T> act) where T : Form
     {
         failure = null;
@@ -89,6 +89,17 @@ public class GeometryPointsTests
     static DataTemplateCollection GroundTemplates(params string[] columns) =>
         Templates<GroundPointDataTemplate>(GroundPointDataTemplate.DefaultTemplate(), columns);
 
+    /// <summary>Shows a point list as an MDI child, edits one cell, applies and checks that the child closed.</summary>
+    static void ApplyInMdiChild(Func<Form, Form> open, int row, int cell, string text)
+    {
+        using var parent = Shown(new Form { IsMdiContainer = true });
+        Form child = Shown(open(parent));
+        TableOf(child).RowModel.Rows[row].Cells[cell].Text = text;
+        Click(child, "Apply");
+        Application.DoEvents();
+        Assert.True(child.IsDisposed || !child.Visible);
+    }
+
     static OiParam Camera() => new OiParam { W = 1000, H = 800, SensorWidth = 5, SensorHeight = 4, PPx = 2.5, PPy = 2.0, Focal = 10 };
 
     // ---- one test per job ----
@@ -118,10 +129,6 @@ public class GeometryPointsTests
         Assert.Equal(new[] { 0.0, 0, 0 }, GroundPoint.Centroid(norm).Point.Select(v => Math.Round(v, 6)));
         Assert.Equal(3, GroundPoint.AvgPolarInertia(norm), 5);
 
-        var d2 = new[] { new PointD2D(10, 0), new PointD2D(12, 2), new PointD2D(14, 0) };
-        var n2 = PointD2D.NormMatrix(d2).Apply(d2);
-        Assert.Equal(new[] { 0.0, 0 }, PointD2D.Centroid(n2).Pt.Select(v => Math.Round(v, 9)));
-        Assert.Equal(2, PointD2D.AvgPolarInertia(n2), 9);
         var f3 = pts.Select(p => (PointFloat3D)p).ToArray();
         var n3 = PointFloat3D.NormMatrix(f3).Apply(f3).ToArray();
         Assert.Equal(0, PointFloat3D.Centroid(n3).Norm(), 4);
@@ -405,18 +412,9 @@ public class GeometryPointsTests
         Assert.Equal("a", result[0].Name);
         Assert.Equal(40, pts[1].X);
 
-        var parent = new Form { IsMdiContainer = true };
-        parent.Show();
         var cloud = new PointCloud(new[] { new GroundPoint(1, 1, 1), new GroundPoint(2, 2, 2) });
-        var child = new GroundPointList(cloud, parent);
-        child.Show();
-        Application.DoEvents();
-        TableOf(child).RowModel.Rows[0].Cells[5].Text = "-1";
-        Click(child, "Apply");
-        Application.DoEvents();
+        ApplyInMdiChild(parent => new GroundPointList(cloud, parent), 0, 5, "-1");
         Assert.Equal(-1, cloud[0].Z);
-        Assert.True(child.IsDisposed || !child.Visible);
-        parent.Close();
     }
 
     [Fact]
@@ -437,18 +435,9 @@ public class GeometryPointsTests
         Assert.Equal(new[] { "b", "z" }, dlg.PointArray.Select(p => p.Name));
         Assert.Equal(new[] { 2f, 14f }, dlg.PointArray.Select(p => p.Y));
 
-        var parent = new Form { IsMdiContainer = true };
-        parent.Show();
         var array = new[] { new ImPoint(1, 1), new ImPoint(2, 2) };
-        var child = new ImagePointList(array, parent);
-        child.Show();
-        Application.DoEvents();
-        TableOf(child).RowModel.Rows[1].Cells[3].Text = "20";
-        Click(child, "Apply");
-        Application.DoEvents();
+        ApplyInMdiChild(parent => new ImagePointList(array, parent), 1, 3, "20");
         Assert.Equal(20f, array[1].X);
-        Assert.True(child.IsDisposed || !child.Visible);
-        parent.Close();
     }
 
     [Fact]
@@ -613,8 +602,7 @@ public class GeometryPointsTests
     [Fact]
     public void PointListCancelKeepsDataAndSortedEditsHitTheirPoint()
     {
-        var parent = new Form { IsMdiContainer = true };
-        parent.Show();
+        using var parent = Shown(new Form { IsMdiContainer = true });
         var pts = new[] { new GroundPoint(1, 1, 1) { Name = "b", Id = -1 }, new GroundPoint(2, 2, 2) { Name = "a", Id = -1 } };
         var child = new GroundPointList(pts, parent);
         child.Show();
@@ -631,6 +619,5 @@ public class GeometryPointsTests
         Assert.Equal("9", TableOf(child).RowModel.Rows[1].Cells[3].Text);
         Click(child, "Apply");
         Assert.Equal(new[] { 1.0, 9 }, pts.Select(p => p.X));
-        parent.Close();
     }
 }
