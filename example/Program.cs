@@ -1,5 +1,6 @@
 /*
- * Example: fits a plane to the ground points of a text file ("X Y Z" per line) by RANSAC, prints
+ * Example: fits a plane to the ground points of a text file ("X Y Z" per line) by RANSAC and least
+ * squares on the inliers, prints
  * the plane, the inlier count and the sigma0 of the residuals, and writes the points to a DXF file
  * with inliers and outliers on two layers.
  */
@@ -19,7 +20,7 @@ class Program
             return 1;
         }
         GroundPoint[] points = GroundPoint.LoadFromText(args[0]);
-        var estimation = new PlaneEstimation(points, Method.Ransac, 0.1);
+        var estimation = new PlaneEstimation(points, Method.Ransac | Method.LeastSquares, 0.1);
         Plane plane = estimation.Plane;
         estimation.Ransac.GetInlierAndOutlierIndex(out int[] inliers, out int[] outliers, out int nInlier, out int nOutlier);
         Console.WriteLine($"plane: {plane.A:0.####} x + {plane.B:0.####} y + {plane.C:0.####} z + {plane.D:0.####} = 0");
