@@ -329,11 +329,13 @@ public class GeometryPointsTests
     {
         using var dlg = Shown(new DataTemplateDialog(new GroundPointDataTemplate()));
         PickColumns(dlg, "X", "Y", "Z");
+        Find<TextBox>(dlg, "templateNameBox").Text = " XYZ ";
         Click(dlg, "AddTemplate");
+        Find<TextBox>(dlg, "templateNameBox").Text = "";
         PickColumns(dlg, "Luminance");
         Click(dlg, "AddTemplate");
         var box = Find<ComboBox>(dlg, "templateCollectionBox");
-        Assert.Equal(new[] { "Default", "X,Y,Z", "X,Y,Z,Luminance" }, box.Items.Cast<string>());
+        Assert.Equal(new[] { "Default", "XYZ", "X,Y,Z,Luminance" }, box.Items.Cast<string>());
         box.SelectedIndex = 0;
         Click(dlg, "DeleteTemplate");
         box.SelectedIndex = 0;
@@ -341,7 +343,7 @@ public class GeometryPointsTests
 
         Assert.Equal(DialogResult.OK, dlg.DialogResult);
         var result = dlg.DataTemplateCollection;
-        Assert.Equal(new[] { "X,Y,Z", "X,Y,Z,Luminance" }, result.Select(t => t.Name));
+        Assert.Equal(new[] { "XYZ", "X,Y,Z,Luminance" }, result.Select(t => t.Name));
         Assert.Equal(new[] { "X", "Y", "Z" }, result.SelectedTemplate.GetActiveStringsAsArray());
         Assert.IsType<GroundPointDataTemplate>(result[1]);
     }
@@ -415,6 +417,7 @@ public class GeometryPointsTests
         var cloud = new PointCloud(new[] { new GroundPoint(1, 1, 1), new GroundPoint(2, 2, 2) });
         ApplyInMdiChild(parent => new GroundPointList(cloud, parent), 0, 5, "-1");
         Assert.Equal(-1, cloud[0].Z);
+        Assert.Equal(3, cloud.BoundingBox.SizeZ);
     }
 
     [Fact]

@@ -26,7 +26,7 @@ public class GeometrySurfaceTests
     static DSMVertex V(float x, float y, float? z = null) => new DSMVertex(x, y, z ?? x + y);
 
     static string Faces(DSM dsm) => string.Join("|", dsm.Faces.Select(f =>
-        string.Join(";", new[] { f.vertex1, f.vertex2, f.vertex3 }.Select(v => $"{v.X},{v.Y},{v.Z}"))));
+        string.Join(";", new[] { f.vertex1, f.vertex2, f.vertex3 }.Select(v => FormattableString.Invariant($"{v.X:R},{v.Y:R},{v.Z:R}")))));
 
     class Pt : IQuadTreeAble
     {
@@ -291,7 +291,7 @@ public class GeometrySurfaceTests
         ASCGridInterop.ASCtoPointCloud(asc, cloud);
         string[] lines = File.ReadAllLines(cloud);
         Assert.Equal(5, lines.Length);
-        Assert.Equal("10.0000 24.0000 4.0000", lines[0]);
+        Assert.Equal(string.Format("{0:F4} {1:F4} {2:F4}", 10f, 24f, 4f), lines[0]);    // written in the current culture
     }
 
     [Fact]

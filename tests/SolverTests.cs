@@ -269,9 +269,9 @@ public class SolverTests
         var model = new MeanModel { Values = Sample };
         var gm = new GuidedMatch(0.5, new[] { 1.5 });
         Assert.Equal(GuidedMatchResults.OK, gm.Start(model));
-        // 1.075, the mean of the two starting inliers, is the first estimate that gives 5 inliers;
-        // the refit to 1.0 keeps the count, so the run stops there.
-        Assert.Equal(1.075, gm.BestParameters[0], 10);
+        // 1.075, the mean of the two starting inliers, gives 5 inliers; the refit to their mean
+        // keeps the count, so the run stops there with that refit.
+        Assert.Equal(1.0, gm.BestParameters[0], 10);
         Assert.Equal(5, gm.InlierNumber);
     }
 

@@ -8,7 +8,8 @@ using Xunit;
 
 public class TotalStationTests
 {
-    static readonly Point A = new Point { Name = "A" }, B = new Point { Name = "B" };
+    static readonly Point A = new Point(), B = new Point();
+    static readonly Station S1 = new Station();
 
     static LevelObservation Level() => new LevelObservation
     {
@@ -53,7 +54,7 @@ public class TotalStationTests
 
     static TotalStationObservation Shot() => new TotalStationObservation
     {
-        PointFrom = new Station { Name = "S1" }, PointTo = B, ReflectorHeight = 1.6,
+        PointFrom = S1, PointTo = B, ReflectorHeight = 1.6,
         AzimuthAngle = 123.4567, ZenithAngle = 99.5, SlopeDistance = 50.0, HorizontalDistance = 49.9985, VerticalDistance = 0.3927
     };
 
@@ -72,7 +73,9 @@ public class TotalStationTests
         Assert.Equal(50.003, obs.SlopeDistance, 10);
         Assert.Equal(49.9965, obs.HorizontalDistance, 10);
         Assert.Equal(0.3937, obs.VerticalDistance, 10);
-        Assert.Equal(("S1", "B", 1.6), (obs.PointFrom.Name, obs.PointTo.Name, obs.ReflectorHeight));
+        Assert.Same(S1, obs.PointFrom);
+        Assert.Same(B, obs.PointTo);
+        Assert.Equal(1.6, obs.ReflectorHeight);
         Assert.True(obs.EnabledXY && obs.EnabledZ);
     }
 
@@ -101,6 +104,7 @@ public class TotalStationTests
         var source = new[] { P("1", 0, 0, 10), P("2", 10, 0, 11), P("3", 10, 10, 12), P("4", 0, 10, 13), P("free", 5, 5, 0) };
         var target = source.Take(4).Select(Mapped).ToList();
         target[2].X += 0.004;      // 4 mm off on one point
+        target[0].Z += 0.004;      // and 4 mm high on another
         target.Add(P("other", 1, 1, 1));
 
         var t = new Transform2_5D(source, target);
@@ -112,12 +116,7 @@ public class TotalStationTests
         Assert.Equal(0, t.Residuals.Values.Sum(r => r.Y_mm), 9);
         Assert.Equal("3", t.Residuals.Values.OrderBy(r => r.X_mm * r.X_mm + r.Y_mm * r.Y_mm).Last().Name);
         Assert.Equal(2, t.Residuals["3"].X_mm, 6);   // a square's corner has redundancy 1/2
-        Assert.All(t.Residuals.Values, r => Assert.Equal(0, r.Z_mm, 9));
-        var free = t.Apply(source[4]);
-        var expected = Mapped(source[4]);
-        Assert.Equal(expected.X, free.X, 2);
-        Assert.Equal(expected.Y, free.Y, 2);
-        Assert.Equal(5, free.Z, 9);
+        Assert.Equal(new[] { 3.0, -1, -1, -1 }, new[] { "1", "2", "3", "4" }.Select(k => Math.Round(t.Residuals[k].Z_mm, 6)));
     }
 
     [Fact]

@@ -13,9 +13,6 @@ namespace CompensaMisure
     /// </summary>
     public class Transform2_5D
     {
-        public Helmert2D Planar { get; private set; }
-        public double DeltaZ { get; private set; }
-
         /// <summary>
         /// Residuals (target minus transformed source) of each pair, keyed by point name
         /// </summary>
@@ -37,21 +34,15 @@ namespace CompensaMisure
             if (n == 0) throw new ArgumentException("At least two distinct points must have the same name in both sets");
             a /= n;
             b /= n;
-            Planar = new Helmert2D(new Matrix(new double[,] { { a, -b, cX - a * cx + b * cy }, { b, a, cY - b * cx - a * cy }, { 0, 0, 1 } }));
-            DeltaZ = pairs.Average(p => p.T.Z - p.S.Z);
+            var planar = new Helmert2D(new Matrix(new double[,] { { a, -b, cX - a * cx + b * cy }, { b, a, cY - b * cx - a * cy }, { 0, 0, 1 } }));
+            double deltaZ = pairs.Average(p => p.T.Z - p.S.Z);
 
             Residuals = new Dictionary<string, RegistrationResidual>();
             foreach (var p in pairs)
             {
-                GroundPoint t = Apply(p.S);
-                Residuals[p.S.Name] = new RegistrationResidual { Name = p.S.Name, X_mm = (p.T.X - t.X) * 1000, Y_mm = (p.T.Y - t.Y) * 1000, Z_mm = (p.T.Z - t.Z) * 1000 };
+                double[] xy = planar.Apply(p.S.X, p.S.Y);
+                Residuals[p.S.Name] = new RegistrationResidual { Name = p.S.Name, X_mm = (p.T.X - xy[0]) * 1000, Y_mm = (p.T.Y - xy[1]) * 1000, Z_mm = (p.T.Z - p.S.Z - deltaZ) * 1000 };
             }
-        }
-
-        public GroundPoint Apply(GroundPoint pt)
-        {
-            double[] xy = Planar.Apply(pt.X, pt.Y);
-            return new GroundPoint(xy[0], xy[1], pt.Z + DeltaZ) { Name = pt.Name };
         }
     }
 

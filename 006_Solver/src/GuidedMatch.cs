@@ -221,7 +221,9 @@ namespace Solver
 					if (ninl == ninl_prev)
 						brk = true;
 
-					if (ninl > inlier)
+					// A pass must beat the starting count and lose nothing on the best so far; on
+					// a tie the later refit, made from the larger inlier set, is kept.
+					if (ninl > prevInlier && ninl >= inlier)
 					{
 						Sigma0 = S0;
 						// The clone keeps the best parameters from changing when the next estimate

@@ -225,7 +225,6 @@ namespace Common.Controls
 
             lists[index].SelectedItems = ListCustomizer.CurrentItems;
             lists[index].SelectedIndices = ListCustomizer.IndicesOfSelected;
-            lists[index].AvailableItems = ListCustomizer.AvailableItems;
         }
 
         private void StringListPicker_Resize(object sender, EventArgs e)

@@ -8,6 +8,5 @@ namespace Pirates
     [Serializable]
     public class Point
     {
-        public string Name { get; set; }
     }
 }

@@ -36,6 +36,7 @@ namespace Geometry.Forms
 			this.OK = new System.Windows.Forms.Button();
 			this.ListPicker = new Common.Controls.StringListPicker();
 			this.AddTemplate = new System.Windows.Forms.Button();
+			this.templateNameBox = new System.Windows.Forms.TextBox();
 			this.SuspendLayout();
 			// 
 			// SaveTemplate
@@ -106,6 +107,13 @@ namespace Geometry.Forms
 			this.AddTemplate.UseVisualStyleBackColor = true;
 			this.AddTemplate.Click += new System.EventHandler(this.AddTemplate_Click);
 			// 
+			// templateNameBox
+			// 
+			this.templateNameBox.Location = new System.Drawing.Point(139, 241);
+			this.templateNameBox.Name = "templateNameBox";
+			this.templateNameBox.Size = new System.Drawing.Size(75, 20);
+			this.templateNameBox.TabIndex = 1;
+			// 
 			// DataTemplateDialog
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -116,6 +124,7 @@ namespace Geometry.Forms
 			this.Controls.Add(this.templateCollectionBox);
 			this.Controls.Add(this.DeleteTemplate);
 			this.Controls.Add(this.AddTemplate);
+			this.Controls.Add(this.templateNameBox);
 			this.Controls.Add(this.SaveTemplate);
 			this.Controls.Add(this.ListPicker);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -138,6 +147,7 @@ namespace Geometry.Forms
 		private System.Windows.Forms.ComboBox templateCollectionBox;
 		private System.Windows.Forms.Button Cancel;
 		private System.Windows.Forms.Button OK;
+		private System.Windows.Forms.TextBox templateNameBox;
 		private System.Windows.Forms.Button AddTemplate;
 	}
 }

@@ -128,10 +128,12 @@ namespace Geometry.Forms
 		private DataTemplate GetTemplateDefinition()
 		{
 			DataTemplate retVal = defaultDataTemplate.Clone();
-			// The columns chosen in the list picker, in their order; the template is named after them
+			// The columns chosen in the list picker, in their order; the template takes the name typed
+			// beside Add, or else is named after its columns
 			string[] columns = (string[])ListPicker.ListCollection[0].SelectedItems.ToArray(typeof(string));
 			retVal.SetActiveElements(columns);
-			retVal.Name = string.Join(",", columns);
+			string name = templateNameBox.Text.Trim();
+			retVal.Name = name.Length > 0 ? name : string.Join(",", columns);
 
 			return retVal;
 		}

@@ -239,10 +239,14 @@ namespace Geometry.Forms
         private void Apply_Click(object sender, EventArgs e)
         {
             UpdateList();
-            // Hands the edits back to the caller's array or cloud
-            IList<GroundPoint> target = (IList<GroundPoint>)incomingArray ?? incomingCloud;
-            for (int i = 0; target != null && i < list.Count; i++)
-                target[i] = list[i];
+            // Hands the edits back to the caller's array or cloud (refilled, so that its bounding box follows)
+            if (incomingCloud != null)
+            {
+                incomingCloud.Clear();
+                incomingCloud.AddRange(list.ToArray());
+            }
+            else if (incomingArray != null)
+                list.CopyTo(incomingArray);
             DialogResult = DialogResult.OK;
             if (!Modal) Close();
         }
