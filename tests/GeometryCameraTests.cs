@@ -119,8 +119,11 @@ public class GeometryCameraTests
         Near(new GroundPoint(-4, 4, 2), onZ[0], 1e-6);
         Near(new GroundPoint(4, -4, 2), onZ[2], 1e-6);
         Near(new GroundPoint(0, 0, 10), cam.OE.CameraCenter, 0);
-        GroundPoint[] dtm = Enumerable.Range(0, 121).Select(i => new GroundPoint(i % 11 - 5, i / 11 - 5, 2)).ToArray();
-        Near(onZ[1], cam.ProjectFrameOnDTM(dtm)[1], 1e-6);
+        // a terrain 2 high where x < 0 and 0 elsewhere: each corner lands on the ground under it
+        GroundPoint[] dtm = Enumerable.Range(0, 121).Select(i => new GroundPoint(i % 11 - 5, i / 11 - 5, i % 11 < 5 ? 2 : 0)).ToArray();
+        GroundPoint[] onDtm = cam.ProjectFrameOnDTM(dtm);
+        Near(onZ[0], onDtm[0], 1e-6);
+        Near(new GroundPoint(5, -5, 0), onDtm[2], 1e-6);
 
         PinCamera tilted = Camera(20, 0, 0), turned = Camera(5, -3, 20);
         Near(0, PinCamera.AngleBetweenRays(cam, turned, Pt(cam.Project(new GroundPoint(1, 2, 0))), Pt(turned.Project(new GroundPoint(1, 2, 0)))), 0.05);
