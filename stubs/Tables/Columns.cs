@@ -5,7 +5,6 @@
  * ColorColumn a Color in Cell.Data. Any change of a column or of the list refreshes the Table.
  */
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -26,59 +25,22 @@ namespace Tables.Models
         Right
     }
 
-    public class ColumnModel
+    public class ColumnModel : TableModel
     {
         public ColumnModel()
         {
-            Columns = new ColumnCollection(this);
+            Columns = new ModelCollection<Column>(this);
         }
 
-        public ColumnCollection Columns { get; }
-
-        internal event EventHandler Changed;
-
-        internal void OnChanged()
-        {
-            Changed?.Invoke(this, EventArgs.Empty);
-        }
+        public ModelCollection<Column> Columns { get; }
     }
 
-    public class ColumnCollection : CollectionBase
-    {
-        readonly ColumnModel model;
-
-        internal ColumnCollection(ColumnModel model)
-        {
-            this.model = model;
-        }
-
-        public Column this[int index] => (Column)List[index];
-
-        public void Add(Column column) => List.Add(column);
-
-        public void AddRange(Column[] columns)
-        {
-            foreach (Column column in columns) Add(column);
-        }
-
-        protected override void OnInsertComplete(int index, object value)
-        {
-            ((Column)value).Model = model;
-            model.OnChanged();
-        }
-
-        protected override void OnRemoveComplete(int index, object value) => model.OnChanged();
-
-        protected override void OnClearComplete() => model.OnChanged();
-    }
-
-    public abstract class Column
+    public abstract class Column : ModelItem
     {
         string text, toolTipText;
         bool visible = true;
         int width = 75;
         ColumnAlignment alignment;
-        internal ColumnModel Model;
 
         public string Text { get => text; set { text = value; Model?.OnChanged(); } }
         public string ToolTipText { get => toolTipText; set { toolTipText = value; Model?.OnChanged(); } }

@@ -9,56 +9,18 @@ using Tables.Events;
 
 namespace Tables.Models
 {
-    public class RowModel
+    public class RowModel : TableModel
     {
         public RowModel()
         {
-            Rows = new RowCollection(this);
+            Rows = new ModelCollection<Row>(this);
         }
 
-        public RowCollection Rows { get; }
-
-        internal event EventHandler Changed;
-
-        internal void OnChanged()
-        {
-            Changed?.Invoke(this, EventArgs.Empty);
-        }
+        public ModelCollection<Row> Rows { get; }
     }
 
-    public class RowCollection : CollectionBase
+    public class Row : ModelItem
     {
-        readonly RowModel model;
-
-        internal RowCollection(RowModel model)
-        {
-            this.model = model;
-        }
-
-        public Row this[int index] => (Row)List[index];
-
-        public void Add(Row row) => List.Add(row);
-
-        public void AddRange(Row[] rows)
-        {
-            foreach (Row row in rows) Add(row);
-        }
-
-        protected override void OnInsertComplete(int index, object value)
-        {
-            ((Row)value).Model = model;
-            model.OnChanged();
-        }
-
-        protected override void OnRemoveComplete(int index, object value) => model.OnChanged();
-
-        protected override void OnClearComplete() => model.OnChanged();
-    }
-
-    public class Row
-    {
-        internal RowModel Model;
-
         public Row()
         {
             Cells = new CellCollection(this);
