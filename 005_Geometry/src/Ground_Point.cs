@@ -230,7 +230,7 @@ namespace Geometry
 
             private void BGW_LoadText_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
             {
-                LoadGroundPointsText form = new LoadGroundPointsText(fileName, template ?? new DataTemplateCollection(GroundPointDataTemplate.DefaultTemplate()));
+                LoadGroundPointsText form = new LoadGroundPointsText(fileName, template);
                 if (form.ShowDialog() != DialogResult.OK) return;
 
                 string[] fields = form.ActiveTags;

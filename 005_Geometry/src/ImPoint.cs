@@ -450,7 +450,7 @@ namespace Geometry
 		/// </summary>
 		static ImPoint[] LoadTextFile(string fname, DataTemplateCollection template)
 		{
-			LoadImagePointsText lipt = new LoadImagePointsText(fname, template ?? new DataTemplateCollection(ImagePointDataTemplate.DefaultTemplate()));
+			LoadImagePointsText lipt = new LoadImagePointsText(fname, template);
 			if (lipt.ShowDialog() != DialogResult.OK)	return null;
 			string[] tags = lipt.ActiveTags;
 			char[] cc = lipt.CommentChar;

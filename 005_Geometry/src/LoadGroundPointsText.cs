@@ -8,7 +8,7 @@ namespace Geometry
     {
         protected override DataTemplate GetDataTemplate()
         {
-            return new GroundPointDataTemplate();
+            return GroundPointDataTemplate.DefaultTemplate();
         }
 
         public LoadGroundPointsText(string filename)

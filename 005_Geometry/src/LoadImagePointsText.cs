@@ -14,10 +14,10 @@ namespace Geometry
 			#region Overloading of template methods
 
 			/// <summary>
-			/// Method override that returns a new ImagePointDataTemplate.
+			/// Method override that returns the default ImagePointDataTemplate (X,Y).
 			/// </summary>
 			/// <returns>DataTemplate</returns>
-			protected override DataTemplate GetDataTemplate() { return new ImagePointDataTemplate();}
+			protected override DataTemplate GetDataTemplate() { return ImagePointDataTemplate.DefaultTemplate();}
 			/// <summary>
 			/// Constructor, sets the filename of the file being imported
 			/// </summary>
