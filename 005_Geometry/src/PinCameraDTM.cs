@@ -6,6 +6,7 @@
  */
 using System;
 using System.Linq;
+using MoreLinq;
 
 namespace Geometry
 {
@@ -28,7 +29,7 @@ namespace Geometry
                 {
                     X[i] = ProjectFrameOnZPlane(z)[i];
                     GroundPoint corner = X[i];
-                    double zTerrain = dtm.OrderBy(p => (p.X - corner.X) * (p.X - corner.X) + (p.Y - corner.Y) * (p.Y - corner.Y)).First().Z;
+                    double zTerrain = dtm.MinBy(p => (p.X - corner.X) * (p.X - corner.X) + (p.Y - corner.Y) * (p.Y - corner.Y)).First().Z;
                     if (Math.Abs(zTerrain - z) <= 1e-9 * (1 + Math.Abs(z)))
                         break;
                     z = zTerrain;
