@@ -560,6 +560,23 @@ public class GeometryPointsTests
     }
 
     [Fact]
+    public void ImagePointLoadOfMissingTextFileGivesNull()
+    {
+        WhenShown<Form>(box => box.DialogResult = DialogResult.Cancel);
+        Assert.Null(ImPoint.Load(TempFile(".txt")));
+        Rethrow();
+    }
+
+    [Fact]
+    public void GroundPointListColourCellKeepsTheTypedColour()
+    {
+        using var dlg = Shown(new GroundPointList(new[] { new GroundPoint(1, 2, 3) { Intensity = 100 } }));
+        TableOf(dlg).RowModel.Rows[0].Cells[10].Data = ColorTranslator.FromHtml("#102030");
+        Click(dlg, "Apply");
+        Assert.Equal(new byte[] { 16, 32, 48 }, dlg.PointArray[0].RGB);
+    }
+
+    [Fact]
     public void TemplateCollectionsReplaceByNameAndCheckTheirType()
     {
         var templates = GroundTemplates("X", "Y");

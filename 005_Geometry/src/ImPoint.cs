@@ -451,7 +451,8 @@ namespace Geometry
 		static ImPoint[] LoadTextFile(string fname, DataTemplateCollection template)
 		{
 			LoadImagePointsText lipt = new LoadImagePointsText(fname, template);
-			if (lipt.ShowDialog() != DialogResult.OK)	return null;
+			// A missing file whose Retry/Cancel box was cancelled leaves the dialog closed already
+			if (lipt.IsDisposed || lipt.ShowDialog() != DialogResult.OK)	return null;
 			string[] tags = lipt.ActiveTags;
 			char[] cc = lipt.CommentChar;
 			char[] dc = lipt.DelimiterChar;

@@ -230,6 +230,7 @@ namespace Geometry.Forms
             c.Row.Cells[6].Data = (decimal)color.R;
             c.Row.Cells[7].Data = (decimal)color.G;
             c.Row.Cells[8].Data = (decimal)color.B;
+            c.Row.Cells[9].Data = (decimal)(uint)(color.R * 0.299 + color.G * 0.587 + color.B * 0.114);
             c.Row.Cells[0].Checked = true;
             SuspendChangeRGB = false;
         }
