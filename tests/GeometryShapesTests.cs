@@ -202,6 +202,16 @@ public class GeometryShapesTests
         Near(new double[] { 5, 0, 0, 10, 5, 0 }, crossings.SelectMany(XYZ).ToArray(), 5);
     }
 
+    [Fact]
+    public void Line3DIntersect_LinesParallelInPlanGiveNoPoint()
+    {
+        var axis = Line3D.LinePer2Point(new PointFloat3D(0, 0, 0), new PointFloat3D(2, 0, 0));
+        Assert.Null(axis.Intersect(Line3D.LinePer2Point(new PointFloat3D(0, 3, 1), new PointFloat3D(5, 3, 1))));
+        var path = new Polyline3D(new[] { new PointFloat3D(0, 0, 0), new PointFloat3D(10, 0, 0), new PointFloat3D(10, 10, 0) });
+        var crossings = path.Intersect(Line3D.LinePer2Point(new PointFloat3D(0, 5, 0), new PointFloat3D(20, 5, 0)));
+        Near(new double[] { 10, 5, 0 }, crossings.SelectMany(XYZ).ToArray(), 5);
+    }
+
     // Job 4
     [Fact]
     public void PolygonsClassifyIntersectUniteAndDraw()

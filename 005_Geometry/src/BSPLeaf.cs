@@ -177,7 +177,7 @@ namespace Geometry
 						ArrayList intersection = new ArrayList();
 						foreach (Edge2D E in coincident)
 						{
-							Edge2D I = Edge2D.Intesection(E, Edge);
+							Edge2D I = Edge2D.Intesection(Edge, E);
 							if (I != null) intersection.Add(I);
 						}
 						foreach (Edge2D E in intersection)
@@ -193,7 +193,6 @@ namespace Geometry
 							int nDiff = diff.Length;
 							for (int i = 0; i < nDiff; i++)
 							{
-								GetLeftPartition(this, diff[i], Left, Right, CoincidentSame, CoincidentDiff, CrossId);
 								GetRightPartition(this, diff[i], Left, Right, CoincidentSame, CoincidentDiff, CrossId);
 							}
 						}

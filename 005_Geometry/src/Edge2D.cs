@@ -121,16 +121,16 @@ namespace Geometry
         }
 
         /// <summary>
-        /// Intersects 2 edge and returns the intersection edge.
+        /// Intersects 2 edge and returns the intersection edge, running as the first one.
         /// </summary>
         public static Edge2D Intesection(Edge2D Edge1, Edge2D Edge2)
         {
             double[] ixx = IntersectIntervals(Edge1.x1.X, Edge1.x2.X, Edge2.x1.X, Edge2.x2.X);
             double[] iyy = IntersectIntervals(Edge1.x1.Y, Edge1.x2.Y, Edge2.x1.Y, Edge2.x2.Y);
             if ((ixx == null) || (iyy == null)) return null;
-            if (Edge1.Versor[0] * Edge1.Versor[1] > 0)
-                return new Edge2D(new PointD2D(ixx[0], iyy[0]), new PointD2D(ixx[1], iyy[1]));
-            return new Edge2D(new PointD2D(ixx[0], iyy[1]), new PointD2D(ixx[1], iyy[0]));
+            Edge2D I = Edge1.Versor[0] * Edge1.Versor[1] > 0 ? new Edge2D(new PointD2D(ixx[0], iyy[0]), new PointD2D(ixx[1], iyy[1]))
+                : new Edge2D(new PointD2D(ixx[0], iyy[1]), new PointD2D(ixx[1], iyy[0]));
+            return I.Versor.hasSameVersus(Edge1.Versor) ? I : new Edge2D(I.X2, I.X1);
         }
 
         /// <summary>
@@ -154,16 +154,11 @@ namespace Geometry
         /// </summary>
         public static Edge2D[] Difference(Edge2D Edge, Edge2D[] edges)
         {
-            int k = edges.Length;
-            ArrayList list = new ArrayList();
-            for (int i = 0; i < k; i++)
-            {
-                Edge2D[] tmp;
-                if ((tmp = Difference(Edge, edges[i])) != null)
-                    list.AddRange(tmp);
-            }
-            if (list.Count == 0) return null;
-            return list.ToArray(typeof(Edge2D)) as Edge2D[];
+            Edge2D[] list = { Edge };
+            foreach (Edge2D e in edges)
+                list = list.SelectMany(piece => Difference(piece, e)).Where(piece => piece.Length > 0).ToArray();
+            if (list.Length == 0) return null;
+            return list;
         }
 
         /// <summary>

@@ -216,7 +216,7 @@ namespace Geometry
                 return PointFloat3D.Distance(pt, projection);
             else
             {
-                if (distFromVertex2 > Length)
+                if (distFromVertex2 > distFromVertex1)
                     distFromVertex1 = distFromVertex1 * -1;
                 return extrapolate ? PointFloat3D.Distance(pt, projection) : double.NaN;
             }

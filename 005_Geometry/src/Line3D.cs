@@ -81,6 +81,8 @@ namespace Geometry
 		public PointFloat3D Intersect(Line3D line)
 		{
 			Matrix m = new Matrix( new double[,] { { line.versor[0], -versor[0]},{ line.versor[1], -versor[1]} });
+			if ( Math.Abs(versor[0] * line.versor[1] - versor[1] * line.versor[0]) < 1e-12 )
+				return null;
 			Matrix d = new Matrix( new double[] { origin.X - line.origin.X, origin.Y - line.origin.Y});
 			Matrix res = m.Inv() * d;
 			double z1 = origin.Z + versor[2] * res[1];
