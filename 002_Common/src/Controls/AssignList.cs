@@ -87,6 +87,9 @@ namespace Common.Controls
             }
             set
             {
+                // the old object's choice is already saved after each move: forget its index, so
+                // that clearing the combo box writes nothing into the new data
+                lastSelectedIndex = -1;
                 assignData = value;
                 UpdateFields();
             }

@@ -542,8 +542,17 @@ namespace Common.Controls
         }
         private void Customize2List_Resize(object sender, EventArgs e)
         {
-            // Covers resizes that bypass the hiding Width, Height and Size properties.
-            UpdateChildControls();
+            // Covers resizes that bypass the hiding Width, Height and Size properties, but not
+            // autoscaling, which scales the children itself after resizing the control.
+            if (!scaling)
+                UpdateChildControls();
+        }
+        private bool scaling;
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
+        {
+            scaling = true;
+            base.ScaleControl(factor, specified);
+            scaling = false;
         }
 
 

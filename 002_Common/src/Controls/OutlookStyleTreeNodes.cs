@@ -59,7 +59,7 @@ namespace Common.Controls
             if ( List.Count == 0 && parent != null ) Parent.SelectedNode = node;
 
             List.Add(node);
-            node.Parent = parent;
+            node.Parent = parent?.TreeNodesContainer;
 
             // update the size of the parent node
             if ( parent != null ) Parent.NodeListChanged();
@@ -105,7 +105,7 @@ namespace Common.Controls
             if ( parent != null )
             {
                 OutlookStyleTreeNode node = (OutlookStyleTreeNode) value;
-                node.Parent = parent;
+                node.Parent = parent.TreeNodesContainer;
 
                 // update the size of the parent node
                 Parent.NodeListChanged();
@@ -117,7 +117,7 @@ namespace Common.Controls
         protected override void OnSetComplete(int index, object oldValue, object newValue) 
         {
             OutlookStyleTreeNode node = (OutlookStyleTreeNode) newValue;
-            node.Parent = parent;
+            node.Parent = parent?.TreeNodesContainer;
 
             // update the size of the parent node
             if ( parent != null ) Parent.NodeListChanged();

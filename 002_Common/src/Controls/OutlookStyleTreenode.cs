@@ -182,9 +182,20 @@ namespace Common.Controls
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            int i = 1;
-            button.PaintButton(e.Graphics, 1, i, this.Equals(selectedNode), false);
+            // one row per child, as the hover code draws them; a node without children shows its own header
+            if ( nodes.Count == 0 )
+                button.PaintButton(e.Graphics, 1, 1, false, false);
+            for ( int i = 0; i < nodes.Count; i++ )
+                nodes[i].button.PaintButton(e.Graphics, 1, i * (headerHeight + 1) + 1, nodes[i].Equals(selectedNode), i == hoveringButtonIndex);
             base.OnPaint (e);
+        }
+
+        protected override void OnMouseClick(MouseEventArgs e)
+        {
+            int index = (e.Location.Y - 1) / (headerHeight + 1);
+            if ( index >= 0 && index < nodes.Count )
+                SelectedNode = nodes[index];
+            base.OnMouseClick (e);
         }
 
         protected override void OnMouseLeave(EventArgs e) 
@@ -316,7 +327,7 @@ namespace Common.Controls
         /// the contents of this method with the code editor.
         /// </summary>
         /// 
-        private OutlookStyleTreeNodesContainer TreeNodesContainer;
+        internal OutlookStyleTreeNodesContainer TreeNodesContainer;
         private void InitializeComponent()
         {
             this.TreeNodesContainer = new OutlookStyleTreeNodesContainer(this);
@@ -330,6 +341,7 @@ namespace Common.Controls
             this.TreeNodesContainer.Name = "TreeNodesContainer";
             this.TreeNodesContainer.Size = new System.Drawing.Size(150, 170);
             this.TreeNodesContainer.TabIndex = 0;
+            this.TreeNodesContainer.Visible = false;
             // 
             // OutlookStyleTreeNode
             // 
