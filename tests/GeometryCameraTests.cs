@@ -217,11 +217,6 @@ public class GeometryCameraTests
         ms.Position = 0;
         Assert.Equal(oi, OiParam.ReadBinary(new BinaryReader(ms)));
 
-        OiParam wide = new OiParam { W = 1000, H = 1000, SensorWidth = 36, SensorHeight = 36, Focal = 20, PPx = 18.36, PPy = 17.64, K1 = 0.01, P2 = 0.001 };
-        string ms1 = TempFile(".xml");
-        wide.SaveMetashapeXml(ms1);
-        Assert.Equal(wide, OiParam.FromPhotoscan(ms1));
-
         Assert.Equal(new[,] { { 1000.0, 0.5, 500 }, { 0, 1000, 500 }, { 0, 0, 1 } }, oi.Kalib.matrix);
         Near(Math.Atan(0.5), oi.FOVH, 1e-12);
         Near(Math.Atan(Math.Sqrt(0.5)), oi.FOVD, 1e-12);
@@ -609,6 +604,61 @@ public class GeometryCameraTests
         Near(1, identity[0, 0], 1e-12); Near(0, identity[0, 1], 1e-12);
         Assert.Equal(r, r.Clone());
         Assert.NotEqual(r, r.InverseRotation);
+    }
+
+    [Fact]
+    public void MetashapeCoefficientsBecomeMillimetreCoefficients()
+    {
+        var ms = new MetashapeOiParam { W = 1000, H = 1000, F = 1000, Cx = 3, Cy = -2, K1 = 0.05, K2 = -0.02, K3 = 0.01 };
+        string file = TempFile(".xml"), saved = TempFile(".xml");
+        ms.SaveMetashapeXML(file);
+        OiParam oi = OiParam.FromPhotoscan(file);
+        ms.GetSampledCoordinates(600, 300, out float u, out float v);
+        PointFloat2D undistorted = oi.RemoveDistortion(u, v);
+        Near(603, undistorted.X, 0.01); Near(298, undistorted.Y, 0.01);
+
+        oi.SaveMetashapeXml(saved);
+        MetashapeOiParam back = MetashapeOiParam.Parse(saved);
+        Near(0.05, back.K1, 1e-7); Near(-0.02, back.K2, 1e-7); Near(0.01, back.K3, 1e-7);
+        Assert.Equal(oi, OiParam.FromPhotoscan(saved));
+    }
+
+    [Fact]
+    public void MetashapeCalibrationKeepsK4()
+    {
+        string file = TempFile(".xml"), saved = TempFile(".xml");
+        File.WriteAllText(file, "<calibration><width>100</width><height>80</height><f>90</f><cx>0</cx><cy>0</cy><b1>0</b1><b2>0</b2>"
+            + "<k1>0</k1><k2>0</k2><k3>0</k3><k4>0.25</k4><p1>0</p1><p2>0</p2></calibration>");
+        MetashapeOiParam ms = MetashapeOiParam.Parse(file);
+        Assert.Equal(0.25, ms.K4);
+        ms.SaveMetashapeXML(saved);
+        Assert.Equal(0.25, MetashapeOiParam.Parse(saved).K4);
+    }
+
+    [Fact]
+    public void DownwardNormalsGiveTheDipDirectionOfTheirPlane()
+    {
+        double s = Math.Sin(Math.PI / 6), c = Math.Cos(Math.PI / 6);
+        foreach (double dir in new[] { 0.0, 120, 240 })
+        {
+            double a = dir * Math.PI / 180;
+            var down = new Versor3D(-s * Math.Cos(a), -s * Math.Sin(a), -c);
+            Near(30, down.Dip(), 1e-9);
+            Near(dir, down.DipDirection(), 1e-9);
+        }
+    }
+
+    [Fact]
+    public void CancelledLoadKeepsTheShownExteriorOrientation()
+    {
+        var cnt = new OeParamCnt();
+        using (Form form = Host(cnt))
+        {
+            cnt.Parameters = Oe(1, 2, 3, 0, 0, 30);
+            Run(() => { FileDialog(null, null); Click(cnt, "LoadTextButton"); });
+            SameOe(Oe(1, 2, 3, 0, 0, 30), cnt.Parameters, 1e-9);
+            Assert.Equal("1", Find<MaskedTextBox>(cnt, "XTextBox").Text);
+        }
     }
 
     [Fact]

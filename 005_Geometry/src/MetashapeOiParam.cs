@@ -238,6 +238,7 @@ namespace Geometry
                 K1 = float.Parse(calibrationNode["k1"].InnerText, System.Globalization.CultureInfo.InvariantCulture),
                 K2 = float.Parse(calibrationNode["k2"].InnerText, System.Globalization.CultureInfo.InvariantCulture),
                 K3 = float.Parse(calibrationNode["k3"].InnerText, System.Globalization.CultureInfo.InvariantCulture),
+                K4 = float.Parse(calibrationNode["k4"]?.InnerText ?? "0", System.Globalization.CultureInfo.InvariantCulture),
                 P1 = float.Parse(calibrationNode["p1"].InnerText, System.Globalization.CultureInfo.InvariantCulture),
                 P2 = float.Parse(calibrationNode["p2"].InnerText, System.Globalization.CultureInfo.InvariantCulture),
 
@@ -301,6 +302,9 @@ namespace Geometry
 
             calibrationNode.AppendChild(doc.CreateElement(String.Empty, "k3", String.Empty));
             calibrationNode["k3"].InnerText = this.K3.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+            calibrationNode.AppendChild(doc.CreateElement(String.Empty, "k4", String.Empty));
+            calibrationNode["k4"].InnerText = this.K4.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             calibrationNode.AppendChild(doc.CreateElement(String.Empty, "p1", String.Empty));
             calibrationNode["p1"].InnerText = this.P1.ToString(System.Globalization.CultureInfo.InvariantCulture);

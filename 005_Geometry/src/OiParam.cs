@@ -584,9 +584,9 @@ namespace Geometry
       cam.ppx = double.Parse(xdoc["calibration"]["cx"].FirstChild.Value) * cam.PixelSizeX + cam.sensorWidth / 2;
       cam.ppy = double.Parse(xdoc["calibration"]["cy"].FirstChild.Value) * cam.PixelSizeY + cam.sensorHeight / 2;
 
-      cam.k1 = double.Parse(xdoc["calibration"]["k1"].FirstChild.Value);
-      cam.k2 = double.Parse(xdoc["calibration"]["k2"].FirstChild.Value);
-      cam.k3 = double.Parse(xdoc["calibration"]["k3"].FirstChild.Value);
+      cam.k1 = -1 * double.Parse(xdoc["calibration"]["k1"].FirstChild.Value) / Math.Pow(cam.focal, 2);
+      cam.k2 = -1 * double.Parse(xdoc["calibration"]["k2"].FirstChild.Value) / Math.Pow(cam.focal, 4);
+      cam.k3 = -1 * double.Parse(xdoc["calibration"]["k3"].FirstChild.Value) / Math.Pow(cam.focal, 6);
       cam.p1 = double.Parse(xdoc["calibration"]["p1"].FirstChild.Value);
       cam.p2 = double.Parse(xdoc["calibration"]["p2"].FirstChild.Value);
 
@@ -792,13 +792,13 @@ namespace Geometry
 
       //inserting k1
       outerNode.AppendChild(doc.CreateElement(string.Empty, "k1", string.Empty));
-      outerNode["k1"].InnerText = this.K1.ToString();
+      outerNode["k1"].InnerText = (-this.K1 * Math.Pow(Focal, 2)).ToString();
 
       outerNode.AppendChild(doc.CreateElement(string.Empty, "k2", string.Empty));
-      outerNode["k2"].InnerText = this.K2.ToString();
+      outerNode["k2"].InnerText = (-this.K2 * Math.Pow(Focal, 4)).ToString();
 
       outerNode.AppendChild(doc.CreateElement(string.Empty, "k3", string.Empty));
-      outerNode["k3"].InnerText = this.K3.ToString();
+      outerNode["k3"].InnerText = (-this.K3 * Math.Pow(Focal, 6)).ToString();
 
       outerNode.AppendChild(doc.CreateElement(string.Empty, "p1", string.Empty));
       outerNode["p1"].InnerText = this.P1.ToString();

@@ -148,10 +148,8 @@ namespace Geometry
 			else
 			{
 				distancefromPlane2Zero = System.Math.Acos(-component[0] / Math.Sqrt(component[0] * component[0] + component[1] * component[1]));//the inverse of any component must be take for the angle for the opposite projected vector measured
-				if (component[1] < 0)
-					distancefromPlane2Zero = Math.PI + distancefromPlane2Zero;
-				else
-					distancefromPlane2Zero = Math.PI - distancefromPlane2Zero;
+				if (component[1] > 0)
+					distancefromPlane2Zero = 2 * Math.PI - distancefromPlane2Zero;
 			}
 
 			return distancefromPlane2Zero * 180 / Math.PI;

@@ -171,8 +171,10 @@ namespace Geometry.Controls
         private void LoadTextButton_Click(object sender, EventArgs e)
         {
             // The loaded object replaces oe as a whole and is then shown in the current combo
-            // unit.
-            oe = OeParam.Load();
+            // unit; a cancelled dialog leaves oe as it was.
+            OeParam loaded = OeParam.Load();
+            if (loaded == null) return;
+            oe = loaded;
             UpdateTextBoxes();
         }
     }
