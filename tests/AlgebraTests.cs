@@ -286,6 +286,13 @@ public class AlgebraTests
     }
 
     [Fact]
+    public void PseudoInverseOfTallMatrix()
+    {
+        var tall = new Matrix(new double[,] { { 1, 1 }, { 1, 2 }, { 1, 3 } });
+        Near(new double[,] { { 4 / 3.0, 1 / 3.0, -2 / 3.0 }, { -0.5, 0, 0.5 } }, tall.PseudoInv());
+    }
+
+    [Fact]
     public void SingularAndMalformedInputsAreRefused()
     {
         var singular = new Matrix(new double[,] { { 1, 2 }, { 2, 4 } });

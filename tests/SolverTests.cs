@@ -387,6 +387,46 @@ public class SolverTests
         Assert.Equal(2, gm.Iter);
     }
 
+    [Fact]
+    public void GaussMarkovTracksDeltasByFullParameterPosition()
+    {
+        // y = p1 + p2·x + p3·x² with p2 held at 0: the steps hold p1 and p3 only, packed, while
+        // Index2Track counts all the parameters, as the delta dialog sets it.
+        double[] x = { 0, 1, 2, 3 }, y = x.Select(v => 1 + 2 * v * v).ToArray();
+        var sp = new SolverParam { StopCriteria = StopEvent.DeltaSolution, Index2Track = new[] { 1, 3 } };
+        sp.MultiDeltaStopVal = new[] { 1e-3, 1e-3 };
+        var p = new ExpProblem { SolverParameters = sp, LSActiveParameters = new[] { true, false, true }, InitialGuess = new Matrix(3, 1) };
+        var J = new Matrix(x.Length, 2);
+        for (int i = 0; i < x.Length; i++) { J[i, 0] = 1; J[i, 1] = x[i] * x[i]; }
+        Func<Matrix, Matrix> res = q => new Matrix(x.Select((v, i) => y[i] - q[0] - q[1] * v - q[2] * v * v).ToArray());
+        Matrix r = default;
+        var gm = new GaussMarkov(p);
+        gm.EvalSigma0 += q => Matrix.Dot(res(q), res(q));
+        gm.EvalNormMatrix += q => { r = res(q); return J.Trans() * J; };
+        gm.EvalCoefMatrix += () => J.Trans() * r;
+        gm.EvalProjF += sol => (J.Trans() * J).ProjectedResidual(sol);
+        gm.EvalGrad += sol => -Matrix.Dot(sol, J.Trans() * r);
+        gm.StartEstimation();
+        Assert.Equal(Codes.CriteriaReached, gm.Code);
+        Close(new double[] { 1, 0, 2 }, gm.Solution);
+    }
+
+    [Theory]
+    [InlineData(LSEquationType.Observation)]
+    [InlineData(LSEquationType.Mixed)]
+    public void NonLinearSolverStopsAtWeightedSolution(LSEquationType type)
+    {
+        // Weight 10 on x0 + x1 = 3.3: the weighted optimum is (24/21, 45/21), not (1.1, 2.1).
+        var p = Linear();
+        p.EquationType = type;
+        p.Weights = new double[] { 1, 1, 10 };
+        if (type == LSEquationType.Mixed)
+            p.Condition = new Matrix(3, 3, MatrixType.Eye);
+        var solver = new NonLinearLSSolverBase(p) { StopCriterion = StopEvent.DeltaSolution, StopEps = 1e-9 };
+        Assert.Equal(Codes.CriteriaReached, solver.RunEstimation());
+        Close(new[] { 24 / 21.0, 45 / 21.0 }, p.LastSolution);
+    }
+
     [Theory]
     [InlineData(true, false)]
     [InlineData(false, false)]
@@ -528,6 +568,28 @@ public class SolverTests
         var svd = new IterativeSVD<double[], double>(new GrowingResiduals(), Sample, null, 1);
         Assert.Equal(1, svd.Iterations);
         Assert.Equal(new double[] { 1 }, svd.Result);
+    }
+
+    [Fact]
+    public void IterativeSVDAcceptsInlierRefit()
+    {
+        // The refit to the four inliers raises the mean residual of all five values, outlier included.
+        var svd = new IterativeSVD<double[], double>(new MeanModel(), new[] { 1, 1.1, 0.9, 5, 1.05 }, new[] { 1, 1.1 }, 0.5);
+        Assert.Equal(1.0125, svd.Result[0], 10);
+        Assert.Equal(new[] { 1, 1.1, 0.9, 1.05 }, svd.Inlier);
+    }
+
+    [Fact]
+    public void SolverParamFileKeepsCombinedMethodAndSingleDelta()
+    {
+        var a = new SolverParam { SolveMethod = Method.Ransac | Method.SVD, StopCriteria = StopEvent.DeltaSolution, Index2Track = new[] { 1, 3 } };
+        a.MultiDeltaStopVal = new[] { 0.1, 0.2 };
+        a.DeltaStopVal = 0.5;
+        string file = Path.GetTempFileName();
+        a.Save(file);
+        var b = SolverParam.Load(file);
+        File.Delete(file);
+        Assert.Equal((Method.Ransac | Method.SVD, false, 0.5), (b.SolveMethod, b.MultiDelta, b.DeltaStopVal));
     }
 
     [Fact]

@@ -697,6 +697,8 @@ namespace Algebra
         }
         public Matrix PseudoInv()
         {
+            if (M > N)
+                return (Trans() * this).Inv() * Trans();
             return Trans() * ((this * Trans()).Inv());
         }
         public Matrix HalfDimension()//for pyramidal image analysis

@@ -354,19 +354,20 @@ namespace Solver
 			if (Inlier == null)
 				Inlier = DataSet;
 			// Each pass fits to Inlier but gets one residual per DataSet item, then keeps the
-			// items below Threshold. A pass whose inlier set is smaller than the previous one ends
-			// the loop before its result is stored, so Result comes from the last pass that did
-			// not shrink.
+			// items below Threshold. A pass whose inlier set is smaller than the previous one, or
+			// whose inliers' mean residual is larger, ends the loop before its result is stored, so
+			// Result comes from the last pass that passed both tests.
 			for (int i = 0; i < MaxIter; i++)
 			{
 				var residual = new double[DataSet.Length];
 				var newSol = Object.EstimateSVD(Inlier, DataSet, out residual);
 				var inlier = CalculateInlier(residual);
-				if (inlier.Length < minInlier || residual.Average() > meanOfResiduals)
+				var meanOfInlierResiduals = residual.Where(r => r < Threshold).DefaultIfEmpty().Average();
+				if (inlier.Length < minInlier || meanOfInlierResiduals > meanOfResiduals)
 					break;
 
 				Result = newSol;
-				meanOfResiduals = residual.Average();
+				meanOfResiduals = meanOfInlierResiduals;
 				// On the final allowed pass Inlier is left unchanged, so it stays the set that
 				// produced Result.
 				Inlier = i == MaxIter - 1 ? Inlier : inlier;

@@ -290,18 +290,14 @@ namespace Solver
 
             int Npar = tobs.Length;
 
-            // Residual i is the observation minus the known-vector value, and the result is the
-            // sum of their squares: residuals {3, 4} give 25. The known vector must have at least
-            // as many entries as the observations.
+            // Residual i is the observation minus the known-vector value, and the result is rt·P·r,
+            // P the weight of the normal system: unweighted residuals {3, 4} give 25. The known
+            // vector must have at least as many entries as the observations.
             residuals = new double[Npar];
-            double res = 0;
             for (int i = 0; i < Npar; i++)
-            {
                 residuals[i] = tobs[i] - eKnownVec[i];
-                res += residuals[i] * residuals[i];
-            }
 
-            return res;
+            return Matrix.Dot(residuals, GetEquationWeight(Npar) * residuals);
 		}
 
         private double GetResiduals()

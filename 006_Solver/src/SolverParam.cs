@@ -175,7 +175,7 @@ namespace Solver
             // 7 - use line search
             // 8 - line search mu par
             // 9 - line search minimum alpha par
-            // 10 - indices to track, 11 - their stop values, 12 - single delta stop value
+            // 10 - indices to track, 11 - their stop values, 12 - single delta stop value, 13 - multi delta
 
             System.IO.StreamReader File = new System.IO.StreamReader(FileName);
             SolverParam returned = new SolverParam();
@@ -193,7 +193,7 @@ namespace Solver
                         if (splitted[i].StartsWith("#") || splitted[i].StartsWith("%")) break;
                         switch (id)
                         {
-                            case 0: returned.SolveMethod = (Method)Enum.Parse(typeof(Method), splitted[i]); break;
+                            case 0: returned.SolveMethod = (Method)Enum.Parse(typeof(Method), currRow); break;
                             case 1: returned.IsWeighted = bool.Parse(splitted[i]); break;
                             case 2: returned.JacobFixed = bool.Parse(splitted[i]); break;
                             case 3: returned.IterUpdate = bool.Parse(splitted[i]); break;
@@ -220,6 +220,7 @@ namespace Solver
                                 }
                                 break;
                             case 12: returned.deltaStopVal = double.Parse(splitted[i]); break;
+                            case 13: returned.MultiDelta = bool.Parse(splitted[i]); break;
                         }
                         id++;
                         break;
@@ -304,6 +305,8 @@ namespace Solver
             else File.WriteLine("Null");
             File.WriteLine("#Delta Stop Value (Delta Stop Criterion)");
             File.WriteLine(DeltaStopVal.ToString());
+            File.WriteLine("#Multi Delta (Delta Stop Criterion)");
+            File.WriteLine(MultiDelta.ToString());
             File.Close();
         }
     }

@@ -1,8 +1,8 @@
 /*
  * Runs an iterative Gauss–Markov least-squares fit whose problem-specific parts come from events:
  * EvalSigma0 gives the objective, EvalNormMatrix and EvalCoefMatrix give the normal system, and
- * EvalProjF and EvalGrad give the projected gradient. Each pass solves N·Sol = JF, tests the stop
- * criterion, scatters Sol into fullSol and then lets EvalRed step Par0 along fullSol while the
+ * EvalProjF and EvalGrad give the projected gradient. Each pass solves N·Sol = JF, scatters Sol into
+ * fullSol, tests the stop criterion on fullSol and then lets EvalRed step Par0 along it while the
  * objective drops enough. Every event must be subscribed before StartEstimation, because each one
  * is invoked without a null check.
  */
@@ -126,6 +126,7 @@ namespace Solver
                     JF = EvalCoefMatrix();
 				Sol = N.Inv() * JF;
 				projF = EvalProjF(Sol);
+				UpdatePar(Sol);
 				switch (SolverParameter.StopCriteria)
 				{
 					case StopEvent.DeltaSolution: // Norm(Sol)
@@ -134,12 +135,12 @@ namespace Solver
 						{
 							if (SolverParameter.MultiDelta)
 							{
-								if (Math.Abs(Sol[SolverParameter.Index2Track[i] - 1, 0]) > SolverParameter.MultiDeltaStopVal[i])
+								if (Math.Abs(fullSol[SolverParameter.Index2Track[i] - 1, 0]) > SolverParameter.MultiDeltaStopVal[i])
 									covergeOK = false;
 							}
 							else
 							{
-								if (Math.Abs(Sol[SolverParameter.Index2Track[i] - 1, 0]) > SolverParameter.DeltaStopVal)
+								if (Math.Abs(fullSol[SolverParameter.Index2Track[i] - 1, 0]) > SolverParameter.DeltaStopVal)
 									covergeOK = false;
 							}
 							
@@ -169,7 +170,6 @@ namespace Solver
 
 
 				// estimate reduction
-				UpdatePar(Sol);
 				EvalRed();
 				if (code == Codes.ReductionNotReached)
 					return;
