@@ -465,4 +465,110 @@ public class GeometrySurfaceTests
         Assert.Equal(3, cloud.BoundingBox.NumberPoints);
         Assert.Equal(1.0, cloud.BoundingBox.CenterOfMass.X, 9);
     }
+
+    [Fact]
+    public void DsmTransform_BehavesAsOneBuiltAtTheNewPositions()
+    {
+        DSM dsm = Plane(1);
+        var helmert = new Helmert3D(new double[] { 1, 2, 3 }, new Rotation3D(0, 0, 90, AngleUnit.Degrees), 2);
+        DSM moved = DSM.Transform(dsm, helmert), built = new DSM();
+        foreach (DSMFace f in dsm.Faces)
+            built.AddFace(DSMVertex.Transform(helmert, f.vertex1), DSMVertex.Transform(helmert, f.vertex2), DSMVertex.Transform(helmert, f.vertex3));
+        Func<DSM, string> normals = d => string.Join("|", d.Faces.SelectMany(f => new[] { f.vertex1, f.vertex2, f.vertex3 }).Select(v => $"{v.Nx:R},{v.Ny:R},{v.Nz:R}"));
+        built.EvaluateVertexNormal();
+        moved.EvaluateVertexNormal();
+        Assert.Equal(normals(built), normals(moved));
+
+        DSMVertex corner = moved.Faces[0].vertex3;
+        moved.AddFace(new DSMVertex(corner.X, corner.Y, corner.Z), V(50, 50), V(60, 50));
+        Assert.Equal(6, moved.Vertices.Count);
+        Assert.Same(corner, moved.Faces[2].vertex1);
+    }
+
+    [Fact]
+    public void PointQuadTree_QueriesAfterAddReturnJustTheStoredPoints()
+    {
+        var tree = new QuadTree(4, new RectangleD(0, 0, 4, 4));
+        Pt[] points = Enumerable.Range(0, 5).Select(i => new Pt { XQuadTree = 0.5 + 0.7 * i, YQuadTree = 0.5 + 0.6 * i }).ToArray();
+        foreach (Pt p in points) tree.Add(p);    // the fifth splits the root
+        var all = new[] { new PointFloat2D(-1, -1), new PointFloat2D(5, -1), new PointFloat2D(5, 5), new PointFloat2D(-1, 5) };
+        Assert.Equal(5, tree.AreaQuery(all).Count);
+        Assert.Same(points[4], tree.PointQuery(3.3, 2.9, QuadTreeSelectCriteria.Last));
+    }
+
+    [Fact]
+    public void AreaQuadTree_EveryPointInsideTheMeshGetsItsElement()
+    {
+        foreach (var (type, capacity) in new[] { (ElementType.Quadrilateral, 4), (ElementType.Triangular, 6) })
+        {
+            Mesh2D mesh = Mesh2D.FromRectangle(new RectangleD(0, 0, 4, 3), 4, 3, type);
+            PolygonD2D[] elements = mesh.GetQuadTreeAreaElements();
+            var tree = new AreaQuadTree(capacity, mesh);
+            for (double x = 0.01; x < 4; x += 0.05)
+                for (double y = 0.01; y < 3; y += 0.05)
+                    Assert.Contains(tree.GetAreaIndices(x, y), i => i >= 0 && elements[i].Contains(P(x, y)));
+        }
+    }
+
+    [Fact]
+    public void InverseDistanceGridding_CountsEachSampleOnceNearTheGridEdge()
+    {
+        var samples = new[]
+        {
+            new FunctionValue(new double[] { 0, 1 }) { Value = 2 },
+            new FunctionValue(new double[] { 2, 0 }) { Value = 8 },
+        };
+        double[] values = GridInterpolate.Interpolate(new Grid(new double[] { 0, 0 }, new double[] { 2, 2 }, 1), samples, 2.5).GridValues();
+        Assert.Equal((2 / 1.0 + 8 / 2.0) / (1 / 1.0 + 1 / 2.0), values[0], 9);    // node (0,0): samples at distances 1 and 2
+    }
+
+    [Fact]
+    public void BoundingBoxAndPointCloud_AddingNothingChangesNothing()
+    {
+        var box = new BoundingBox(new GroundPoint(1, 1, 1));
+        box.AddBoundingBox(new BoundingBox(new GroundPoint[0]));
+        Assert.Equal(new[] { 1.0, 0 }, new[] { box.Left, box.SizeX });
+
+        var cloud = new PointCloud(new[] { new GroundPoint(1, 1, 1), new GroundPoint(3, 3, 3) });
+        cloud.AddRange(new GroundPoint[0]);
+        cloud.AddRange(new PointCloud());
+        Assert.Equal(2, cloud.Count);
+        BoundingBox b = cloud.BoundingBox;
+        Assert.Equal(new[] { 1.0, 1, 1, 2, 2, 2, 2 }, new[] { b.Left, b.Front, b.Bottom, b.SizeX, b.SizeY, b.SizeZ, b.CenterOfMass.X });
+        Assert.Equal(2, b.NumberPoints);
+    }
+
+    [Fact]
+    public void Edge3DDistanceFrom_ProjectionFarBeyondTheEndStaysPositive()
+    {
+        var edge = new Edge3D(new PointFloat3D(10, 0, 0), new PointFloat3D(10, 10, 0));
+        edge.DistanceFrom(new PointFloat3D(10, 25, 0), out PointFloat3D foot, out double along, true);
+        Assert.Equal(25, along, 5);
+        var path = new Polyline3D(new[] { new PointFloat3D(0, 0, 0), new PointFloat3D(10, 0, 0), new PointFloat3D(10, 10, 0) });
+        Assert.Equal(15, path.DistanceFrom(new PointFloat3D(10, 25, 0), out double progress, out foot, out _), 5);
+        Assert.Equal(20, progress, 5);
+    }
+
+    [Fact]
+    public void BinarySpacePartition_PutsCollinearOverlapsByDirectionAndLeftoversOnce()
+    {
+        PointD2D[] c = { P(0, 0), P(2, 0), P(2, 2), P(0, 2) };
+        var bsp = new BinarySpacePartition2D(Enumerable.Range(0, 4).Select(i => new Edge2D(c[i], c[(i + 1) % 4]) { ID = i }).ToArray());
+        // query edge, its overlap with the square, its leftover outside, whether it runs as the square's edge
+        var cases = new[]
+        {
+            (new Edge2D(P(1, 0), P(3, 0)), new Edge2D(P(1, 0), P(2, 0)), new Edge2D(P(2, 0), P(3, 0)), true),
+            (new Edge2D(P(3, 0), P(1, 0)), new Edge2D(P(1, 0), P(2, 0)), new Edge2D(P(2, 0), P(3, 0)), false),
+            (new Edge2D(P(3, 2), P(1, 2)), new Edge2D(P(1, 2), P(2, 2)), new Edge2D(P(2, 2), P(3, 2)), true),
+            (new Edge2D(P(1, 2), P(3, 2)), new Edge2D(P(1, 2), P(2, 2)), new Edge2D(P(2, 2), P(3, 2)), false),
+        };
+        foreach (var (query, overlap, leftover, sameWay) in cases)
+        {
+            bsp.GetPartition(query, out Edge2D[] left, out Edge2D[] right, out Edge2D[] same, out Edge2D[] diff);
+            Assert.Equal(overlap, Assert.Single(sameWay ? same : diff));
+            Assert.Empty(sameWay ? diff : same);
+            Assert.Empty(left);
+            Assert.Equal(leftover, Assert.Single(right));
+        }
+    }
 }

@@ -81,38 +81,44 @@ namespace Geometry
         private bool AddElements()
         {
             int nPoly = areas.Length;
-            int linMax = (int)Math.Pow(2.0, levels);
-            
+
             for (int i = 0; i != nPoly; i++)
             {
-                int n = areas[i].NumberPoints;
+                BoundingSquare box = areas[i].BoundingSquare;
 
-                // Need to check repeated points in array to avoid numerical mistakes
-                ArrayList vect = new ArrayList(n);
-
-                for (int j = 0; j != n; j++)
-                {
-                    int a = (int)((areas[i].Points[j].X - xs) / cellWidth); // X (East)
-                    int b = (int)((areas[i].Points[j].Y - ys) / cellHeight); // Y (North)
-                    vect.Add(new int[] { b, a, b + linMax * a });
-                }
-
-                // Get rid of repeated cells
-                for (int j = 0; j < vect.Count; j++)
-                    for (int k = j + 1; k < vect.Count; )
-                        if (((int[])vect[k])[2] == ((int[])vect[j])[2])
-                        { vect.RemoveAt(k); }
-                        else
-                            k++;
-
-                // Add polygon's index to cell
-                foreach (int[] cell in vect)
-                {
-                    if (!Add2Cell(cell[0], cell[1], i))
-                        return false;
-                }
+                // Add polygon's index to every cell it overlaps
+                for (int b = (int)((box.Top - ys) / cellHeight); b <= (int)((box.Bottom - ys) / cellHeight); b++) // Y (North)
+                    for (int a = (int)((box.Left - xs) / cellWidth); a <= (int)((box.Right - xs) / cellWidth); a++) // X (East)
+                        if (Overlaps(areas[i], xs + a * cellWidth, ys + b * cellHeight) && !Add2Cell(b, a, i))
+                            return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// True if the polygon has a point in the cell with lower left corner (x0, y0): the cell's centre lies inside it, or one of its edges crosses the cell
+        /// </summary>
+        private bool Overlaps(PolygonD2D poly, double x0, double y0)
+        {
+            if (poly.Contains(new PointD2D(x0 + cellWidth / 2, y0 + cellHeight / 2)))
+                return true;
+
+            int n = poly.NumberPoints;
+            for (int k = 0, m = n - 1; k != n; m = k++)
+            {
+                // Clip the edge p-q to the cell (Liang-Barsky): it crosses the cell if some part is left
+                PointD2D p = poly.Points[m], q = poly.Points[k];
+                double t0 = 0, t1 = 1;
+                double[] dir = { p.X - q.X, q.X - p.X, p.Y - q.Y, q.Y - p.Y };
+                double[] gap = { p.X - x0, x0 + cellWidth - p.X, p.Y - y0, y0 + cellHeight - p.Y };
+                for (int s = 0; s != 4; s++)
+                    if (dir[s] == 0) { if (gap[s] < 0) t1 = -1; }
+                    else if (dir[s] < 0) t0 = Math.Max(t0, gap[s] / dir[s]);
+                    else t1 = Math.Min(t1, gap[s] / dir[s]);
+                if (t0 <= t1)
+                    return true;
+            }
+            return false;
         }
 
         private void InitializeCells()

@@ -227,6 +227,12 @@ namespace Geometry
         /// </summary>
         public BoundingBox(BoundingBox bb1, BoundingBox bb2)
         {
+            if (bb1.isNull | bb2.isNull)
+            {
+                this = bb1.isNull ? bb2 : bb1;
+                BoundingBoxChanged = null;
+                return;
+            }
             double minx = Math.Min(bb1.location.X, bb2.location.X);
             double miny = Math.Min(bb1.location.Y, bb2.location.Y);
             double minz = Math.Min(bb1.location.Z, bb2.location.Z);
@@ -341,7 +347,7 @@ namespace Geometry
         public void AddBoundingBox(BoundingBox boundingBox)
         {
             if (isNull) { boundingBox.BoundingBoxChanged = this.BoundingBoxChanged; this = boundingBox; }
-            else
+            else if (!boundingBox.isNull)
             {
                 double minx, miny, minz, maxx, maxy, maxz;
                 minx = ((boundingBox.Left < Left) ? boundingBox.Left : Left);

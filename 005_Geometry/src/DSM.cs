@@ -85,13 +85,15 @@ namespace Geometry
             t.vertices = new Dictionary<Guid, DSMVertex>(nVertices);
             t.faces = new List<DSMFace>(nFaces);
 
+            var vert = new Dictionary<Guid, DSMVertex>(nVertices);
             foreach (var key in dsm.vertices.Keys)
             {
                 DSMVertex vertex = dsm.vertices[key];
                 DSMVertex tVertex = DSMVertex.Transform(T, vertex);
-                t.vertices.Add(key, tVertex);
+                if (!t.vertices.ContainsKey(tVertex.GetKey()))
+                    t.vertices.Add(tVertex.GetKey(), tVertex);
+                vert.Add(key, t.vertices[tVertex.GetKey()]);
             }
-            var vert = t.vertices;
             for (var i = 0; i < nFaces; i++)
                 t.faces.Add(new DSMFace(
                             vert[dsm.faces[i].vertex1.GetKey()],

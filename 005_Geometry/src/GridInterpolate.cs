@@ -214,9 +214,10 @@ namespace Geometry
 				for(int dimensione = 0; dimensione != Ndim; ++dimensione)
 				{
 					num = numGlobal[dimensione];
+					int pos = i / grd.NXX[dimensione] % grd.NX[dimensione] + num;//Indice del nodo lungo questa dimensione
 					num *= grd.NXX[dimensione];
 					numdim += num;
-					if(numdim < 0 | numdim >= grd.NPt)//Devo controlla che non sia dai lati opposti
+					if(pos < 0 | pos >= grd.NX[dimensione])//Devo controlla che non sia dai lati opposti
 					{
 						flagBound = false;
 						break;
@@ -225,7 +226,6 @@ namespace Geometry
 				if(flagBound)
 					for(int p = OrganizedPtr[numdim]; p != -1; p = nextPtr[p])
 						risCerca.Add(p);
-				//Se superassi indicizzo di riga,LATI OPPOSTI!!!!(ad indicizzo di colonna)
 				numGlobal[0]++;//Incrimino di un passo il primo
 				for(int dimensione = 0; dimensione != Ndim; ++dimensione)
 				{

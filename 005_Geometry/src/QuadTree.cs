@@ -136,7 +136,7 @@ namespace Geometry
         {
             IQuadTreeAble[] ret = GetElements(x, y);
 
-            if (ret == null)
+            if (ret == null || ret.Length == 0)
                 return null;
 
             switch (criteria)

@@ -129,7 +129,8 @@ namespace Geometry
         public void GetAllElements(ref List<IQuadTreeAble> elements)
         {
             if (!HasLeaves)
-                elements.AddRange(this.elements);
+                for (int i = 0; i != count; i++)
+                    elements.Add(this.elements[i]);
             else
             {
                 NW.GetAllElements(ref elements);
@@ -141,7 +142,10 @@ namespace Geometry
         public IQuadTreeAble[] GetElements(double x, double y)
         {
             if (!full)
+            {
+                if (count != elements.Length) Trim();
                 return elements;
+            }
             else
             {
                 IQuadTreeAble[] ret;
