@@ -68,6 +68,19 @@ public class AlgebraTests
         Assert.Equal(1, n.Norm(), 9);
     }
 
+    [Fact]
+    public void IntMatrixSolveLinearSolvesInTheVectorAndKeepsTheMatrix()
+    {
+        var A = new IntMatrix(new byte[,] { { 2, 1, 1 }, { 1, 3, 2 }, { 1, 0, 0 } });
+        var v = new Matrix(new double[] { 4, 5, 6 });
+        A.SolveLinear(v);
+        Near(Col(6, 15, -23), v);
+        Assert.Equal(new IntMatrix(new byte[,] { { 2, 1, 1 }, { 1, 3, 2 }, { 1, 0, 0 } }), A);
+        var wide = new IntMatrix(new byte[,] { { 1, 2, 3 }, { 4, 5, 6 } });
+        var message = Assert.Throws<InvalidOperationException>(() => ((Matrix)wide).SolveLinear(new Matrix(new double[] { 1, 2 }))).Message;
+        Assert.Equal(message, Assert.Throws<InvalidOperationException>(() => wide.SolveLinear(new Matrix(new double[] { 1, 2 }))).Message);
+    }
+
     // Job 2
     [Fact]
     public void StatisticsReshapeAndWeightedProducts()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using DxfInterop;
 using Geometry;
 using Xunit;
@@ -66,6 +67,45 @@ public class DxfInteropTests
         Assert.Equal(new double[] { 0, 2, 5 }, Values(spl, "11"));
         Assert.Equal(new double[] { 1, 3, 4 }, Values(spl, "21"));
         Assert.Equal(new double[] { 0, 0, 0 }, Values(spl, "31"));
+    }
+
+    /// <summary>A binary DXF file as (group code, value) pairs: one-byte codes, doubles for 10-59, 16-bit integers for 60-79, else strings.</summary>
+    static List<(string Code, object Value)> BinaryPairs(string file)
+    {
+        var pairs = new List<(string Code, object Value)>();
+        using (var br = new BinaryReader(File.OpenRead(file)))
+        {
+            Assert.Equal("AutoCAD Binary DXF\r\n\x1a\0", new string(br.ReadChars(22)));
+            while (br.BaseStream.Position < br.BaseStream.Length)
+            {
+                int code = br.ReadByte();
+                var bytes = new List<byte>();
+                if (code < 10 || code >= 80) for (byte b; (b = br.ReadByte()) != 0;) bytes.Add(b);
+                pairs.Add((code.ToString(), code >= 10 && code < 60 ? br.ReadDouble() : code >= 60 && code < 80 ? (object)br.ReadInt16() : Encoding.UTF8.GetString(bytes.ToArray())));
+            }
+        }
+        return pairs;
+    }
+
+    [Fact]
+    public void WriteBinaryDxf_HoldsTheTextFilesPairs()
+    {
+        var walls = new DxfLayer("WALLS") { Color = 1 };
+        var labels = new DxfLayer("LABELS") { Color = 3 };
+        var point = new DxfPoint(10.5, 20.25, 3.125) { Name = "P1", WriteName = true, WriteHeight = true, NameLayer = labels };
+        var line3D = new DxfPolyline(new List<DxfPoint> { new DxfPoint(1, 2, 3), new DxfPoint(4, 5, 6) }) { Layer = walls };
+        var spline = new DxfSpline(new List<PointD2D> { new PointD2D(0, 1), new PointD2D(2, 3), new PointD2D(5, 4) }) { Layer = walls };
+        string text = TempFile(), binary = TempFile();
+        foreach (var writer in new[] { new DxfWriter(text), new DxfWriter(binary, true) })
+        {
+            writer.EntityList = new List<IDxfEntity> { point, line3D, spline };
+            writer.WriteDxf();
+            writer.Close();
+        }
+
+        var expected = Pairs(text).Select(p => (p.Code, int.Parse(p.Code) is int c && c >= 10 && c < 60 ? double.Parse(p.Value)
+            : c >= 60 && c < 80 ? (object)short.Parse(p.Value) : p.Value)).ToList();
+        Assert.Equal(expected, BinaryPairs(binary));
     }
 
     [Fact]

@@ -180,6 +180,33 @@ public class GeometryCameraTests
     }
 
     [Fact]
+    public void LeastSquaresResectionRefinesTheExteriorOrientation()
+    {
+        PinCamera cam = new PinCamera(Oe(1, -2, 10, 5, -3, 20), Oi());
+        // ground points on the rays of whole pixels, so that ImPoint's float coordinates hold their projections exactly
+        Matrix back = cam.CamMatrix.GetSubMatrix(0, 2, 0, 2).Inv();
+        double[,] uvz = { { 150, 200, 0 }, { 500, 120, 1 }, { 850, 260, 0.5 }, { 230, 520, 2 }, { 640, 470, 0 }, { 880, 610, 1.5 }, { 120, 880, 1 }, { 560, 830, 0.2 } };
+        GroundPoint[] X = Enumerable.Range(0, 8).Select(i =>
+        {
+            Matrix d = back * new Matrix(new[] { uvz[i, 0], uvz[i, 1], 1 });
+            double t = (uvz[i, 2] - 10) / d[2];
+            return new GroundPoint(1 + t * d[0], -2 + t * d[1], uvz[i, 2]);
+        }).ToArray();
+        var resection = new Resection(Oi(), X, cam.Project(X, false));
+        resection.OeParameters = Oe(1.5, -1.5, 10.5, 6, -2, 21);
+        resection.PerformLeastSqResection();
+        SameOe(cam.OE, resection.OeParameters, 1e-6);
+        Assert.True(resection.Residuals.matrix.Cast<double>().All(r => r < 1e-6));
+
+        var random = new Random(3);
+        ImPoint[] noisy = cam.Project(X, false).Select(p => new ImPoint(p.X + random.NextDouble() - 0.5, p.Y + random.NextDouble() - 0.5)).ToArray();
+        resection = new Resection(Oi(), X, noisy);
+        double closedForm = resection.Residuals.matrix.Cast<double>().Sum(r => r * r);
+        resection.PerformLeastSqResection();
+        Assert.True(resection.Residuals.matrix.Cast<double>().Sum(r => r * r) <= closedForm);
+    }
+
+    [Fact]
     public void TwoRaysIntersectAtTheGroundPoint()
     {
         PinCamera cam1 = Camera(), cam2 = new PinCamera(Oe(4, 0, 10, 0, 10, 5), Oi());

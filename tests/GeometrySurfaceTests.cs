@@ -447,6 +447,18 @@ public class GeometrySurfaceTests
     }
 
     [Fact]
+    public void SurfaceParametersClone_CopiesTheValuesIntoItsOwnArray()
+    {
+        BicubicPatchSurface surface = CubicSurface();
+        double[] values = (double[])surface.SurfaceParameter.ParametersArray.Clone();
+        var clone = (GlobalPatchSurfaceParameters)surface.SurfaceParameter.Clone();
+        Assert.Same(surface, clone.Surface);
+        Assert.Equal(values, clone.ParametersArray);
+        clone.ParametersArray[0] += 1;
+        Assert.Equal(values, surface.SurfaceParameter.ParametersArray);
+    }
+
+    [Fact]
     public void PointCloudRules_EmptyInsertUnorderedRemovalAndWeightedMerges()
     {
         var cloud = new PointCloud();

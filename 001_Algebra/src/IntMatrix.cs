@@ -1321,7 +1321,7 @@ namespace Algebra
         /// <param name="vec">The solution.</param>
         public void SolveLinear(Matrix vec)
         {
-            throw new System.ArgumentException("Method not implemented");
+            ((Matrix)this).SolveLinear(vec);
         }
 
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Geometry;
@@ -199,7 +198,7 @@ namespace DxfInterop
 
         public void WriteEntity(BinaryWriter bw)
         {
-            throw new Exception("The method or operation is not implemented.");
+            DxfWriter.WriteBinary(bw, WriteEntity);
         }
 
         #endregion

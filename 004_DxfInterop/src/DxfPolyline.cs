@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Geometry;
@@ -124,7 +123,7 @@ namespace DxfInterop
 
         public void WriteEntity(BinaryWriter bw)
         {
-            throw new NotImplementedException();
+            DxfWriter.WriteBinary(bw, WriteEntity);
         }
 
         public DxfLayer Layer

@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Text;
 
 namespace DxfInterop
 {
@@ -43,6 +45,34 @@ namespace DxfInterop
         private void WriteBinDxf()
         {
             bw = new BinaryWriter(File.Open(fileName, FileMode.Create));
+            bw.Write(Encoding.ASCII.GetBytes("AutoCAD Binary DXF\r\n\x1a\0"));
+            WriteBinary(bw, text => { sw = text; WriteLayer(); sw = null; text.Write("\t0\nSECTION\n\t2\nENTITIES\n"); });
+            foreach (IDxfEntity entity in list) entity.WriteEntity(bw);
+            WriteBinary(bw, text => text.Write("\t0\nENDSEC\n\t0\nEOF\n"));
+            bw.Close();
+        }
+
+        /// <summary>
+        /// Writes the (code, value) pairs that writeText puts out as text DXF as binary DXF groups:
+        /// a one-byte code, then a double for codes 10-59, a 16-bit integer for codes 60-79, else a null-terminated string
+        /// </summary>
+        internal static void WriteBinary(BinaryWriter bw, Action<StreamWriter> writeText)
+        {
+            MemoryStream ms = new MemoryStream();
+            StreamWriter text = new StreamWriter(ms);
+            writeText(text);
+            text.Flush();
+            StreamReader sr = new StreamReader(new MemoryStream(ms.ToArray()));
+            string code;
+            while ((code = sr.ReadLine()) != null)
+            {
+                int group = int.Parse(code);
+                string value = sr.ReadLine();
+                bw.Write((byte)group);
+                if (group >= 10 && group < 60) bw.Write(double.Parse(value));
+                else if (group >= 60 && group < 80) bw.Write(short.Parse(value));
+                else bw.Write(Encoding.UTF8.GetBytes(value + "\0"));
+            }
         }
 
         private void WriteTextDxf()

@@ -76,7 +76,10 @@ namespace Geometry
 
         public object Clone()
         {
-            throw new Exception("The method or operation is not implemented.");
+            GlobalPatchSurfaceParameters clone = new GlobalPatchSurfaceParameters();
+            clone.surface = surface;
+            clone.nodeParameters = (double[])nodeParameters?.Clone();
+            return clone;
         }
 
         public void UpdateParameters(double[] newParam)

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Algebra;
+using Common;
 
 namespace Geometry
 {
@@ -42,9 +43,51 @@ namespace Geometry
             PerformResection(oiParameters,X,x,algor);
         }
 
+        /// <summary>
+        /// Refines OeParameters by Gauss-Newton steps on the collinearity equations of the ground and image points
+        /// </summary>
         public void PerformLeastSqResection()
         {
-
+            AngleUnit unit = oeParameters.Rotation.AngType;
+            double[] p = { oeParameters.CameraCenter.X, oeParameters.CameraCenter.Y, oeParameters.CameraCenter.Z,
+                UnitConversion.Convert(oeParameters.Rotation.Omega, unit, AngleUnit.Radians),
+                UnitConversion.Convert(oeParameters.Rotation.Fi, unit, AngleUnit.Radians),
+                UnitConversion.Convert(oeParameters.Rotation.Kappa, unit, AngleUnit.Radians) };
+            const double h = 1e-6;
+            for (int iter = 0; iter < 50; iter++)
+            {
+                Matrix r = Misclosures(p), J = new Matrix(2 * n, 6);
+                for (int j = 0; j < 6; j++)
+                {
+                    double[] q = (double[])p.Clone();
+                    q[j] += h;
+                    Matrix dr = r - Misclosures(q);
+                    for (int i = 0; i < 2 * n; i++) J.matrix[i, j] = dr.matrix[i, 0] / h;
+                }
+                Matrix dp = J.PseudoInv() * r;
+                for (int j = 0; j < 6; j++) p[j] += dp[j];
+                if (dp.Norm() < 1e-10) break;
+            }
+            this.oeParameters = ToOe(p);
+            this.oeParameters.Rotation.AngType = unit;
+        }
+        private static OeParam ToOe(double[] p)
+        {
+            return new OeParam(new GroundPoint(p[0], p[1], p[2]), new Rotation3D(p[3], p[4], p[5], AngleUnit.Radians));
+        }
+        /// <summary>
+        /// Image coordinates less their projections through the exterior parameters p (in double, as PinCamera.Project), as one column (x0, y0, x1, y1, ...)
+        /// </summary>
+        private Matrix Misclosures(double[] p)
+        {
+            Matrix camMatrix = new PinCamera(ToOe(p), oiParameters).CamMatrix, r = new Matrix(2 * n, 1);
+            for (int i = 0; i < n; i++)
+            {
+                Matrix xp = camMatrix * new Matrix(X[i].HPoint);
+                r[2 * i, 0] = x[i].X - xp[0] / xp[2];
+                r[2 * i + 1, 0] = x[i].Y - xp[1] / xp[2];
+            }
+            return r;
         }
         private void PerformResection(OiParam oiParameters, GroundPoint[] X, ImPoint[] x, ResectionAlgorithm algor)
         {
