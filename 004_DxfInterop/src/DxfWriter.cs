@@ -46,7 +46,7 @@ namespace DxfInterop
         {
             bw = new BinaryWriter(File.Open(fileName, FileMode.Create));
             bw.Write(Encoding.ASCII.GetBytes("AutoCAD Binary DXF\r\n\x1a\0"));
-            WriteBinary(bw, text => { sw = text; WriteLayer(); sw = null; text.Write("\t0\nSECTION\n\t2\nENTITIES\n"); });
+            WriteBinary(bw, text => { WriteLayer(text); text.Write("\t0\nSECTION\n\t2\nENTITIES\n"); });
             foreach (IDxfEntity entity in list) entity.WriteEntity(bw);
             WriteBinary(bw, text => text.Write("\t0\nENDSEC\n\t0\nEOF\n"));
             bw.Close();
@@ -62,7 +62,8 @@ namespace DxfInterop
             StreamWriter text = new StreamWriter(ms);
             writeText(text);
             text.Flush();
-            StreamReader sr = new StreamReader(new MemoryStream(ms.ToArray()));
+            ms.Position = 0;
+            StreamReader sr = new StreamReader(ms);
             string code;
             while ((code = sr.ReadLine()) != null)
             {
@@ -78,7 +79,7 @@ namespace DxfInterop
         private void WriteTextDxf()
         {
             sw = new StreamWriter(fileName);
-            WriteLayer();
+            WriteLayer(sw);
             WriteEntities();
             sw.WriteLine("\t0");
             sw.WriteLine("EOF");
@@ -97,7 +98,7 @@ namespace DxfInterop
             sw.WriteLine("ENDSEC");
         }
 
-        private void WriteLayer()
+        private void WriteLayer(StreamWriter sw)
         {
             // LAYERS
             sw.WriteLine("\t0");
