@@ -157,8 +157,9 @@ namespace Common.Controls
 
             if (assignData.NumberObjects > 0)
             {
-                lastSelectedIndex = 0;
+                // set after the move, which saves the object shown so far into its own lists, not object 0's
                 SelectedIndex = 0;
+                lastSelectedIndex = 0;
                 // ListPicker is updated in function call above (via selected index)
             }
         }
@@ -195,10 +196,10 @@ namespace Common.Controls
         #region Event handlers
         private void Reference_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (lastSelectedIndex < 0)
-                return;
-
-            UpdateItems();
+            // with no object shown before, there is nothing to save: just follow the new one
+            if (lastSelectedIndex >= 0)
+                UpdateItems();
+            lastSelectedIndex = SelectedIndex;
             UpdateObjects();
         }
         #endregion

@@ -181,7 +181,7 @@ namespace Common.Controls
             }
         }
         [Category("Behavior")]
-        [DefaultValueAttribute(true)]
+        [DefaultValueAttribute(false)]
         public bool Sorted
         {
             // Sorting changes only the display order. Each entry keeps the Id it got from its

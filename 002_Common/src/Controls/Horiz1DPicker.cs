@@ -52,9 +52,8 @@ namespace Common.Controls
         }
         public int IntValue
         {
-            // Works only when the text is a whole number; text such as "0.0" throws a
-            // FormatException.
-            get { return int.Parse(TextBox.Text); }
+            // Reads the text as Value does and rounds it, so text such as "0.0" gives 0.
+            get { return Convert.ToInt32(Value); }
         }
         public Size TextBoxSize
         {
@@ -106,9 +105,9 @@ namespace Common.Controls
             {
                 // Decimal separator, thousands separator and negative sign are also OKs
             }
-            else if (e.KeyChar == '\b')
+            else if (Char.IsControl(e.KeyChar))
             {
-                //Backspace key is OK
+                //Backspace, Enter and the copy, cut and paste shortcuts are OK
             }
             else if (!(e.KeyChar == 'e' || e.KeyChar == 'E'))
             {

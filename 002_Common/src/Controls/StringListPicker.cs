@@ -155,7 +155,7 @@ namespace Common.Controls
         }
 
         [Category("Behavior")]
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public bool Sorted
         {
             get

@@ -1,7 +1,7 @@
 /*
  * Provides one labelled numeric entry: a Label followed by a MaskedTextBox that holds the number
  * as text. KeyPress limits keystrokes to digits, the current culture's decimal separator, group
- * separator and negative sign, backspace, and e or E. Validating then repairs text that still
+ * separator and negative sign, control keys, and e or E. Validating then repairs text that still
  * fails to parse by trimming characters from the end, and it sets the Error flag. Value and
  * IntValue parse the text again on every read. Label and TextBoxSize call UpdateSize so the text
  * box follows the label and the control wraps both.
@@ -97,9 +97,8 @@ namespace Common.Controls
         /// </summary>
         public int IntValue
         {
-            // Int32.Parse accepts only integer text, so "2.5" or "1e3" throws here even though
-            // Value reads them.
-            get { return Int32.Parse(TextBox.Text); }
+            // Reads the text as Value does and rounds it, so "0.0", "2.5" or "1e3" give 0, 2 and 1000.
+            get { return Convert.ToInt32(Value); }
         }
 
         /// <summary>
@@ -152,9 +151,9 @@ namespace Common.Controls
             {
                 // Separators and negative sign are OK
             }
-            else if (e.KeyChar == '\b')
+            else if (Char.IsControl(e.KeyChar))
             {
-                // Backspace key is OK
+                // Backspace, Enter and the copy, cut and paste shortcuts are OK
             }
             else if (e.KeyChar == 'e' | e.KeyChar == 'E')
             {

@@ -19,10 +19,10 @@ namespace Common.WpfHelpers
             // The search starts at the logical parent, so child itself is never returned.
             DependencyObject parent = child.Parent;
 
-            do
+            while (parent != null)
             {
                 FrameworkElement prntElemnt = parent as System.Windows.FrameworkElement;
-                if ((string.IsNullOrWhiteSpace(parentName) || (prntElemnt.Name == parentName)) && prntElemnt is T)
+                if ((string.IsNullOrWhiteSpace(parentName) || (prntElemnt?.Name == parentName)) && prntElemnt is T)
                 {
                     foundCntrl = (T)parent;
                     break;
@@ -31,14 +31,13 @@ namespace Common.WpfHelpers
                 if (parent is FrameworkElement)
                 {
                     // A ContextMenu continues at its PlacementTarget instead of its logical
-                    // parent; elements that are not FrameworkElements move up through the visual
-                    // tree instead.
+                    // parent; content elements move up through the logical tree and other
+                    // elements through the visual tree instead.
                     parent = parent is ContextMenu ? (parent as ContextMenu).PlacementTarget : (parent as FrameworkElement).Parent;
                 }
                 else
-                    parent = VisualTreeHelper.GetParent(parent);
+                    parent = parent is ContentElement ? LogicalTreeHelper.GetParent(parent) : VisualTreeHelper.GetParent(parent);
             }
-            while (parent != null);
 
             return foundCntrl;
         }
