@@ -303,6 +303,8 @@ public class GeometryPointsTests
     public void DataTemplatesAndTemplateFilesRoundTrip()
     {
         var t = new GroundPointDataTemplate();
+        t.SetActiveElements(new[] { "Z", "Nothing", "X" });
+        Assert.Equal(new[] { "Z", "X" }, t.GetActiveStringsAsArray());
         t.SetActiveElements(new[] { "Z", "Name", "X" });
         Assert.Equal(3, t.NumberActiveElements);
         Assert.Equal(new[] { 3, 0, 1 }, t.ActiveElementsIndices);
@@ -322,6 +324,11 @@ public class GeometryPointsTests
         Assert.Equal("ZNX", back.SelectedTemplate.Name);
         Assert.Equal(new[] { "Z", "Name", "X" }, back.SelectedTemplate.GetActiveStringsAsArray());
         Assert.IsType<GroundPointDataTemplate>(back[1]);
+
+        DataTemplate ground = GroundPointDataTemplate.DefaultTemplate().Clone(), image = ImagePointDataTemplate.DefaultTemplate().Clone();
+        Assert.Equal(new[] { "X,Y,Z", "X,Y" }, new[] { ground.Name, image.Name });
+        Assert.Equal(new[] { "X", "Y", "Z" }, ground.GetActiveStringsAsArray());
+        Assert.Equal(new[] { "X", "Y" }, image.GetActiveStringsAsArray());
     }
 
     [Fact]
@@ -414,6 +421,20 @@ public class GeometryPointsTests
         Assert.Equal("a", result[0].Name);
         Assert.Equal(40, pts[1].X);
 
+        using var typo = Shown(new GroundPointList(pts));
+        TableOf(typo).RowModel.Rows[0].Cells[3].Text = "1.5x";
+        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
+        Click(typo, "Apply");
+        Rethrow();
+        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
+        typo.SortNameAlphabetical = true;
+        Rethrow();
+        Assert.Equal("1.5x", TableOf(typo).RowModel.Rows[0].Cells[3].Text);
+        Assert.NotEqual(DialogResult.OK, typo.DialogResult);
+        TableOf(typo).RowModel.Rows[0].Cells[3].Text = "1.5";
+        Click(typo, "Apply");
+        Assert.Equal(new[] { 1.5, 40, 7 }, typo.PointArray.Select(p => p.X));
+
         var cloud = new PointCloud(new[] { new GroundPoint(1, 1, 1), new GroundPoint(2, 2, 2) });
         ApplyInMdiChild(parent => new GroundPointList(cloud, parent), 0, 5, "-1");
         Assert.Equal(-1, cloud[0].Z);
@@ -437,6 +458,22 @@ public class GeometryPointsTests
         Click(dlg, "Apply");
         Assert.Equal(new[] { "b", "z" }, dlg.PointArray.Select(p => p.Name));
         Assert.Equal(new[] { 2f, 14f }, dlg.PointArray.Select(p => p.Y));
+
+        using var typo = Shown(new ImagePointList(pts));
+        TableOf(typo).RowModel.Rows[1].Cells[3].Text = "";
+        TableOf(typo).RowModel.Rows[0].Cells[2].Text = "c";
+        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
+        Click(typo, "Apply");
+        Rethrow();
+        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
+        typo.SortNameAlphabetical = true;
+        Rethrow();
+        Assert.Equal("", TableOf(typo).RowModel.Rows[1].Cells[3].Text);
+        Assert.NotEqual(DialogResult.OK, typo.DialogResult);
+        TableOf(typo).RowModel.Rows[1].Cells[3].Text = "6";
+        Click(typo, "Apply");
+        Assert.Equal(new[] { "c", "a" }, typo.PointArray.Select(p => p.Name));
+        Assert.Equal(new[] { 1f, 6f }, typo.PointArray.Select(p => p.X));
 
         var array = new[] { new ImPoint(1, 1), new ImPoint(2, 2) };
         ApplyInMdiChild(parent => new ImagePointList(array, parent), 1, 3, "20");
@@ -589,7 +626,10 @@ public class GeometryPointsTests
         SaveAs(tdf);
         templates.Save();
         Rethrow();
-        Assert.Empty(new DataTemplateCollection(new ImagePointDataTemplate(), tdf));
+        var other = new DataTemplateCollection(new ImagePointDataTemplate(), tdf);
+        Assert.Empty(other);
+        using (var empty = new DataTemplateDialog(other))
+            Assert.IsType<ImagePointDataTemplate>(empty.DefaultDataTemplate);
 
         var loaded = new DataTemplateCollection(new GroundPointDataTemplate(), tdf);
         using var dlg = Shown(new DataTemplateDialog(loaded));

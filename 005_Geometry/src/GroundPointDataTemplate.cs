@@ -14,7 +14,10 @@ namespace Geometry
 
         public override Geometry.Forms.DataTemplate Clone()
         {
-            return new GroundPointDataTemplate();
+            GroundPointDataTemplate temp = new GroundPointDataTemplate();
+            temp.SetActiveElements(GetActiveStringsAsArray());
+            temp.Name = Name;
+            return temp;
         }
 
         public static GroundPointDataTemplate DefaultTemplate()

@@ -19,7 +19,10 @@ namespace Geometry
 		}
 		public override DataTemplate Clone()
 		{
-			return new ImagePointDataTemplate();
+			ImagePointDataTemplate temp = new ImagePointDataTemplate();
+			temp.SetActiveElements(GetActiveStringsAsArray());
+			temp.Name = Name;
+			return temp;
 		}
 
 		public static ImagePointDataTemplate DefaultTemplate()

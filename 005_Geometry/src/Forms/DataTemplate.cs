@@ -102,6 +102,8 @@ namespace Geometry.Forms
 		/// </remarks>
 		public void SetActiveElements(string[] activeTags)
 		{
+			// Strings that name no tag are dropped, so that the ids stay below the active count
+			activeTags = Array.FindAll(activeTags, s => Array.IndexOf(tagCollection.GetTagStrings(), s) >= 0);
 			int count = activeTags.Length;
 			foreach (DataTemplateTag tag in tagCollection.TagList)
 			{

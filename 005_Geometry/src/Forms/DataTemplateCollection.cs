@@ -102,13 +102,13 @@ namespace Geometry.Forms
 
 
 		/// <summary>
-		/// Defaul Template at start the selected template index
+		/// Defaul Template at start the selected template index, or the collection's default template when none is selected
 		/// </summary>
 		public Geometry.Forms.DataTemplate DefaultTemplate
 		{
 			get 
             { 
-                return this[selectedTemplateIndex];
+                return SelectedTemplate ?? defaultDataTemplate;
             }
 
         }

@@ -239,7 +239,9 @@ namespace Geometry.Forms
         #region USER INTERFACE
         private void Apply_Click(object sender, EventArgs e)
         {
-            UpdateList();
+            // A coordinate that is not a number keeps the dialog open with every edit, for the user to mend
+            try { UpdateList(); }
+            catch (FormatException) { MessageBox.Show("Every coordinate must be a number.", "Apply", MessageBoxButtons.OK, MessageBoxIcon.Error); return; }
             // Hands the edits back to the caller's array or cloud (refilled, so that its bounding box follows)
             if (incomingCloud != null)
             {
@@ -260,7 +262,9 @@ namespace Geometry.Forms
 
         private void SortAlphaCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            UpdateList();
+            // The table keeps its order and its edits while a coordinate is not a number
+            try { UpdateList(); }
+            catch (FormatException) { MessageBox.Show("Every coordinate must be a number.", "Sort", MessageBoxButtons.OK, MessageBoxIcon.Error); return; }
             InitializeTable();
         }
         

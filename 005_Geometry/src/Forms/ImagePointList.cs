@@ -173,7 +173,9 @@ namespace Geometry.Forms
         
         private void Apply_Click(object sender, EventArgs e)
         {
-            UpdateList();
+            // A coordinate that is not a number keeps the dialog open with every edit, for the user to mend
+            try { UpdateList(); }
+            catch (FormatException) { MessageBox.Show("Every coordinate must be a number.", "Apply", MessageBoxButtons.OK, MessageBoxIcon.Error); return; }
             for (int i = 0; incoming != null && i < list.Count; i++)
                 incoming[i] = list[i];
             DialogResult = DialogResult.OK;
@@ -188,7 +190,9 @@ namespace Geometry.Forms
 
         private void SortAlphaCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            UpdateList();
+            // The table keeps its order and its edits while a coordinate is not a number
+            try { UpdateList(); }
+            catch (FormatException) { MessageBox.Show("Every coordinate must be a number.", "Sort", MessageBoxButtons.OK, MessageBoxIcon.Error); return; }
             InitializeTable();
         }
 
