@@ -46,6 +46,15 @@ public class GeometryCameraTests
         Near(expected.Kappa, UnitConversion.Convert(actual.Kappa, actual.AngType, expected.AngType), tol);
     }
 
+    /// <summary>Runs act with a culture that writes decimal commas.</summary>
+    static void InCommaCulture(Action act)
+    {
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { act(); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+    }
+
     static void SameOe(OeParam expected, OeParam actual, double tol)
     {
         Near(expected.CameraCenter, actual.CameraCenter, tol);
@@ -131,6 +140,14 @@ public class GeometryCameraTests
         ImPoint q = cam.Project(new GroundPoint(2, 0, 0));
         q.OI = cam.OI;
         Near(new GroundPoint(168.0 / 104, 0, 10 - 840.0 / 104), cam.Project2Ray(new GroundPoint(2, 0, 2), q), 1e-6);
+
+        // on flat ground the second footprint, x -1..9 and y -2..8, overlaps the first frame in pixels 400..1000 by 0..700
+        PointD2D[] overlap = cam.ComputeOverlapArea(new[] { new GroundPoint(0, 0, 0) }, new PinCamera(Oe(4, 3, 10, 0, 0, 0), Oi())).Points;
+        Near(400, overlap.Min(v => v.X), 1e-3); Near(1000, overlap.Max(v => v.X), 1e-3);
+        Near(0, overlap.Min(v => v.Y), 1e-3); Near(700, overlap.Max(v => v.Y), 1e-3);
+        PinCamera frame = Camera();
+        frame.ReferenceSpace = ImageSpace.Frame;
+        Assert.Equal(new PinCamera(Oe(0, 0, 10, 0, 0, 0), Oi(), ImageSpace.Frame).CamMatrix.matrix, frame.CamMatrix.matrix);
     }
 
     [Fact]
@@ -177,6 +194,9 @@ public class GeometryCameraTests
         var resection = new Resection(Oi(), Ground(), cam.Project(Ground(), false), algorithm);
         SameOe(cam.OE, resection.OeParameters, 1e-3);
         Assert.True(resection.Residuals.matrix.Cast<double>().All(r => r < 1e-3));
+        // more than a hundred points: each gets its distance
+        GroundPoint[] many = Enumerable.Range(0, 101).Select(i => new GroundPoint(i % 11 - 5, i / 11 - 4.5, i * 7 % 5 * 0.5)).ToArray();
+        SameOe(cam.OE, new Resection(Oi(), many, cam.Project(many, false), algorithm).OeParameters, 1e-3);
     }
 
     [Fact]
@@ -270,6 +290,7 @@ public class GeometryCameraTests
         var ps = new OiPhotoScan(file);
         Assert.Equal((3500.5, -12.25, 8.5, 4000, 3000, 0.125), (ps.F, ps.Cx, ps.Cy, ps.W, ps.H, ps.K1));
         Near(36.0 / 4000 * 3500.5, ps.FocalLength, 1e-9);
+        InCommaCulture(() => Assert.Equal((3500.5, -12.25, 0.125), (new OiPhotoScan(file).F, new OiPhotoScan(file).Cx, new OiPhotoScan(file).K1)));
     }
 
     [Theory]
@@ -618,7 +639,8 @@ public class GeometryCameraTests
         string file = TempFile(".xml");
         File.WriteAllText(file, "<calibration><width>10</width></calibration>");
         Assert.False(MetashapeOiParam.TryParse(file));
-        Assert.Null(MetashapeOiParam.Parse(file));
+        Assert.ThrowsAny<Exception>(() => MetashapeOiParam.Parse(file));
+        Assert.Throws<FileNotFoundException>(() => MetashapeOiParam.Parse(TempFile(".xml")));
     }
 
     [Fact]
@@ -648,6 +670,12 @@ public class GeometryCameraTests
         MetashapeOiParam back = MetashapeOiParam.Parse(saved);
         Near(0.05, back.K1, 1e-7); Near(-0.02, back.K2, 1e-7); Near(0.01, back.K3, 1e-7);
         Assert.Equal(oi, OiParam.FromPhotoscan(saved));
+        InCommaCulture(() =>
+        {
+            oi.SaveMetashapeXml(saved);
+            Near(0.05, MetashapeOiParam.Parse(saved).K1, 1e-7);
+            Assert.Equal(oi, OiParam.FromPhotoscan(saved));
+        });
     }
 
     [Fact]

@@ -88,8 +88,7 @@ namespace Geometry
         /// <returns></returns>
         public static MetashapeOiParam Parse(string filename)
         {
-            TryParse(filename, out var oi);
-            return oi;
+            return ParseCalibration(filename);
         }
 
         //K – generalized matrix of the intrinsic camera parameters (often referred as camera matrix).

@@ -573,22 +573,23 @@ namespace Geometry
       //  <p2>0</p2>
       //</calibration>
 
+      System.Globalization.NumberFormatInfo formatInfo = System.Globalization.CultureInfo.GetCultureInfo("en-US").NumberFormat;
       /* Assume a standard sensor width */
       cam.sensorWidth = 36;
 
       cam.W = int.Parse(xdoc["calibration"]["width"].FirstChild.Value);
       cam.H = int.Parse(xdoc["calibration"]["height"].FirstChild.Value);
 
-      cam.focal = double.Parse(xdoc["calibration"]["f"].FirstChild.Value) * cam.PixelSizeX;
+      cam.focal = double.Parse(xdoc["calibration"]["f"].FirstChild.Value, formatInfo) * cam.PixelSizeX;
       cam.sensorHeight = cam.PixelSizeX * cam.H;
-      cam.ppx = double.Parse(xdoc["calibration"]["cx"].FirstChild.Value) * cam.PixelSizeX + cam.sensorWidth / 2;
-      cam.ppy = double.Parse(xdoc["calibration"]["cy"].FirstChild.Value) * cam.PixelSizeY + cam.sensorHeight / 2;
+      cam.ppx = double.Parse(xdoc["calibration"]["cx"].FirstChild.Value, formatInfo) * cam.PixelSizeX + cam.sensorWidth / 2;
+      cam.ppy = double.Parse(xdoc["calibration"]["cy"].FirstChild.Value, formatInfo) * cam.PixelSizeY + cam.sensorHeight / 2;
 
-      cam.k1 = -1 * double.Parse(xdoc["calibration"]["k1"].FirstChild.Value) / Math.Pow(cam.focal, 2);
-      cam.k2 = -1 * double.Parse(xdoc["calibration"]["k2"].FirstChild.Value) / Math.Pow(cam.focal, 4);
-      cam.k3 = -1 * double.Parse(xdoc["calibration"]["k3"].FirstChild.Value) / Math.Pow(cam.focal, 6);
-      cam.p1 = double.Parse(xdoc["calibration"]["p1"].FirstChild.Value);
-      cam.p2 = double.Parse(xdoc["calibration"]["p2"].FirstChild.Value);
+      cam.k1 = -1 * double.Parse(xdoc["calibration"]["k1"].FirstChild.Value, formatInfo) / Math.Pow(cam.focal, 2);
+      cam.k2 = -1 * double.Parse(xdoc["calibration"]["k2"].FirstChild.Value, formatInfo) / Math.Pow(cam.focal, 4);
+      cam.k3 = -1 * double.Parse(xdoc["calibration"]["k3"].FirstChild.Value, formatInfo) / Math.Pow(cam.focal, 6);
+      cam.p1 = double.Parse(xdoc["calibration"]["p1"].FirstChild.Value, formatInfo);
+      cam.p2 = double.Parse(xdoc["calibration"]["p2"].FirstChild.Value, formatInfo);
 
       return cam;
     }
@@ -751,6 +752,7 @@ namespace Geometry
       */
 
       XmlDocument doc = new XmlDocument();
+      System.Globalization.NumberFormatInfo formatInfo = System.Globalization.CultureInfo.GetCultureInfo("en-US").NumberFormat;
 
       // Create the XML Declaration, and append it to XML document 
       XmlDeclaration dec = doc.CreateXmlDeclaration("1.0", "UTF-8", null);
@@ -774,15 +776,15 @@ namespace Geometry
 
       //inserting f - focal length 
       outerNode.AppendChild(doc.CreateElement(string.Empty, "f", string.Empty));
-      outerNode["f"].InnerText = (Focal/PixelSize).ToString();
+      outerNode["f"].InnerText = (Focal/PixelSize).ToString(formatInfo);
 
       //inserting cx
       outerNode.AppendChild(doc.CreateElement(string.Empty, "cx", string.Empty));
-      outerNode["cx"].InnerText = ((PPx - SensorWidth / 2) / PixelSize).ToString();
+      outerNode["cx"].InnerText = ((PPx - SensorWidth / 2) / PixelSize).ToString(formatInfo);
 
       //inserting cy
       outerNode.AppendChild(doc.CreateElement(string.Empty, "cy", string.Empty));
-      outerNode["cy"].InnerText = ((PPy - sensorHeight / 2) / PixelSize).ToString();
+      outerNode["cy"].InnerText = ((PPy - sensorHeight / 2) / PixelSize).ToString(formatInfo);
 
       outerNode.AppendChild(doc.CreateElement(string.Empty, "b1", string.Empty));
       outerNode["b1"].InnerText = 0.ToString();
@@ -792,18 +794,18 @@ namespace Geometry
 
       //inserting k1
       outerNode.AppendChild(doc.CreateElement(string.Empty, "k1", string.Empty));
-      outerNode["k1"].InnerText = (-this.K1 * Math.Pow(Focal, 2)).ToString();
+      outerNode["k1"].InnerText = (-this.K1 * Math.Pow(Focal, 2)).ToString(formatInfo);
 
       outerNode.AppendChild(doc.CreateElement(string.Empty, "k2", string.Empty));
-      outerNode["k2"].InnerText = (-this.K2 * Math.Pow(Focal, 4)).ToString();
+      outerNode["k2"].InnerText = (-this.K2 * Math.Pow(Focal, 4)).ToString(formatInfo);
 
       outerNode.AppendChild(doc.CreateElement(string.Empty, "k3", string.Empty));
-      outerNode["k3"].InnerText = (-this.K3 * Math.Pow(Focal, 6)).ToString();
+      outerNode["k3"].InnerText = (-this.K3 * Math.Pow(Focal, 6)).ToString(formatInfo);
 
       outerNode.AppendChild(doc.CreateElement(string.Empty, "p1", string.Empty));
-      outerNode["p1"].InnerText = this.P1.ToString();
+      outerNode["p1"].InnerText = this.P1.ToString(formatInfo);
       outerNode.AppendChild(doc.CreateElement(string.Empty, "p2", string.Empty));
-      outerNode["p2"].InnerText = this.P2.ToString();
+      outerNode["p2"].InnerText = this.P2.ToString(formatInfo);
 
       // Finally issue save file command
       doc.Save(filename);

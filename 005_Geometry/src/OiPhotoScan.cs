@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Geometry
@@ -88,21 +89,21 @@ namespace Geometry
         {
             XmlDocument xDoc = new XmlDocument();
             xDoc.Load(xmlFilename);
-            this.F = Double.Parse(xDoc["calibration"]["f"].InnerText);
-            this.Cx = Double.Parse(xDoc["calibration"]["cx"].InnerText);
-            this.Cy = Double.Parse(xDoc["calibration"]["cy"].InnerText);
+            this.F = Double.Parse(xDoc["calibration"]["f"].InnerText, CultureInfo.InvariantCulture);
+            this.Cx = Double.Parse(xDoc["calibration"]["cx"].InnerText, CultureInfo.InvariantCulture);
+            this.Cy = Double.Parse(xDoc["calibration"]["cy"].InnerText, CultureInfo.InvariantCulture);
             this.W = Int32.Parse(xDoc["calibration"]["width"].InnerText);
             this.H = Int32.Parse(xDoc["calibration"]["height"].InnerText);
-            this.B1 = xDoc["calibration"]["b1"] != null ? Double.Parse(xDoc["calibration"]["b1"].InnerText) : 0;
-            this.B2 = xDoc["calibration"]["b2"] != null ? Double.Parse(xDoc["calibration"]["b2"].InnerText) : 0;
-            this.K1 = xDoc["calibration"]["k1"] != null ? Double.Parse(xDoc["calibration"]["k1"].InnerText) : 0;
-            this.K2 = xDoc["calibration"]["k2"] != null ? Double.Parse(xDoc["calibration"]["k2"].InnerText) : 0;
-            this.K3 = xDoc["calibration"]["k3"] != null ? Double.Parse(xDoc["calibration"]["k3"].InnerText) : 0;
-            this.K4 = xDoc["calibration"]["k4"] != null ? Double.Parse(xDoc["calibration"]["k4"].InnerText) : 0;
-            this.P1 = xDoc["calibration"]["p1"] != null ? Double.Parse(xDoc["calibration"]["p1"].InnerText) : 0;
-            this.P2 = xDoc["calibration"]["p2"] != null ? Double.Parse(xDoc["calibration"]["p2"].InnerText) : 0;
-            this.P3 = xDoc["calibration"]["p3"] != null ? Double.Parse(xDoc["calibration"]["p3"].InnerText) : 0;
-            this.P4 = xDoc["calibration"]["p4"] != null ? Double.Parse(xDoc["calibration"]["p4"].InnerText) : 0;
+            this.B1 = xDoc["calibration"]["b1"] != null ? Double.Parse(xDoc["calibration"]["b1"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.B2 = xDoc["calibration"]["b2"] != null ? Double.Parse(xDoc["calibration"]["b2"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.K1 = xDoc["calibration"]["k1"] != null ? Double.Parse(xDoc["calibration"]["k1"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.K2 = xDoc["calibration"]["k2"] != null ? Double.Parse(xDoc["calibration"]["k2"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.K3 = xDoc["calibration"]["k3"] != null ? Double.Parse(xDoc["calibration"]["k3"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.K4 = xDoc["calibration"]["k4"] != null ? Double.Parse(xDoc["calibration"]["k4"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.P1 = xDoc["calibration"]["p1"] != null ? Double.Parse(xDoc["calibration"]["p1"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.P2 = xDoc["calibration"]["p2"] != null ? Double.Parse(xDoc["calibration"]["p2"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.P3 = xDoc["calibration"]["p3"] != null ? Double.Parse(xDoc["calibration"]["p3"].InnerText, CultureInfo.InvariantCulture) : 0;
+            this.P4 = xDoc["calibration"]["p4"] != null ? Double.Parse(xDoc["calibration"]["p4"].InnerText, CultureInfo.InvariantCulture) : 0;
             this.PixelSize = 36.0 / W;
         }
     }

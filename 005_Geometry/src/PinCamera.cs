@@ -42,7 +42,7 @@ namespace Geometry
         public ImageSpace ReferenceSpace
         {
             get { return imSpace; }
-            set { imSpace = value; }
+            set { imSpace = value; UpdateCam(); }
         }
         /// <summary>
         /// 3x4 camera matrix

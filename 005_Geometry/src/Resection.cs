@@ -106,7 +106,7 @@ namespace Geometry
             {
                 case ResectionAlgorithm.SVD: DX = SvdResection(D, teta, this.n);
                     break;
-                case ResectionAlgorithm.SVDKrauss: DX = SvdResectionKrauss(D, teta, Math.Min(this.n, 100));
+                case ResectionAlgorithm.SVDKrauss: DX = SvdResectionKrauss(D, teta, this.n);
                     break;
                 default: throw new Exception("Algorithm not yet implemented");
             }
