@@ -173,6 +173,20 @@ public class GeometryPointsTests
         Assert.Equal(new[] { 8.0, 8, 8, 0, 0, 0 }, new[] { jxx, jyy, jzz, jxy, jxz, jyz });
         PointFloat3D.BoundingBox(cube, out float a0, out float b0, out float c0, out float a1, out float b1, out float c1);
         Assert.Equal(new[] { 0f, 0, 0, 2, 2, 2 }, new[] { a0, b0, c0, a1, b1, c1 });
+
+        // equal points with other weights hash alike; null checks compare; a move along x alone is announced
+        Assert.Contains(new PointD2D(2, 4, 2), new HashSet<PointD2D> { new PointD2D(1, 2) });
+        Assert.Contains(new PointD3D(2, 4, 6, 2), new HashSet<PointD3D> { new PointD3D(1, 2, 3) });
+        PointF2D none = null;
+        Assert.Equal(new[] { true, false, true }, new[] { none == null, f == null, f != null });
+        int moves = 0;
+        var m2 = new PointFloat2D(1, 1);
+        var m3 = new PointFloat3D(1, 1, 1);
+        m2.PointChanged += (s, e) => moves++;
+        m3.PointChanged += (s, e) => moves++;
+        m2.Translate(2f, 0f);
+        m3.Translate(0f, 2f, 0f);
+        Assert.Equal(2, moves);
     }
 
     [Fact]

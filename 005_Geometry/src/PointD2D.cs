@@ -554,7 +554,7 @@ namespace Geometry
         /// 
         public override int GetHashCode()
         {
-            return hx.GetHashCode() ^ hy.GetHashCode() ^ hw.GetHashCode();
+            return X.GetHashCode() ^ Y.GetHashCode();
         }
     }
 }

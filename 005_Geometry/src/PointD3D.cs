@@ -280,7 +280,7 @@ namespace Geometry
 
         public override int GetHashCode()
         {
-            return hx.GetHashCode() ^ hy.GetHashCode() ^ hz.GetHashCode();
+            return X.GetHashCode() ^ Y.GetHashCode() ^ Z.GetHashCode();
         }
     }
 }

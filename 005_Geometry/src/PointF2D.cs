@@ -213,6 +213,7 @@ namespace Geometry {
         /// <param name="lhs"></param>
         /// <param name="rhs"></param>
         public static bool operator ==( PointF2D lhs, PointF2D rhs ) {
+            if( ((object)lhs) == null || ((object)rhs) == null ) { return ((object)lhs) == ((object)rhs); }
             return (lhs.X == rhs.X & lhs.Y == rhs.Y);
         }
 
@@ -223,6 +224,7 @@ namespace Geometry {
         /// <param name="lhs"></param>
         /// <param name="rhs"></param>
         public static bool operator !=( PointF2D lhs, PointF2D rhs ) {
+            if( ((object)lhs) == null || ((object)rhs) == null ) { return ((object)lhs) != ((object)rhs); }
             return !(lhs.X == rhs.X & lhs.Y == rhs.Y);
         }
 

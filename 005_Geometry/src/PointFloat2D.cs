@@ -137,6 +137,8 @@ namespace Geometry {
             SuppressNotification = true;
             X += Dx;
             SuppressNotification = false;
+            // Y's setter announces the move; with no move along y it would stay silent
+            if( Dy == 0 && Dx != 0 ) { OnPointChanging( ); OnPointChanged( ); }
             Y += Dy;
         }
 

@@ -194,6 +194,8 @@ namespace Geometry {
             X += Dx;
             Y += Dy;
             SuppressNotification = false;
+            // Z's setter announces the move; with no move along z it would stay silent
+            if( Dz == 0 && (Dx != 0 || Dy != 0) ) { OnPointChanging( ); OnPointChanged( ); }
             Z += Dz;
         }
 
