@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Geometry;
@@ -98,6 +99,15 @@ public class GeometryPointsTests
         Click(child, "Apply");
         Application.DoEvents();
         Assert.True(child.IsDisposed || !child.Visible);
+    }
+
+    /// <summary>Runs load under a culture whose decimal separator is a comma.</summary>
+    static T WithCommaDecimals<T>(Func<T> load)
+    {
+        var culture = CultureInfo.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+        try { return load(); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
     }
 
     static OiParam Camera() => new OiParam { W = 1000, H = 800, SensorWidth = 5, SensorHeight = 4, PPx = 2.5, PPy = 2.0, Focal = 10 };
@@ -206,6 +216,8 @@ public class GeometryPointsTests
         back = GroundPoint.Load(gpd);
         Assert.Equal(77, back[0].Intensity);
         Assert.Null(back[0].Name);
+        GroundPoint.SaveGPD(new[] { named[0], new GroundPoint(7, 8, 9) }, gpd);
+        Assert.Equal(9, GroundPoint.Load(gpd)[1].Z);
 
         string txt = TextFile(".txt", "1.5 2 3", "4;5;6;200;100;50", "bad line");
         var text = GroundPoint.LoadFromText(txt);
@@ -218,16 +230,17 @@ public class GeometryPointsTests
     [Fact]
     public void GroundPointsFromDelimitedTextThroughDialog()
     {
-        string txt = TextFile(".txt", "name;x;y;z;r;g;b", "P1; 1; 2; 3; 10; 20; 30", "#P2,4,5,6,40,50,60", "   ");
+        string txt = TextFile(".txt", "name;x;y;z;r;g;b", "P1; 1.5; 2; 3; 10; 20; 30", "#P2,4,5,6,40,50,60", "   ");
         WhenShown<LoadDataDialog>(dlg =>
         {
             Find<ComboBox>(dlg, "TemplateComboBox").SelectedIndex = 1;
             Find<NumericUpDown>(dlg, "headerLinesNumeric").Value = 1;
             Click(dlg, "Okay");
         });
-        var pts = GroundPoint.Load(txt, GroundTemplates("Name", "X", "Y", "Z", "R", "G", "B"));
+        var pts = WithCommaDecimals(() => GroundPoint.Load(txt, GroundTemplates("Name", "X", "Y", "Z", "R", "G", "B")));
         Rethrow();
         Assert.Equal(new[] { "P1", "P2" }, pts.Select(p => p.Name));
+        Assert.Equal(1.5, pts[0].X);
         Assert.Equal(new[] { 4.0, 5, 6 }, pts[1].Point);
         Assert.Equal(new byte[] { 40, 50, 60 }, pts[1].RGB);
         Assert.True(pts[0].HasRGB);
@@ -272,18 +285,23 @@ public class GeometryPointsTests
         Assert.Equal(new[] { "a", "b" }, back.Select(p => p.Name));
         Assert.Equal(new[] { 3f, 4f }, new[] { back[1].X, back[1].Y });
         Assert.Equal(new byte[] { 9, 0, 0 }, back[0].RGB);
+        ImPoint.SaveIPD(new[] { pts[0], new ImPoint(5, 6) }, ipd);
+        Assert.Equal(6f, ImPoint.Load(ipd)[1].Y);
+        ImPoint.Save(pts, ipd);
+        Assert.Equal("b", ImPoint.Load(ipd)[1].Name);
 
         var templates = Templates<ImagePointDataTemplate>(new ImagePointDataTemplate(), "Name", "X", "Y");
         templates.SelectedIndex = 1;
-        string txt = TextFile(".txt", "Name X Y", "p1 10 20", "%p2\t30\t40");
+        string txt = TextFile(".txt", "Name X Y", "p1 10.5 20", "%p2\t30\t40");
         WhenShown<LoadDataDialog>(dlg =>
         {
             Find<NumericUpDown>(dlg, "headerLinesNumeric").Value = 1;
             Click(dlg, "Okay");
         });
-        var text = ImPoint.Load(txt, templates);
+        var text = WithCommaDecimals(() => ImPoint.Load(txt, templates));
         Rethrow();
         Assert.Equal(new[] { "p1", "p2" }, text.Select(p => p.Name));
+        Assert.Equal(10.5f, text[0].X);
         Assert.Equal(new[] { 30f, 40f }, new[] { text[1].X, text[1].Y });
 
         WhenShown<LoadDataDialog>(dlg => Click(dlg, "Okay"));
@@ -311,6 +329,17 @@ public class GeometryPointsTests
         list.Save(txt);
         Assert.Equal(new[] { 5f, 3f }, new[] { ImPoint.Load(ipd)[1].X, ImPoint.Load(ipd)[1].Y });
         Assert.Equal(2, File.ReadAllLines(txt).Length);
+
+        // a replaced point moves the bounds; an unknown extension is refused; the same for a point cloud
+        list[0] = new ImPoint(-4, 3);
+        Assert.Equal(new[] { -4.0, 9 }, new[] { list.BoundingSquare.Left, list.BoundingSquare.SizeX });
+        list.RemoveRange(0, 1);
+        Assert.Equal(5.0, list.BoundingSquare.Left);
+        Assert.Throws<FormatException>(() => list.Save(TempFile(".xyz")));
+        var cloud = new PointCloud(new[] { new GroundPoint(0, 0, 0), new GroundPoint(1, 1, 1) });
+        cloud[0] = new GroundPoint(0, 0, -3);
+        Assert.Equal(4, cloud.BoundingBox.SizeZ);
+        Assert.Throws<FormatException>(() => cloud.Save(TempFile(".xyz")));
     }
 
     [Fact]

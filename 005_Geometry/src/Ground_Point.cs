@@ -277,13 +277,13 @@ namespace Geometry
                                     gpt.name = sa[i];
                                     break;
                                 case "X":
-                                    gpt.x = double.Parse(sa[i]);
+                                    gpt.x = double.Parse(sa[i], System.Globalization.CultureInfo.InvariantCulture);
                                     break;
                                 case "Y":
-                                    gpt.y = double.Parse(sa[i]);
+                                    gpt.y = double.Parse(sa[i], System.Globalization.CultureInfo.InvariantCulture);
                                     break;
                                 case "Z":
-                                    gpt.z = double.Parse(sa[i]);
+                                    gpt.z = double.Parse(sa[i], System.Globalization.CultureInfo.InvariantCulture);
                                     break;
                                 case "R":
                                     gpt.Red = byte.Parse(sa[i]);
@@ -891,7 +891,7 @@ namespace Geometry
                 bw.Write((float)Points[i].Z);
 
                 if (HasName == true)
-                    bw.Write(Points[i].name);
+                    bw.Write(Points[i].name ?? "");
                 if (HasIntensity == true)
                     bw.Write(Points[i].r);
 

@@ -347,7 +347,8 @@ namespace Geometry
 		public static void Save(ImPoint[] imPoint, string fileName)
 		{
 			if (fileName == null)	return;
-			// Writes one ToString line per point, the name followed by the coordinates.
+			// An .ipd name gets the IPD layout; any other, one ToString line per point (name, then coordinates).
+			if (GeometryCommon.Check2DPointFileType(Path.GetExtension(fileName)) == Point2DFileType.Proprietary)	{ SaveIPD(imPoint, fileName); return; }
 			StreamWriter sw = new StreamWriter(fileName);
 			for (int i=0 ; i<imPoint.Length ; i++)
 				sw.WriteLine(imPoint[i].ToString());
@@ -479,10 +480,10 @@ namespace Geometry
 						Pt.name = inItems[i];
 						break;
 					case "X":
-						Pt.X = float.Parse(inItems[i]);
+						Pt.X = float.Parse(inItems[i], System.Globalization.CultureInfo.InvariantCulture);
 						break;
 					case "Y":
-						Pt.Y = float.Parse(inItems[i]);
+						Pt.Y = float.Parse(inItems[i], System.Globalization.CultureInfo.InvariantCulture);
 						break;
 					case "R":
 						Pt.Red = byte.Parse(inItems[i]);
@@ -688,7 +689,7 @@ namespace Geometry
 			{
 				bw.Write(Points[i].X);
 				bw.Write(Points[i].Y);
-				if (hasNames)	bw.Write(Points[i].name);
+				if (hasNames)	bw.Write(Points[i].name ?? "");
 				if (haveRGB)
 				{
 					bw.Write(Points[i].r);

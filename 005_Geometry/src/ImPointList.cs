@@ -149,6 +149,7 @@ namespace Geometry
 		public void RemoveRange(int index, int count)
 		{
 			pointList.RemoveRange(index, count);
+			CalculateBoundingSquare();
 		}
 
 		/// <summary>
@@ -202,7 +203,7 @@ namespace Geometry
 					SaveGPD(fName);
 					break;
 				case Point2DFileType.Unknown:
-					break;
+					throw new FormatException("Unrecognized file format");
 				default:
 					throw new FormatException("Unrecognized file format");
 			}
@@ -249,7 +250,7 @@ namespace Geometry
 		public ImPoint this[int index]
 		{
 			get { return pointList[index] as ImPoint; }
-			set { pointList[index] = value; }
+			set { pointList[index] = value; CalculateBoundingSquare(); }
 		}
 		#endregion
 

@@ -158,7 +158,7 @@ namespace Geometry
                     break;
 
                 case Point3DFileType.Unknown:
-                    break;
+                    throw new FormatException("Unrecognized file format");
 
                 default:
                     throw new FormatException("Unrecognized file format");
@@ -208,6 +208,7 @@ namespace Geometry
             set
             {
                 pointList[index] = value;
+                CalculateBoundingBox();
             }
         }
 
