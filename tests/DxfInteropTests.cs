@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using DxfInterop;
 using Geometry;
 using Xunit;
@@ -67,6 +69,35 @@ public class DxfInteropTests
         Assert.Equal(new double[] { 0, 2, 5 }, Values(spl, "11"));
         Assert.Equal(new double[] { 1, 3, 4 }, Values(spl, "21"));
         Assert.Equal(new double[] { 0, 0, 0 }, Values(spl, "31"));
+    }
+
+    [Fact]
+    public void WriteAndReadDxf_KeepTheDecimalPointUnderACommaCulture()
+    {
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+        try
+        {
+            var entities = new List<IDxfEntity>
+            {
+                new DxfPoint(10.5, 20.25, 3.125) { Name = "P1", WriteName = true },
+                new DxfPolyline(new[] { new PointD2D(0.5, 1.5), new PointD2D(2.25, 1.5), new PointD2D(2.25, 3.75) }),
+                new DxfPolyline(new List<DxfPoint> { new DxfPoint(1.5, 2.5, 3.5), new DxfPoint(4.5, 5.5, 6.5), new DxfPoint(4.5, 7.5, 6.5) }),
+                new DxfSpline(new[] { new PointD2D(0.5, 1.5), new PointD2D(2.5, 3.5) }),
+            };
+            string text = TempFile(), binary = TempFile();
+            new DxfWriter(text) { EntityList = entities }.WriteDxf();
+            new DxfWriter(binary, true) { EntityList = entities }.WriteDxf();
+
+            var numbers = Pairs(text).Where(p => int.Parse(p.Code) is int c && c >= 10 && c < 60).Select(p => p.Value).ToList();
+            Assert.Contains("20.25", numbers);
+            Assert.DoesNotContain(numbers, v => v.Contains(","));
+            Assert.Equal(numbers.Select(v => double.Parse(v, CultureInfo.InvariantCulture)), BinaryPairs(binary).Select(p => p.Value).OfType<double>());
+            var polygons = DxfReader.ReadPolygons(text);
+            Assert.Equal(new[] { (0.5, 1.5), (2.25, 1.5), (2.25, 3.75) }, polygons[0].Points.Select(p => (p.X, p.Y)));
+            Assert.Equal(new[] { (1.5, 2.5), (4.5, 5.5), (4.5, 7.5) }, polygons[1].Points.Select(p => (p.X, p.Y)));
+        }
+        finally { Thread.CurrentThread.CurrentCulture = culture; }
     }
 
     /// <summary>A binary DXF file as (group code, value) pairs: one-byte codes, doubles for 10-59, 16-bit integers for 60-79, else strings.</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Geometry;
 
@@ -136,11 +137,11 @@ namespace DxfInterop
             sw.WriteLine("\t62");
             sw.WriteLine(color.ToString());
             sw.WriteLine("\t10");
-            sw.WriteLine(x.ToString());
+            sw.WriteLine(x.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("\t20");
-            sw.WriteLine(y.ToString());
+            sw.WriteLine(y.ToString(CultureInfo.InvariantCulture));
             sw.WriteLine("\t30");
-            sw.WriteLine(z.ToString());
+            sw.WriteLine(z.ToString(CultureInfo.InvariantCulture));
 
             if (writeName)
             {
@@ -152,19 +153,19 @@ namespace DxfInterop
                 sw.WriteLine("\t1");
                 sw.WriteLine(" " + name);
                 sw.WriteLine("\t10");
-                sw.WriteLine(x.ToString());
+                sw.WriteLine(x.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t20");
-                sw.WriteLine((y - textHeight / 25).ToString());
+                sw.WriteLine((y - textHeight / 25).ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t30");
-                sw.WriteLine(z.ToString());
+                sw.WriteLine(z.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t40");
-                sw.WriteLine(textHeight.ToString());
+                sw.WriteLine(textHeight.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t11");
-                sw.WriteLine(x.ToString());
+                sw.WriteLine(x.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t21");
-                sw.WriteLine(y.ToString());
+                sw.WriteLine(y.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t31");
-                sw.WriteLine(z.ToString());
+                sw.WriteLine(z.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t73");
                 sw.WriteLine("1");
             }
@@ -178,19 +179,19 @@ namespace DxfInterop
                 sw.WriteLine("\t1");
                 sw.WriteLine(" " + z.ToString("F4"));
                 sw.WriteLine("\t10");
-                sw.WriteLine(x.ToString());
+                sw.WriteLine(x.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t20");
-                sw.WriteLine((y + textHeight / 25).ToString());
+                sw.WriteLine((y + textHeight / 25).ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t30");
-                sw.WriteLine(z.ToString());
+                sw.WriteLine(z.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t40");
-                sw.WriteLine(textHeight.ToString());
+                sw.WriteLine(textHeight.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t11");
-                sw.WriteLine(x.ToString());
+                sw.WriteLine(x.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t21");
-                sw.WriteLine(y.ToString());
+                sw.WriteLine(y.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t31");
-                sw.WriteLine(z.ToString());
+                sw.WriteLine(z.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t73");
                 sw.WriteLine("3");
             }

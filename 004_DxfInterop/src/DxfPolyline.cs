@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Geometry;
 
@@ -80,9 +81,9 @@ namespace DxfInterop
                     sw.WriteLine("\t8");
                     sw.WriteLine(layer.Name);
                     sw.WriteLine("\t10");
-                    sw.WriteLine(pt.X.ToString());
+                    sw.WriteLine(pt.X.ToString(CultureInfo.InvariantCulture));
                     sw.WriteLine("\t20");
-                    sw.WriteLine(pt.Y.ToString());
+                    sw.WriteLine(pt.Y.ToString(CultureInfo.InvariantCulture));
                     sw.WriteLine("\t30");
                     sw.WriteLine("0");
                 }
@@ -97,11 +98,11 @@ namespace DxfInterop
                     sw.WriteLine("\t8");
                     sw.WriteLine(layer.Name);
                     sw.WriteLine("\t10");
-                    sw.WriteLine(pt.X.ToString());
+                    sw.WriteLine(pt.X.ToString(CultureInfo.InvariantCulture));
                     sw.WriteLine("\t20");
-                    sw.WriteLine(pt.Y.ToString());
+                    sw.WriteLine(pt.Y.ToString(CultureInfo.InvariantCulture));
                     sw.WriteLine("\t30");
-                    sw.WriteLine(pt.Z.ToString());
+                    sw.WriteLine(pt.Z.ToString(CultureInfo.InvariantCulture));
                     sw.WriteLine("\t70");
                     sw.WriteLine("32");    // 3d polyline vertex
                 }

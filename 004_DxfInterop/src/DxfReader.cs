@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using Geometry;
@@ -24,9 +25,9 @@ namespace DxfInterop
                         if (line != "vertex") continue;
                         while (sr.ReadLine().Trim() != "10") sr.ReadLine();
                         double x, y;
-                        x = double.Parse(sr.ReadLine());
+                        x = double.Parse(sr.ReadLine(), CultureInfo.InvariantCulture);
                         if ((line = sr.ReadLine().Trim()) != "20") throw new Exception();
-                        y = double.Parse(sr.ReadLine());
+                        y = double.Parse(sr.ReadLine(), CultureInfo.InvariantCulture);
                         ptList.Add(new PointD2D(x, y));
                     }
                     if (ptList.Last().DistanceFromPoint(ptList.First()) == 0) ptList.RemoveAt(ptList.Count - 1);

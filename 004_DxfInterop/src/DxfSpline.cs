@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Geometry;
@@ -64,11 +65,11 @@ namespace DxfInterop
             foreach (GroundPoint pt in points)
             {
                 sw.WriteLine("\t11");
-                sw.WriteLine(pt.X.ToString());
+                sw.WriteLine(pt.X.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t21");
-                sw.WriteLine(pt.Y.ToString());
+                sw.WriteLine(pt.Y.ToString(CultureInfo.InvariantCulture));
                 sw.WriteLine("\t31");
-                sw.WriteLine(pt.Z.ToString());
+                sw.WriteLine(pt.Z.ToString(CultureInfo.InvariantCulture));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace DxfInterop
@@ -70,7 +71,7 @@ namespace DxfInterop
                 int group = int.Parse(code);
                 string value = sr.ReadLine();
                 bw.Write((byte)group);
-                if (group >= 10 && group < 60) bw.Write(double.Parse(value));
+                if (group >= 10 && group < 60) bw.Write(double.Parse(value, CultureInfo.InvariantCulture));
                 else if (group >= 60 && group < 80) bw.Write(short.Parse(value));
                 else bw.Write(Encoding.UTF8.GetBytes(value + "\0"));
             }
