@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Algebra;
 using Solver;
@@ -312,6 +314,14 @@ public class SolverTests
             (b.SolveMethod, b.IsWeighted, b.JacobFixed, b.IterUpdate, b.StopCriteria, b.IterMax, b.StopEps, b.LineSearch, b.Mu, b.MinAlpha, b.DeltaStopVal, b.MultiDelta));
         Assert.Equal(a.Index2Track, b.Index2Track);
         Assert.Equal(a.MultiDeltaStopVal, b.MultiDeltaStopVal);
+
+        // A culture with a decimal comma saves and loads the same values.
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+        try { a.Save(file); b = SolverParam.Load(file); }
+        finally { Thread.CurrentThread.CurrentCulture = culture; File.Delete(file); }
+        Assert.Equal((a.StopEps, a.Mu, a.MinAlpha, a.DeltaStopVal), (b.StopEps, b.Mu, b.MinAlpha, b.DeltaStopVal));
+        Assert.Equal(a.MultiDeltaStopVal, b.MultiDeltaStopVal);
     }
 
     [Fact]
@@ -492,6 +502,10 @@ public class SolverTests
         r.Start(model);
         Assert.Equal(20, r.Iteration);
         Assert.Equal(5, r.InlierNumber);
+        // the parallel iterations count every one of theirs
+        r = new Ransac(0.3, true) { AdaptiveIterationNumber = false, MaxIteration = 50000 };
+        r.Start(model);
+        Assert.Equal(50000, r.Iteration);
     }
 
     [Fact]
@@ -511,6 +525,28 @@ public class SolverTests
         Assert.Throws<ArgumentException>(() => new Ransac().MaxIteration = 1);
         Assert.ThrowsAny<Exception>(() => new Ransac().SetMaxIterationByOutlierPercentage(1));
         Assert.ThrowsAny<Exception>(() => new Ransac().Start(new RansacMeanValue(new double[0], 1)));
+    }
+
+    /// <summary>A model whose every minimal solve fails; its residuals need a model.</summary>
+    class UnsolvableModel : IRansac
+    {
+        public int RansacSampleSize => 1;
+        public int RansacDataSetSize => 3;
+        public bool UseMultipleSolutions => false;
+        public void RansacMinParam(int[] indices, ref double[] param) => param = null;
+        public void RansacMinParamMultiSolutions(int[] indices, out double[][] param) => param = null;
+        public void RansacResiduals(double[] param, ref double[] residuals) => residuals[0] = param[0];
+    }
+
+    [Fact]
+    public void RansacReportsFailureWhenNoSampleGivesAModel()
+    {
+        foreach (var r in new[] { new Ransac(), new Ransac(1, true) })
+        {
+            Assert.Equal(RansacResults.MaximumIterationReached, r.Start(new UnsolvableModel()));
+            Assert.Null(r.BestParameters);
+            Assert.Equal(0, r.InlierNumber);
+        }
     }
 
     [Fact]

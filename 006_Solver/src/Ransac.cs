@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Solver
@@ -62,6 +63,10 @@ namespace Solver
         /// Forwarding reference to the object implementing the interface <see cref="IRansac"/>
         /// </summary>
         private IRansac Object;
+        /// <summary>
+        /// Random generator of the standard samples, shared by the iterations so that consecutive samples differ
+        /// </summary>
+        private readonly Random rnd = new Random();
         /// <summary>
         /// Percentage of identified outliers. This is used to set the max iteration during the RANSAC procedure.
         /// </summary>
@@ -246,6 +251,7 @@ namespace Solver
                 else countError++;
             }
 
+            if (bestParam == null) return result = RansacResults.MaximumIterationReached;
             UpdateResults();
             if (iter >= MaxIterationAllowed) result = RansacResults.MaximumIterationReached;
             return result;
@@ -265,7 +271,7 @@ namespace Solver
                     double[] currParam = null;
                     double[][] solution;
                     double[] residuals = new double[dataSetSize];
-                    iteration++;
+                    Interlocked.Increment(ref iteration);
 
                     bool error = false;
 
@@ -312,11 +318,12 @@ namespace Solver
                                 }
                         }
                     }
-                    if (error) { iteration--; countError++; }
+                    if (error) { Interlocked.Decrement(ref iteration); Interlocked.Increment(ref countError); }
                 }
             });
 
             iter = iteration;
+            if (bestParam == null) return result = RansacResults.MaximumIterationReached;
             UpdateResults();
             if (iter >= MaxIterationAllowed) result = RansacResults.MaximumIterationReached;
             return result;
@@ -339,10 +346,10 @@ namespace Solver
         {
             int j = 0;
             int[] Obs2Use = new int[sampleSize];
-            Random rnd = new Random();
             while (j < sampleSize)
             {
-                int random = rnd.Next(dataSetSize);
+                int random;
+                lock (rnd) random = rnd.Next(dataSetSize);
                 bool isEqual = false;
                 //check if the random number has been selected previously, if so, random number is not used: instead a new random number is set
                 for (int i = 0; i != j; i++)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace Solver
@@ -199,10 +200,10 @@ namespace Solver
                             case 3: returned.IterUpdate = bool.Parse(splitted[i]); break;
                             case 4: returned.StopCriteria = (StopEvent)Enum.Parse(typeof(StopEvent), splitted[i]); break;
                             case 5: returned.IterMax = int.Parse(splitted[i]); break;
-                            case 6: returned.StopEps  = double.Parse(splitted[i]); break;
+                            case 6: returned.StopEps  = double.Parse(splitted[i], CultureInfo.InvariantCulture); break;
                             case 7: returned.LineSearch  = bool.Parse(splitted[i]); break;
-                            case 8: returned.Mu  = double.Parse(splitted[i]); break;
-                            case 9: returned.MinAlpha  = double.Parse(splitted[i]); break;
+                            case 8: returned.Mu  = double.Parse(splitted[i], CultureInfo.InvariantCulture); break;
+                            case 9: returned.MinAlpha  = double.Parse(splitted[i], CultureInfo.InvariantCulture); break;
                             case 10: if (splitted[i] == "Null") returned.Index2Track = null;
                                 else
                                 {
@@ -215,11 +216,11 @@ namespace Solver
                                 else
                                 {
                                     System.Collections.ArrayList values = new System.Collections.ArrayList();
-                                    for (int j = i; j != splitted.Length; j++) if (splitted[j].Length > 0) values.Add(double.Parse(splitted[j]));
+                                    for (int j = i; j != splitted.Length; j++) if (splitted[j].Length > 0) values.Add(double.Parse(splitted[j], CultureInfo.InvariantCulture));
                                     returned.MultiDeltaStopVal = (double[])values.ToArray(typeof(double));
                                 }
                                 break;
-                            case 12: returned.deltaStopVal = double.Parse(splitted[i]); break;
+                            case 12: returned.deltaStopVal = double.Parse(splitted[i], CultureInfo.InvariantCulture); break;
                             case 13: returned.MultiDelta = bool.Parse(splitted[i]); break;
                         }
                         id++;
@@ -274,13 +275,13 @@ namespace Solver
             File.WriteLine("#Max Iteration");
             File.WriteLine(IterMax.ToString());
             File.WriteLine("#Gradient Stop Value");
-            File.WriteLine(StopEps.ToString());
+            File.WriteLine(StopEps.ToString(CultureInfo.InvariantCulture));
             File.WriteLine("#Use Line Search");
             File.WriteLine(LineSearch.ToString());	
             File.WriteLine("#Mu (Line Search)");
-            File.WriteLine(Mu.ToString());
+            File.WriteLine(Mu.ToString(CultureInfo.InvariantCulture));
             File.WriteLine("#Min Alpha (Line Search)"); 
-            File.WriteLine(MinAlpha.ToString());	
+            File.WriteLine(MinAlpha.ToString(CultureInfo.InvariantCulture));	
             File.WriteLine("#Index to track (Delta Stop Criterion)");
             if (Index2Track != null)
             {
@@ -297,14 +298,14 @@ namespace Solver
             {
                 for (int i = 0; i != MultiDeltaStopVal.Length; i++)
                 {
-                    File.Write(MultiDeltaStopVal[i]);
+                    File.Write(MultiDeltaStopVal[i].ToString(CultureInfo.InvariantCulture));
                     if (i != MultiDeltaStopVal.Length - 1) File.Write(",");
                 }
                 File.Write("\n");
             }
             else File.WriteLine("Null");
             File.WriteLine("#Delta Stop Value (Delta Stop Criterion)");
-            File.WriteLine(DeltaStopVal.ToString());
+            File.WriteLine(DeltaStopVal.ToString(CultureInfo.InvariantCulture));
             File.WriteLine("#Multi Delta (Delta Stop Criterion)");
             File.WriteLine(MultiDelta.ToString());
             File.Close();
