@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using Common;
 using Geometry;
 using Xunit;
@@ -112,6 +115,33 @@ public class GeometrySurfaceTests
             Assert.Equal(expected, Faces(back));
             Assert.Equal(9, back.Vertices.Count);
         }
+
+        string longHeader = TempFile(".ply");
+        dsm.SavePly(longHeader, true);
+        byte[] bytes = File.ReadAllBytes(longHeader);
+        int afterFormat = "ply\nformat binary_little_endian 1.0\n".Length;
+        File.WriteAllBytes(longHeader, bytes.Take(afterFormat).Concat(Encoding.ASCII.GetBytes("comment " + new string('x', 300) + "\n")).Concat(bytes.Skip(afterFormat)).ToArray());
+        Assert.Equal(expected, Faces(DSM.ReadFromFile(longHeader)));
+
+        DSM half = new DSM();
+        half.AddFace(V(0.5f, 0), V(1.5f, 0), V(0.5f, 1));
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");    // comma decimals
+            string ply = TempFile(".ply");
+            half.SavePly(ply, false);
+            Assert.Contains("0.5 0 0.5 ", File.ReadAllText(ply));
+            Assert.Equal(Faces(half), Faces(DSM.ReadFromFile(ply)));
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+
+        Assert.ThrowsAny<IOException>(() => dsm.SaveSTL(Path.Combine(TempFile(""), "dsm.stl"), true));    // a folder that isn't there
+        dsm.DsmOffset = null;
+        Assert.ThrowsAny<Exception>(() => dsm.SaveToBinary(TempFile(".dsm")));
     }
 
     [Fact]

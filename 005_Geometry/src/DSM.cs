@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Algebra;
@@ -283,10 +284,6 @@ namespace Geometry
             {
                 SaveToBinary(bw);
             }
-            catch 
-            {
-                // ignored
-            }
             finally
             {
                 bw.Close();
@@ -516,8 +513,8 @@ namespace Geometry
                 foreach (Guid key in vertices.Keys)
                 {
                     DSMVertex vertex = Vertices[key];
-                    writer.WriteLine("{0} {1} {2} {3} {4} {5}",
-                        vertex.X, vertex.Y, vertex.Z, vertex.R, vertex.G, vertex.B);
+                    writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3} {4} {5}",
+                        vertex.X, vertex.Y, vertex.Z, vertex.R, vertex.G, vertex.B));
                     vertex.Id = (uint)index++;
                 }
 
@@ -646,14 +643,14 @@ namespace Geometry
                     var s = reader.ReadLine().Split(" \t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                     var temp = new DSMVertex();
                     temp.Id = i;
-                    temp.X = float.Parse(s[0]);
-                    temp.Y = float.Parse(s[1]);
-                    temp.Z = float.Parse(s[2]);
+                    temp.X = float.Parse(s[0], CultureInfo.InvariantCulture);
+                    temp.Y = float.Parse(s[1], CultureInfo.InvariantCulture);
+                    temp.Z = float.Parse(s[2], CultureInfo.InvariantCulture);
                     if (hasNormals)
                     {
-                        temp.Nx = float.Parse(s[(int)index]);
-                        temp.Ny = float.Parse(s[1 + (int)index]);
-                        temp.Nz = float.Parse(s[2 + (int)index]);
+                        temp.Nx = float.Parse(s[(int)index], CultureInfo.InvariantCulture);
+                        temp.Ny = float.Parse(s[1 + (int)index], CultureInfo.InvariantCulture);
+                        temp.Nz = float.Parse(s[2 + (int)index], CultureInfo.InvariantCulture);
                     }
                     if (hasRgb)
                     {
@@ -697,7 +694,7 @@ namespace Geometry
                 List<char> fileHeader = new List<char>(256);
                 try
                 {
-                    for (int i = 0; i < 256; i++) fileHeader.Add(reader.ReadChar());
+                    while (!new string(fileHeader.ToArray()).EndsWith("end_header\n")) fileHeader.Add(reader.ReadChar());
                 }
                 catch
                 {
@@ -800,46 +797,40 @@ namespace Geometry
 
         private void SaveBinarySTL(string fileName)
         {
-            try
+            using (BinaryWriter writer = new BinaryWriter(File.Create(fileName)))
             {
-                using (BinaryWriter writer = new BinaryWriter(File.Create(fileName)))
+                string head = "This file is property of ZenreFen Solutions S.r.l.";
+                head = head.PadRight(80);
+                writer.Write(head.ToCharArray());
+
+                int fCount = faces.Count;
+                writer.Write(fCount);
+                for (int iFace = 0; iFace < fCount; iFace++)
                 {
-                    string head = "This file is property of ZenreFen Solutions S.r.l.";
-                    head = head.PadRight(80);
-                    writer.Write(head.ToCharArray());
+                    // Calcolo la normale
+                    DSMVertex v1 = faces[iFace].vertex1;
+                    DSMVertex v2 = faces[iFace].vertex2;
+                    DSMVertex v3 = faces[iFace].vertex3;
 
-                    int fCount = faces.Count;
-                    writer.Write(fCount);
-                    for (int iFace = 0; iFace < fCount; iFace++)
-                    {
-                        // Calcolo la normale
-                        DSMVertex v1 = faces[iFace].vertex1;
-                        DSMVertex v2 = faces[iFace].vertex2;
-                        DSMVertex v3 = faces[iFace].vertex3;
+                    writer.Write((v1.Nx + v2.Nx + v3.Nx) / 3);
+                    writer.Write((v1.Ny + v2.Ny + v3.Ny) / 3);
+                    writer.Write((v1.Nz + v2.Nz + v3.Nz) / 3);
 
-                        writer.Write((v1.Nx + v2.Nx + v3.Nx) / 3);
-                        writer.Write((v1.Ny + v2.Ny + v3.Ny) / 3);
-                        writer.Write((v1.Nz + v2.Nz + v3.Nz) / 3);
+                    writer.Write(v1.X);
+                    writer.Write(v1.Y);
+                    writer.Write(v1.Z);
 
-                        writer.Write(v1.X);
-                        writer.Write(v1.Y);
-                        writer.Write(v1.Z);
+                    writer.Write(v2.X);
+                    writer.Write(v2.Y);
+                    writer.Write(v2.Z);
 
-                        writer.Write(v2.X);
-                        writer.Write(v2.Y);
-                        writer.Write(v2.Z);
-
-                        writer.Write(v3.X);
-                        writer.Write(v3.Y);
-                        writer.Write(v3.Z);
-                        writer.Write(new byte[2]);
-                    }
-
-                    writer.Close();
+                    writer.Write(v3.X);
+                    writer.Write(v3.Y);
+                    writer.Write(v3.Z);
+                    writer.Write(new byte[2]);
                 }
-            }
-            catch
-            {
+
+                writer.Close();
             }
         }
 
