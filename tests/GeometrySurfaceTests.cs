@@ -189,11 +189,22 @@ public class GeometrySurfaceTests
         Assert.Equal(new[] { 5, 9 }, tree.AreaQuery(square).Select(p => points.IndexOf((Pt)p)).OrderBy(i => i));
         Assert.Equal(new[] { 5, 9 }, tree.AreaQuery(new PolygonD2D(new[] { P(0.5, 0.5), P(2.5, 0.5), P(2.5, 1.5), P(0.5, 1.5) }))
             .Select(p => points.IndexOf((Pt)p)).OrderBy(i => i));
+        // a strip across the whole tree and a slit through a polygon around it: no vertex lies in the tree
+        var strip = new[] { new PointFloat2D(-10, 0.9f), new PointFloat2D(20, 0.9f), new PointFloat2D(20, 1.1f), new PointFloat2D(-10, 1.1f) };
+        int[] row = { 1, 5, 9, 13, 17 };
+        Assert.Equal(row, tree.AreaQuery(strip).Select(p => points.IndexOf((Pt)p)).OrderBy(i => i));
+        var slit = new[] { new PointFloat2D(-10, -10), new PointFloat2D(20, -10), new PointFloat2D(20, 20), new PointFloat2D(-10, 20) }.Concat(Enumerable.Reverse(strip)).ToArray();
+        Assert.Equal(Enumerable.Range(0, 20).Except(row), tree.AreaQuery(slit).Select(p => points.IndexOf((Pt)p)).OrderBy(i => i));
 
         var extra = new Pt { XQuadTree = 3.4, YQuadTree = 2.6 };
         tree.Add(extra);
         Assert.Same(extra, tree.PointQuery(3.4, 2.6, QuadTreeSelectCriteria.SmallestDistance));
         Assert.Equal(21, tree.GetAllLeaves().Sum(l => l.Count));
+
+        Pt[] same = Enumerable.Range(0, 5).Select(i => new Pt { XQuadTree = 1, YQuadTree = 1 }).ToArray();    // more than a leaf holds, at one point
+        var stacked = new QuadTree(4, same.Concat(new[] { new Pt { XQuadTree = 2, YQuadTree = 2 } }).ToArray());
+        Assert.Equal(6, stacked.GetAllLeaves().Sum(l => l.Count));
+        Assert.Same(same[0], stacked.PointQuery(1, 1, QuadTreeSelectCriteria.First));
     }
 
     [Fact]
@@ -204,6 +215,12 @@ public class GeometrySurfaceTests
         Assert.Contains(0, tree.GetAreaIndices(0.5, 0.5));
         Assert.Contains(6, tree.GetAreaIndices(2.5, 1.5));
         Assert.Contains(15, tree.GetAreaIndices(3.5, 3.5));
+
+        var tight = new AreaQuadTree(1, mesh);    // neighbours share an edge: no cell on it holds just one element
+        Assert.Contains(6, tight.GetAreaIndices(2.5, 1.5));
+        var unset = new AreaQuadTree();
+        unset.Generate(mesh);
+        Assert.Contains(15, unset.GetAreaIndices(3.5, 3.5));
     }
 
     [Fact]
@@ -299,6 +316,13 @@ public class GeometrySurfaceTests
 
         values = GridInterpolate.Interpolate(new Grid(new double[] { 0, 0 }, new double[] { 2, 2 }, 1), samples, 0.6, new double[] { 1, 1, 3, 1 }).GridValues();
         Assert.Equal(2.5, values[5], 9);
+
+        var grid = new Grid(new double[] { 0, 0 }, new double[] { 2, 2 }, 1);
+        var gridding = new GridInterpolate(grid, samples, 0.6);
+        gridding.Start();
+        gridding.SearchRadius = 1.2;    // again, wide enough for node (1,1)
+        gridding.Start();
+        Assert.Equal((2 + 4) / 2.0, grid.GridValues()[4], 9);
     }
 
     [Fact]
@@ -355,6 +379,13 @@ public class GeometrySurfaceTests
         quad.Nodes[2].NodeCoordinates = P(3, 0);
         Assert.Equal(2.0, second.BoundingBox.Width);
         Assert.Equal(3.0, second.Perimeter.BoundingSquare.Right);
+
+        var copy = (Mesh2D)quad.Clone();
+        copy.Nodes[2].NodeCoordinates = P(5, 0);
+        Assert.Equal(4.0, copy.Elements[1].BoundingBox.Width);
+        Assert.Equal(new[] { 0, 1 }, copy.Nodes[1].ElementsSharingNodeIds);
+        Assert.Equal(3.0, quad.Nodes[2].X);
+        Assert.Equal(2.0, second.BoundingBox.Width);
     }
 
     [Fact]

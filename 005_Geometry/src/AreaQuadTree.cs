@@ -17,6 +17,7 @@ namespace Geometry
         double ys, yf;
         double cellWidth;
         double cellHeight;
+        double minSize;
         private double Width { get { return xf - xs; } }
         private double Height { get { return yf - ys; } }
 
@@ -27,7 +28,7 @@ namespace Geometry
 
         ArrayList[,] cells;
         /// <summary>
-        /// Set or get the maximum number of stored elements per leaf (a.k.a. Level)
+        /// Set or get the maximum number of stored elements per leaf (a.k.a. Level); a leaf no larger than the smallest polygon may hold more
         /// </summary>
         public int LeafCapacity { get { return maxSize; } set { maxSize = value; } }
         /// <summary>
@@ -144,9 +145,11 @@ namespace Geometry
             xf = double.MinValue;
             ys = double.MaxValue;
             yf = double.MinValue;
+            minSize = double.MaxValue;
             // Read polygons and find extreme values
             for (int polyI = 0; polyI != nPolygons; polyI++)
             {
+                minSize = Math.Min(minSize, Math.Max(areas[polyI].BoundingSquare.SizeX, areas[polyI].BoundingSquare.SizeY));
                 int npolyI = areas[polyI].NumberPoints;
 
                 for (int i = 0; i != npolyI; i++)
@@ -179,7 +182,8 @@ namespace Geometry
 
         private bool Add2Cell(int i, int j, int polyId)
         {
-            if (cells[i, j].Count == maxSize)
+            // Cells no larger than the smallest polygon take every polygon they overlap: polygons sharing a vertex can't be parted by splitting
+            if (cells[i, j].Count == maxSize && Math.Max(cellWidth, cellHeight) > minSize)
                 return false;
 
             cells[i, j].Add(polyId);

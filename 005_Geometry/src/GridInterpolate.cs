@@ -157,7 +157,7 @@ namespace Geometry
 				int[] index = GetNeighbour(gridInd);
 				if(index.Length == 0)
 				{
-					grd.nodes[gridInd] = null;
+					grd.nodes[gridInd].Value = double.NaN;
 					continue;
 				}
 				else
@@ -286,7 +286,7 @@ namespace Geometry
 				
 			}
 			if(valDen == 0.0)
-				grd.nodes[grdInd] = null;
+				grd.nodes[grdInd].Value = double.NaN;
 			else
 				grd.nodes[grdInd].Value = valNum/valDen;
 		}

@@ -187,7 +187,13 @@ namespace Geometry
         }
         public object Clone()
         {
-            return CopyTo(new Mesh2D((Mesh2DElement[])elements.Clone()));
+            Mesh2DNode[] copies = Array.ConvertAll(nodes, n => (Mesh2DNode)n.Clone());
+            return CopyTo(new Mesh2D(Array.ConvertAll(elements, e =>
+            {
+                Mesh2DElement copy = new Mesh2DElement(e.Id) { isProcess = e.isProcess };
+                foreach (Mesh2DNode n in e.Nodes) copy.AddNode(copies[n.Id]);
+                return copy;
+            })));
         }
         protected virtual Mesh2D CopyTo(Mesh2D clone)
         {

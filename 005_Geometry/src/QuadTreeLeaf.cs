@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Geometry
 {
@@ -65,7 +66,8 @@ namespace Geometry
                 elements[count] = element;
                 count++;
 
-                if (count == maxSize)
+                // Elements that all share one point stay together: no split could part them
+                if (count >= maxSize && Array.Exists(elements, e => e != null && (e.XQuadTree != element.XQuadTree || e.YQuadTree != element.YQuadTree)))
                 {
                     full = true;
 
@@ -79,7 +81,7 @@ namespace Geometry
                     SW = new QuadTreeLeaf(xm - dx, ym + dy, w2, h2, maxSize, level + 1);
                     SE = new QuadTreeLeaf(xm + dx, ym + dy, w2, h2, maxSize, level + 1);
 
-                    for (int i = 0; i != maxSize; i++)
+                    for (int i = 0; i != count; i++)
                         AddElementSub(elements[i]);
 
                     elements = null;
@@ -240,13 +242,25 @@ namespace Geometry
                 p3 = PolyContainsPoint(poly, x2, y1);
                 p4 = PolyContainsPoint(poly, x2, y2);
 
-                if (p1 & p2 & p3 & p4)
+                // An edge crossing the leaf splits it even when no vertex lies in it
+                bool crossed = Enumerable.Range(0, poly.Length).Any(i => EdgeCrossesLeaf(poly[i], poly[(i + 1) % poly.Length], x1, y1, x2, y2));
+                if (p1 & p2 & p3 & p4 && !crossed)
                     return IntersectionType.LeafInside;
-                else if (p1 | p2 | p3 | p4)
+                else if (p1 | p2 | p3 | p4 || crossed)
                     return IntersectionType.Overlap;
                 else
                     return IntersectionType.Outside;
             }
+        }
+        /// <summary>
+        /// True if the segment a-b touches the rectangle (x1, y1)-(x2, y2): their extents overlap and the corners are not all on one side of the segment's line
+        /// </summary>
+        private static bool EdgeCrossesLeaf(PointFloat2D a, PointFloat2D b, double x1, double y1, double x2, double y2)
+        {
+            if (Math.Max(a.X, b.X) < x1 || Math.Min(a.X, b.X) > x2 || Math.Max(a.Y, b.Y) < y1 || Math.Min(a.Y, b.Y) > y2)
+                return false;
+            Func<double, double, int> side = (x, y) => Math.Sign((b.X - a.X) * (y - a.Y) - (b.Y - a.Y) * (x - a.X));
+            return Math.Abs(side(x1, y1) + side(x1, y2) + side(x2, y1) + side(x2, y2)) != 4;
         }
         private bool PolyContainsPoint(PointFloat2D[] poly, double x, double y)
         {
