@@ -96,6 +96,9 @@ public class AlgebraTests
         var r = (Matrix)m.Clone();
         r.Reshape(3, 2, MatrixDirection.Row);
         Near(new double[,] { { 1, 2 }, { 3, 4 }, { 5, 6 } }, r);
+        r = (Matrix)m.Clone();
+        r.Reshape(3, 2, MatrixDirection.Column);
+        Near(new double[,] { { 1, 5 }, { 4, 3 }, { 2, 6 } }, r);
         Near(m.Trans() * m, m.ProdTrans());
         var w = new Matrix(new double[] { 2, 3 });
         Near(m.Trans() * Matrix.Diag(w) * m, m.ProdTrans(w));
@@ -151,7 +154,10 @@ public class AlgebraTests
             bmp.UnlockBits(data);
             Assert.Equal(new byte[] { 0, 51, 102 }, row0);
             Assert.Equal(new byte[] { 153, 204, 255 }, row1);
+            Assert.Equal(Color.FromArgb(51, 51, 51), bmp.Palette.Entries[51]);
         }
+        using (var plain = new Matrix(new double[,] { { 51 } }).ConvertToBitmap())
+            Assert.Equal(Color.FromArgb(51, 51, 51), plain.Palette.Entries[51]);
     }
 
     // Job 5
@@ -257,6 +263,7 @@ public class AlgebraTests
         Assert.Equal(new IntMatrix(new byte[,] { { 2, 3 }, { 4, 5 } }), a + b);
         Assert.Equal(new IntMatrix(new byte[,] { { 7, 10 }, { 15, 22 } }), a * a);
         Assert.Equal(new IntMatrix(new byte[,] { { 1, 3 }, { 2, 4 } }), a.Trans());
+        Assert.False(a.Equals(new IntMatrix(new byte[] { 1, 3 })));
         Assert.Equal(1, new IntMatrix(new byte[] { 0, 2 }).Std(), 9);
         var img = new IntMatrix(6, 6);
         for (int r = 0; r < 6; r++) for (int c = 0; c < 6; c++) img[r, c] = (byte)(10 * r + c);

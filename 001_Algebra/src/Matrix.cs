@@ -977,6 +977,9 @@ namespace Algebra
             int iRow = M;
             int iCol = N;
             Bitmap bmp = new Bitmap(iCol, iRow, PixelFormat.Format8bppIndexed);
+            ColorPalette palette = bmp.Palette;
+            for (int c = 0; c != 256; c++) palette.Entries[c] = Color.FromArgb(c, c, c);
+            bmp.Palette = palette;
             Rectangle r = new Rectangle(0, 0, iCol, iRow);
             BitmapData rgb = bmp.LockBits(r, ImageLockMode.WriteOnly, bmp.PixelFormat);
             int Stride = rgb.Stride;
@@ -1001,6 +1004,9 @@ namespace Algebra
             int iRow = M;
             int iCol = N;
             Bitmap bmp = new Bitmap(iCol, iRow, PixelFormat.Format8bppIndexed);
+            ColorPalette palette = bmp.Palette;
+            for (int c = 0; c != 256; c++) palette.Entries[c] = Color.FromArgb(c, c, c);
+            bmp.Palette = palette;
             Rectangle r = new Rectangle(0, 0, iCol, iRow);
             BitmapData rgb = bmp.LockBits(r, ImageLockMode.WriteOnly, bmp.PixelFormat);
             int Stride = rgb.Stride;
@@ -1026,7 +1032,7 @@ namespace Algebra
                 double maxVal = this.Max();
                 double minVal = this.Min();
                 double scale = 255.0 / (maxVal - minVal);
-                if (scale == 0.0) scale = 1.0;
+                if (scale == 0.0 || double.IsInfinity(scale)) scale = 1.0;
                 return ConvertToBitmap(-minVal, scale);
             }
             else
@@ -1220,8 +1226,8 @@ namespace Algebra
                         }
                     break;
                 case MatrixDirection.Column:
-                    for (int i = 0; i != M; i++)
-                        for (int j = 0; j != N; j++)
+                    for (int j = 0; j != N; j++)
+                        for (int i = 0; i != M; i++)
                         {
                             tmp[kd, qd] = matrix[i, j];
                             ++kd;
