@@ -191,6 +191,11 @@ public class GeometryShapesTests
         var hits = zigzag.Intersect(new Line2D(0, 1, -1));
         Assert.Equal(new[] { 1f, 3f }, hits.Select(h => h.X).OrderBy(x => x).ToArray());
         Assert.Equal(2, zigzag.Edges.Length);
+        Assert.Equal(2, zigzag.NumberEdges);
+        // An edge holds only the points on it; equal edges, either way round, hash alike
+        Assert.False(zigzag.Edges[0].Contains(new PointD2D(1.5, 0.5)));
+        Assert.True(zigzag.Edges[0].Contains(new PointD2D(1.5, 1.5)));
+        Assert.Single(new HashSet<Edge2D> { zigzag.Edges[0], new Edge2D(new PointD2D(2, 2), new PointD2D(0, 0)) });
 
         var path = new Polyline3D(new[] { new PointFloat3D(0, 0, 0), new PointFloat3D(10, 0, 0), new PointFloat3D(10, 10, 0) });
         double d = path.DistanceFrom(new PointFloat3D(12, 4, 0), out double progress, out PointFloat3D foot, out Edge3D edge);
@@ -200,6 +205,16 @@ public class GeometryShapesTests
         Assert.Equal(1, edge.ID);
         var crossings = path.Intersect(Line3D.LinePer2Point(new PointFloat3D(0, -5, 0), new PointFloat3D(10, 5, 0)));
         Near(new double[] { 5, 0, 0, 10, 5, 0 }, crossings.SelectMany(XYZ).ToArray(), 5);
+        Assert.Equal(2, path.NumberEdges);
+        Assert.Single(new HashSet<Edge3D> { path.Edges[0], new Edge3D(new PointFloat3D(10, 0, 0), new PointFloat3D(0, 0, 0)) });
+        Assert.True(new Edge3D(new PointFloat3D(1, 2, 3), new PointFloat3D(1, 2, 3)).Versor.isNull);
+
+        // Lines in a plane of constant X meet; a vertical edge is crossed only within its height
+        var rising = Line3D.LinePer2Point(new PointFloat3D(0, 0, 1), new PointFloat3D(0, 1, 0));
+        Near(new double[] { 0, 1, 0 }, XYZ(Line3D.LinePer2Point(new PointFloat3D(0, 0, 0), new PointFloat3D(0, 2, 0)).Intersect(rising)), 5);
+        var wall = new Polyline3D(new[] { new PointFloat3D(0, 0, 0), new PointFloat3D(0, 0, 2), new PointFloat3D(3, 0, 2) });
+        Near(new double[] { 0, 0, 1 }, wall.Intersect(Line3D.LinePer2Point(new PointFloat3D(-1, 0, 1), new PointFloat3D(1, 0, 1))).SelectMany(XYZ).ToArray(), 5);
+        Assert.Empty(wall.Intersect(Line3D.LinePer2Point(new PointFloat3D(-1, 0, 5), new PointFloat3D(1, 0, 5))));
     }
 
     [Fact]
@@ -417,6 +432,9 @@ public class GeometryShapesTests
         var est = new PlaneEstimation(NoisyPlane(6), Method.Ransac | Method.LeastSquares, 0.1);
         for (int i = 0; i < est.pt.Length; i++)
             Assert.Equal(est.Plane.DistanceFromPoint(est.pt[i]), est.Residuals[i, 0], 9);
+        // Residuals asked for where no estimation was kept are none, not a failure
+        Assert.True(new Line2D(1, -1, 0) { CheckEstimation = true }.Residuals.isNull);
+        Assert.True(new Plane(NoisyPlane(0)) { CheckEstimation = true }.Residuals.isNull);
 
         // Iterative SVD: the third pass (fit with the two points below) raises the mean residual
         // and is rejected, so the result stays the second pass's plane z = 0.

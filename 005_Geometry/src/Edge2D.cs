@@ -55,7 +55,7 @@ namespace Geometry
             double d1 = PointD2D.Distance(pt, x1);
             double d2 = PointD2D.Distance(pt, x2);
 
-            if ((d1 < Length) & (d2 < Length))
+            if ((d1 < Length) & (d2 < Length) && line.DistanceFromPoint(pt) <= 0.0001)
                 return true;
             else 
                 return false;
@@ -100,7 +100,7 @@ namespace Geometry
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (x1.X.GetHashCode() ^ 31 * x1.Y.GetHashCode()) + (x2.X.GetHashCode() ^ 31 * x2.Y.GetHashCode());
         }
         public PointFloat2D Intersect(Line2D line)
         {

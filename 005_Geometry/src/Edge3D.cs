@@ -162,7 +162,7 @@ namespace Geometry
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (x1.X.GetHashCode() ^ 31 * x1.Y.GetHashCode() ^ 961 * x1.Z.GetHashCode()) + (x2.X.GetHashCode() ^ 31 * x2.Y.GetHashCode() ^ 961 * x2.Z.GetHashCode());
         }
 
         public PointFloat3D Intersect(Line3D line)
@@ -171,6 +171,8 @@ namespace Geometry
             if (PInt == null)
                 return null;
 
+            if (x2.X == x1.X && x2.Y == x1.Y)
+                return (PInt.Z >= Math.Min(x1.Z, x2.Z) && PInt.Z <= Math.Max(x1.Z, x2.Z)) ? PInt : null;
             if(x2.X == x1.X)
             {
                 if (x2.Y > x1.Y)

@@ -129,7 +129,7 @@ namespace Geometry
         {
             get
             {
-                if (checkEstimation)
+                if (checkEstimation && lnEstimation != null)
                 {
                     return lnEstimation.Residuals;
 

@@ -80,16 +80,19 @@ namespace Geometry
 
 		public PointFloat3D Intersect(Line3D line)
 		{
-			Matrix m = new Matrix( new double[,] { { line.versor[0], -versor[0]},{ line.versor[1], -versor[1]} });
-			if ( Math.Abs(versor[0] * line.versor[1] - versor[1] * line.versor[0]) < 1e-12 )
+			// solved in the coordinate plane where the two directions cross most, checked along the third axis k
+			double[] c = Matrix.Cross(versor.ToArray(), line.versor.ToArray()), o1 = origin, o2 = line.origin;
+			int k = Math.Abs(c[2]) >= Math.Max(Math.Abs(c[0]), Math.Abs(c[1])) ? 2 : Math.Abs(c[0]) >= Math.Abs(c[1]) ? 0 : 1, a = (k + 1) % 3, b = (k + 2) % 3;
+			Matrix m = new Matrix( new double[,] { { line.versor[a], -versor[a]},{ line.versor[b], -versor[b]} });
+			if ( Math.Abs(c[k]) < 1e-12 )
 				return null;
-			Matrix d = new Matrix( new double[] { origin.X - line.origin.X, origin.Y - line.origin.Y});
+			Matrix d = new Matrix( new double[] { o1[a] - o2[a], o1[b] - o2[b]});
 			Matrix res = m.Inv() * d;
-			double z1 = origin.Z + versor[2] * res[1];
-			double z2 = line.origin.Z + line.versor[2] * res[0];
+			double z1 = o1[k] + versor[k] * res[1];
+			double z2 = o2[k] + line.versor[k] * res[0];
 
 			if ( Math.Abs(z1-z2) < 1e-5 )
-				return new PointFloat3D( origin.X + versor[0] * res[1], origin.Y + versor[1] * res[1], z1 );
+				return new PointFloat3D( origin.X + versor[0] * res[1], origin.Y + versor[1] * res[1], origin.Z + versor[2] * res[1] );
 			else
 				return null;
 		}

@@ -126,7 +126,7 @@ namespace Geometry
         {
             get
             {
-                if (checkEstimation)
+                if (checkEstimation && plEstimation != null)
                 {
                     return plEstimation.Residuals;
                 }

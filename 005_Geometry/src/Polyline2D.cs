@@ -21,7 +21,7 @@ namespace Geometry
             }
         }
         public int NumberPoints { get { return nPts; } }
-        public int NumberEdges { get { return nPts; } }
+        public int NumberEdges { get { return edges.Length; } }
         public Edge2D[] Edges { get { return edges; } }
 
         public Polyline2D(PointD2D[] points)

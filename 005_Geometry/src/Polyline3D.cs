@@ -16,7 +16,7 @@ namespace Geometry
             set { pts = value; nPts = pts.Length; UpdateEdges(); }
         }
         public int NumberPoints { get { return nPts; } }
-        public int NumberEdges { get { return nPts; } }
+        public int NumberEdges { get { return edges.Length; } }
         public Edge3D[] Edges { get { return edges; } }
 
         public Polyline3D(PointFloat3D[] points)

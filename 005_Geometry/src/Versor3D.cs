@@ -22,6 +22,7 @@ namespace Geometry
 				throw new Exception("Wrong Versor Length!");
 
 			double Norm = System.Math.Sqrt(Components[0] * Components[0] + Components[1] * Components[1] + Components[2] * Components[2]);
+			if (Norm == 0) Norm = 1;//a null vector stays null
 
 			this.component = new double[3] { Components[0] / Norm
 										   , Components[1] / Norm
@@ -33,6 +34,7 @@ namespace Geometry
 		{
 			//transform from a 'not versor' vector to a versor one
 			double Norm = System.Math.Sqrt(v1 * v1 + v2 * v2 + v3 * v3);
+			if (Norm == 0) Norm = 1;//a null vector stays null
 
 			component = new double[3]{ v1 / Norm,
 									   v2 / Norm,
