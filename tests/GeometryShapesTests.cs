@@ -207,6 +207,7 @@ public class GeometryShapesTests
         Near(new double[] { 5, 0, 0, 10, 5, 0 }, crossings.SelectMany(XYZ).ToArray(), 5);
         Assert.Equal(2, path.NumberEdges);
         Assert.Single(new HashSet<Edge3D> { path.Edges[0], new Edge3D(new PointFloat3D(10, 0, 0), new PointFloat3D(0, 0, 0)) });
+        Assert.Equal(path.Edges[1], path.Edges[1].Clone());
         Assert.True(new Edge3D(new PointFloat3D(1, 2, 3), new PointFloat3D(1, 2, 3)).Versor.isNull);
 
         // Lines in a plane of constant X meet; a vertical edge is crossed only within its height
