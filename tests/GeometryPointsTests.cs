@@ -482,6 +482,13 @@ public class GeometryPointsTests
         ApplyInMdiChild(parent => new GroundPointList(cloud, parent), 0, 5, "-1");
         Assert.Equal(-1, cloud[0].Z);
         Assert.Equal(3, cloud.BoundingBox.SizeZ);
+
+        var large = new PointCloud(Enumerable.Range(0, 65537).Select(i => new GroundPoint(i, 0, 0)).ToArray());
+        WhenShown<Form>(box => box.DialogResult = DialogResult.No);
+        using var declined = Shown(new GroundPointList(large));
+        Rethrow();
+        Click(declined, "Apply");
+        Assert.Equal(65537, large.Count);
     }
 
     [Fact]

@@ -209,6 +209,7 @@ public class GeometryShapesTests
         Assert.Single(new HashSet<Edge3D> { path.Edges[0], new Edge3D(new PointFloat3D(10, 0, 0), new PointFloat3D(0, 0, 0)) });
         Assert.Equal(path.Edges[1], path.Edges[1].Clone());
         Assert.True(new Edge3D(new PointFloat3D(1, 2, 3), new PointFloat3D(1, 2, 3)).Versor.isNull);
+        Assert.True(new Edge2D(new PointD2D(1, 2), new PointD2D(1, 2)).Versor.isNull);
 
         // Lines in a plane of constant X meet; a vertical edge is crossed only within its height
         var rising = Line3D.LinePer2Point(new PointFloat3D(0, 0, 1), new PointFloat3D(0, 1, 0));

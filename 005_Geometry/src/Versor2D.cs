@@ -13,6 +13,7 @@ namespace Geometry
 		{
 			//transform from a 'not versor' vector to a versor one
 			double Norm = Math.Sqrt(v1 * v1 + v2 * v2);
+			if (Norm == 0) Norm = 1;//a null vector stays null
 
 			component = new double[2] { v1 / Norm, v2 / Norm };
 		}

@@ -129,7 +129,8 @@ namespace Geometry.Forms
             if (points.Length > 65536)
             {
                 DialogResult result = MessageBox.Show("The ground point list contains more than 65536 points.\nDisplaying the list could require a long time.\n\nDo you want to continue?", "Long Operation Pending", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
-                if (result != DialogResult.Yes) return;
+                // Declined: the list stays empty, and Apply must not empty the caller's cloud with it
+                if (result != DialogResult.Yes) { incomingCloud = null; return; }
             }
             foreach (GroundPoint p in points)
             {
