@@ -340,6 +340,10 @@ public class GeometryPointsTests
         cloud[0] = new GroundPoint(0, 0, -3);
         Assert.Equal(4, cloud.BoundingBox.SizeZ);
         Assert.Throws<FormatException>(() => cloud.Save(TempFile(".xyz")));
+        // removing a point that is not there says so
+        Assert.False(list.Remove(new ImPoint(-7, -7)));
+        Assert.False(cloud.Remove(new GroundPoint(7, 7, 7)));
+        Assert.True(cloud.Remove(cloud[1]));
     }
 
     [Fact]

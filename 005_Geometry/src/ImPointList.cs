@@ -291,9 +291,10 @@ namespace Geometry
 
 		public bool Remove(ImPoint item)
 		{
+			bool found = pointList.Contains(item);
 			pointList.Remove(item);
 			CalculateBoundingSquare();
-			return true;
+			return found;
 		}
 
 		#endregion

@@ -250,9 +250,9 @@ namespace Geometry
 
         public bool Remove(GroundPoint item)
         {
-            pointList.Remove(item);
+            bool removed = pointList.Remove(item);
             CalculateBoundingBox();
-            return true;
+            return removed;
 
         }
 
