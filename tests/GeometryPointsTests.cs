@@ -101,6 +101,20 @@ public class GeometryPointsTests
         Assert.True(child.IsDisposed || !child.Visible);
     }
 
+    /// <summary>Types text that is not a number into a point list's coordinate cell: Apply and sorting each answer a message box, the text stays and the list stays open.</summary>
+    static void ApplyAndSortKeepABadCoordinate(Form list, Action sortByName, int row, int cell, string text)
+    {
+        TableOf(list).RowModel.Rows[row].Cells[cell].Text = text;
+        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
+        Click(list, "Apply");
+        Rethrow();
+        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
+        sortByName();
+        Rethrow();
+        Assert.Equal(text, TableOf(list).RowModel.Rows[row].Cells[cell].Text);
+        Assert.NotEqual(DialogResult.OK, list.DialogResult);
+    }
+
     /// <summary>Runs load under a culture whose decimal separator is a comma.</summary>
     static T WithCommaDecimals<T>(Func<T> load)
     {
@@ -469,15 +483,7 @@ public class GeometryPointsTests
         Assert.Equal(40, pts[1].X);
 
         using var typo = Shown(new GroundPointList(pts));
-        TableOf(typo).RowModel.Rows[0].Cells[3].Text = "1.5x";
-        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
-        Click(typo, "Apply");
-        Rethrow();
-        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
-        typo.SortNameAlphabetical = true;
-        Rethrow();
-        Assert.Equal("1.5x", TableOf(typo).RowModel.Rows[0].Cells[3].Text);
-        Assert.NotEqual(DialogResult.OK, typo.DialogResult);
+        ApplyAndSortKeepABadCoordinate(typo, () => typo.SortNameAlphabetical = true, 0, 3, "1.5x");
         TableOf(typo).RowModel.Rows[0].Cells[3].Text = "1.5";
         Click(typo, "Apply");
         Assert.Equal(new[] { 1.5, 40, 7 }, typo.PointArray.Select(p => p.X));
@@ -514,16 +520,8 @@ public class GeometryPointsTests
         Assert.Equal(new[] { 2f, 14f }, dlg.PointArray.Select(p => p.Y));
 
         using var typo = Shown(new ImagePointList(pts));
-        TableOf(typo).RowModel.Rows[1].Cells[3].Text = "";
         TableOf(typo).RowModel.Rows[0].Cells[2].Text = "c";
-        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
-        Click(typo, "Apply");
-        Rethrow();
-        WhenShown<Form>(box => box.DialogResult = DialogResult.OK);
-        typo.SortNameAlphabetical = true;
-        Rethrow();
-        Assert.Equal("", TableOf(typo).RowModel.Rows[1].Cells[3].Text);
-        Assert.NotEqual(DialogResult.OK, typo.DialogResult);
+        ApplyAndSortKeepABadCoordinate(typo, () => typo.SortNameAlphabetical = true, 1, 3, "");
         TableOf(typo).RowModel.Rows[1].Cells[3].Text = "6";
         Click(typo, "Apply");
         Assert.Equal(new[] { "c", "a" }, typo.PointArray.Select(p => p.Name));

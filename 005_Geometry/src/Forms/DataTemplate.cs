@@ -103,7 +103,8 @@ namespace Geometry.Forms
 		public void SetActiveElements(string[] activeTags)
 		{
 			// Strings that name no tag are dropped, so that the ids stay below the active count
-			activeTags = Array.FindAll(activeTags, s => Array.IndexOf(tagCollection.GetTagStrings(), s) >= 0);
+			string[] tagStrings = tagCollection.GetTagStrings();
+			activeTags = Array.FindAll(activeTags, s => Array.IndexOf(tagStrings, s) >= 0);
 			int count = activeTags.Length;
 			foreach (DataTemplateTag tag in tagCollection.TagList)
 			{

@@ -184,6 +184,15 @@ namespace Geometry.Forms
             c.Row.Cells[0].Checked = true;
         }
 
+        /// <summary>
+        /// Reads the table into the list; a coordinate that is not a number shows a message instead, and the table keeps every edit, for the user to mend
+        /// </summary>
+        private bool TryUpdateList(string caption)
+        {
+            try { UpdateList(); return true; }
+            catch (FormatException) { MessageBox.Show("Every coordinate must be a number.", caption, MessageBoxButtons.OK, MessageBoxIcon.Error); return false; }
+        }
+
         private void UpdateList()
         {
             Row r;
@@ -240,9 +249,7 @@ namespace Geometry.Forms
         #region USER INTERFACE
         private void Apply_Click(object sender, EventArgs e)
         {
-            // A coordinate that is not a number keeps the dialog open with every edit, for the user to mend
-            try { UpdateList(); }
-            catch (FormatException) { MessageBox.Show("Every coordinate must be a number.", "Apply", MessageBoxButtons.OK, MessageBoxIcon.Error); return; }
+            if (!TryUpdateList("Apply")) return;
             // Hands the edits back to the caller's array or cloud (refilled, so that its bounding box follows)
             if (incomingCloud != null)
             {
@@ -263,9 +270,7 @@ namespace Geometry.Forms
 
         private void SortAlphaCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            // The table keeps its order and its edits while a coordinate is not a number
-            try { UpdateList(); }
-            catch (FormatException) { MessageBox.Show("Every coordinate must be a number.", "Sort", MessageBoxButtons.OK, MessageBoxIcon.Error); return; }
+            if (!TryUpdateList("Sort")) return;
             InitializeTable();
         }
         
