@@ -516,6 +516,13 @@ public class SolverTests
         r.Start(new RansacMeanValue(new[] { 5, 5.1, 4.9, 20 }, 0.3));
         Assert.Equal(3, r.InlierNumber);
         Assert.True(Math.Abs(r.BestParameters[0] - 5) < 0.3);
+        foreach (var s in new[] { new Ransac(0.3), new Ransac(0.3, true) })
+        {
+            // a run on inliers alone lowers the iteration count to nothing; the next run starts from the set count
+            s.Start(new RansacMeanValue(new[] { 5, 5, 5.05, 4.95 }, 0.3));
+            Assert.Equal(RansacResults.OK, s.Start(new RansacMeanValue(new[] { 7, 7.1, 6.9, 20 }, 0.3)));
+            Assert.Equal(3, s.InlierNumber);
+        }
     }
 
     [Fact]

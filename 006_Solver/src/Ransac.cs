@@ -32,6 +32,10 @@ namespace Solver
         /// </summary>
         private int maxIter;
         /// <summary>
+        /// Maximum RANSAC iteration set by the user or by default, from which each run starts before the adaptive rule lowers it
+        /// </summary>
+        private int startMaxIter;
+        /// <summary>
         /// Size of the sample(s) to test
         /// </summary>
         private int dataSetSize;
@@ -128,7 +132,7 @@ namespace Solver
             set
             {
                 if (value <= 1) throw new ArgumentException("Iterations must be more than 1!");
-                maxIter = value;
+                maxIter = startMaxIter = value;
             }
         }
         /// <summary>
@@ -156,7 +160,7 @@ namespace Solver
         /// </summary>
         private void Initialize()
         {
-            this.maxIter = Math.Max(Ransac.MaxIterationAllowed, 1);
+            this.maxIter = this.startMaxIter = Math.Max(Ransac.MaxIterationAllowed, 1);
             this.AdaptiveIterationNumber = true;
             this.AssumeSampleInlier = true;
             this.Probability = .99;
@@ -183,6 +187,7 @@ namespace Solver
         public virtual RansacResults Start(IRansac Object)
         {
             this.iter = 0;
+            this.maxIter = startMaxIter;
             this.Object = Object;
             sampleSize = Object.RansacSampleSize;
             dataSetSize = Object.RansacDataSetSize;
@@ -337,6 +342,7 @@ namespace Solver
             if (outlierPercentage >= 1) throw new Exception("Outlier Percentage cannot be equal (or higher) than 100%");
             outlierPerc = outlierPercentage;
             UpdateIteration(outlierPercentage);
+            startMaxIter = maxIter;
         }
         /// <summary>
         /// Generate the random index of observation to sample, if no external method has been specified
