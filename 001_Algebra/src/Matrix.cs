@@ -977,9 +977,7 @@ namespace Algebra
             int iRow = M;
             int iCol = N;
             Bitmap bmp = new Bitmap(iCol, iRow, PixelFormat.Format8bppIndexed);
-            ColorPalette palette = bmp.Palette;
-            for (int c = 0; c != 256; c++) palette.Entries[c] = Color.FromArgb(c, c, c);
-            bmp.Palette = palette;
+            SetGreyPalette(bmp);
             Rectangle r = new Rectangle(0, 0, iCol, iRow);
             BitmapData rgb = bmp.LockBits(r, ImageLockMode.WriteOnly, bmp.PixelFormat);
             int Stride = rgb.Stride;
@@ -1004,9 +1002,7 @@ namespace Algebra
             int iRow = M;
             int iCol = N;
             Bitmap bmp = new Bitmap(iCol, iRow, PixelFormat.Format8bppIndexed);
-            ColorPalette palette = bmp.Palette;
-            for (int c = 0; c != 256; c++) palette.Entries[c] = Color.FromArgb(c, c, c);
-            bmp.Palette = palette;
+            SetGreyPalette(bmp);
             Rectangle r = new Rectangle(0, 0, iCol, iRow);
             BitmapData rgb = bmp.LockBits(r, ImageLockMode.WriteOnly, bmp.PixelFormat);
             int Stride = rgb.Stride;
@@ -1024,6 +1020,15 @@ namespace Algebra
             }
             bmp.UnlockBits(rgb);
             return bmp;
+        }
+        /// <summary>
+        /// Gives an 8-bit indexed bitmap a grey palette, so that index c shows as grey level c
+        /// </summary>
+        private static void SetGreyPalette(Bitmap bmp)
+        {
+            ColorPalette palette = bmp.Palette;
+            for (int c = 0; c != 256; c++) palette.Entries[c] = Color.FromArgb(c, c, c);
+            bmp.Palette = palette;
         }
         public Bitmap ConvertToBitmap(bool findLimits)
         {

@@ -203,7 +203,6 @@ namespace Geometry
 					SaveGPD(fName);
 					break;
 				case Point2DFileType.Unknown:
-					throw new FormatException("Unrecognized file format");
 				default:
 					throw new FormatException("Unrecognized file format");
 			}

@@ -158,8 +158,6 @@ namespace Geometry
                     break;
 
                 case Point3DFileType.Unknown:
-                    throw new FormatException("Unrecognized file format");
-
                 default:
                     throw new FormatException("Unrecognized file format");
             }
