@@ -37,7 +37,6 @@ public class AlgebraTests
         return r;
     }
 
-    // Job 1
     [Fact]
     public void DenseAlgebraSolvesByEverySolver()
     {
@@ -81,7 +80,6 @@ public class AlgebraTests
         Assert.Equal(message, Assert.Throws<InvalidOperationException>(() => wide.SolveLinear(new Matrix(new double[] { 1, 2 }))).Message);
     }
 
-    // Job 2
     [Fact]
     public void StatisticsReshapeAndWeightedProducts()
     {
@@ -112,7 +110,6 @@ public class AlgebraTests
         Assert.Equal(4, new IntMatrix(new byte[,] { { 1, 2 }, { 3, 4 } }).DoubleDimension()[3, 3]);
     }
 
-    // Job 3
     [Fact]
     public void MatrixFilesRoundTrip()
     {
@@ -139,7 +136,6 @@ public class AlgebraTests
         Directory.Delete(dir, true);
     }
 
-    // Job 4
     [Fact]
     public void ConvertToBitmapScalesToByteRange()
     {
@@ -160,7 +156,6 @@ public class AlgebraTests
             Assert.Equal(Color.FromArgb(51, 51, 51), plain.Palette.Entries[51]);
     }
 
-    // Job 5
     [Fact]
     public void QRAndRQDecompositions()
     {
@@ -178,7 +173,6 @@ public class AlgebraTests
         Near(new double[,] { { 1, 0, 0 }, { 0, 1, 0 }, { 0, 0, 1 } }, rq.Q * rq.Q.Trans());
     }
 
-    // Job 6
     [Fact]
     public void PolynomialRootsOfEveryDegree()
     {
@@ -198,7 +192,6 @@ public class AlgebraTests
         Assert.Equal(2, Array.FindAll(unity, r => r.Length == 2 && Math.Abs(r[0] + 0.5) < 1e-9 && Math.Abs(Math.Abs(r[1]) - Math.Sqrt(0.75)) < 1e-9).Length);
     }
 
-    // Job 7
     [Fact]
     public void ConvolutionWithMasksAndFastGaussian()
     {
@@ -235,7 +228,6 @@ public class AlgebraTests
         foreach (var b in half) Assert.Equal(100, b);
     }
 
-    // Job 8
     [Fact]
     public void SubPixelExtremaAndLocalSums()
     {
@@ -254,7 +246,6 @@ public class AlgebraTests
         Near(new double[,] { { 45 } }, MatrixMath.LocalSums(a, 3, 3));
     }
 
-    // Job 9
     [Fact]
     public void IntMatrixImagesAndPatches()
     {
@@ -276,7 +267,6 @@ public class AlgebraTests
         Assert.Equal(5, img.GetPatch(p, 1, true).M);
     }
 
-    // Job 10
     [Fact]
     public void SparseMatricesMultiplyAndSolve()
     {
@@ -296,7 +286,6 @@ public class AlgebraTests
         Assert.Equal(new double[] { 11, -16, 17 }, new SparseSquareMatrix(entries) * new[] { 1, -1.25, 4.5 });
     }
 
-    // Job 11
     [Fact]
     public void VectorCrossProduct()
     {
