@@ -631,8 +631,8 @@ namespace Algebra
             }
                            
             // If parameter cannot be cast to IntMatrix of the same size return false.
-            IntMatrix M = V as IntMatrix;
-            if ((System.Object)M == null || M.M != this.M || M.N != this.N)
+            IntMatrix other = V as IntMatrix;
+            if ((System.Object)other == null || other.M != this.M || other.N != this.N)
                 return false;
 
             bool res = true;
@@ -641,7 +641,7 @@ namespace Algebra
             {
                 for (int j = 0; j != this.N; ++j)
                 {
-                    if (this.matrix[i,j] != M.matrix[i,j])
+                    if (this.matrix[i,j] != other.matrix[i,j])
                     {
                         res = false;
                         break;
