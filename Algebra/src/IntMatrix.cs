@@ -679,22 +679,22 @@ namespace Algebra
 
             else
             {
-                byte[] rhs = new byte[Mat.MaxLength];
+                byte[] result = new byte[Mat.MaxLength];
 
                 if (Mat.M == 1)
                 {
                     for (int j = 0; j != Mat.N; ++j)
-                        rhs[j] = Mat.matrix[0,j];
+                        result[j] = Mat.matrix[0,j];
                 }
                 else
                 {
 
                     for (int i = 0; i != Mat.M; ++i)
                     {
-                        rhs[i] = Mat.matrix[i,0];
+                        result[i] = Mat.matrix[i,0];
                     }
                 }
-                return rhs;
+                return result;
             }
         }
 
@@ -705,18 +705,18 @@ namespace Algebra
         /// <returns></returns>
         public static implicit operator byte[,](IntMatrix Mat)
         {
-                byte[,] rhs = new byte[Mat.M, Mat.N];
+                byte[,] result = new byte[Mat.M, Mat.N];
 
                 
                 for (int i = 0; i != Mat.M; ++i)
                 {
                     for (int j = 0; j != Mat.N; ++j)
                     {
-                        rhs[i, j] = Mat.matrix[i,j];
+                        result[i, j] = Mat.matrix[i,j];
                     }
                 }
 
-                return rhs;
+                return result;
         }
 
         /// <summary>
