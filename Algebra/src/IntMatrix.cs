@@ -745,7 +745,7 @@ namespace Algebra
             {
                 for (int j = 0; j != Mat.N; j++)
                 {
-                    New[i, j] = (double)Mat.matrix[i, j];
+                    New[i, j] = Mat.matrix[i, j];
                 }
             }
 
@@ -855,7 +855,7 @@ namespace Algebra
             {
                 for (int j = 0; j != Out.N; ++j)
                 {
-                    Out[i, j] =(double) this.matrix[fromRow + i, fromColumn + j];
+                    Out[i, j] = this.matrix[fromRow + i, fromColumn + j];
                 }
             }
 
@@ -876,7 +876,7 @@ namespace Algebra
             Matrix New = new Matrix(M, 1);
             for (int i = 0; i != M; ++i)
             {
-                New[i] = (double)this[i, Column - 1];
+                New[i] = this[i, Column - 1];
             }
             return New;
             

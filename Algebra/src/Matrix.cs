@@ -716,8 +716,8 @@ namespace Algebra
             {
                 for (int j = 0; j != Result.N; j++)
                 {
-                    double xd = ((double)k) / 2.0;
-                    double yd = ((double)j) / 2.0;
+                    double xd = k / 2.0;
+                    double yd = j / 2.0;
                     int xi = (int)xd;
                     int yi = (int)yd;
                     double P_Xplus = xd - xi;
@@ -1437,7 +1437,7 @@ namespace Algebra
                 {
                     for (int col = 0; col < n; col++)
                     {
-                        M[row, col] = (double)(n * ((row + col + j) % n) + ((row + 2 * col + k) % n) + 1);
+                        M[row, col] = n * ((row + col + j) % n) + ((row + 2 * col + k) % n) + 1;
                     }
                 }
             }
@@ -1446,9 +1446,9 @@ namespace Algebra
                 for (int i = 0; i < n; i++)
                     for (int j = 0; j < n; j++)
                         if (((j + 1) / 2) % 2 == ((i + 1) / 2) % 2)                // same value
-                            M[j, i] = (double)(n * n - n * j - i);
+                            M[j, i] = n * n - n * j - i;
                         else
-                            M[j, i] = (double)(n * j + i + 1);
+                            M[j, i] = n * j + i + 1;
             }
             else
             {
