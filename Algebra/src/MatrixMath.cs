@@ -460,24 +460,24 @@ namespace Algebra
 				}
 			}
 
-			var retProb = new Matrix(temp.M, temp.N - n + 1);
-			for (var j = 1; j != retProb.N; ++j)
+			var sums = new Matrix(temp.M, temp.N - n + 1);
+			for (var j = 1; j != sums.N; ++j)
 			{
 				var jmt = j - 1;
 				for (var i = 0; i != temp.M; ++i)
 				{
-					retProb.matrix[i, j] = -temp.matrix[i, jmt] + retProb.matrix[i, jmt];
+					sums.matrix[i, j] = -temp.matrix[i, jmt] + sums.matrix[i, jmt];
 				}
 			}
 
-			pad = -retProb.GetSubMatrix(0, temp.M - 1, retProb.N - 1, retProb.N - 1);
+			pad = -sums.GetSubMatrix(0, temp.M - 1, sums.N - 1, sums.N - 1);
 
-			if (retProb.N < n)
+			if (sums.N < n)
 			{
-				var ncol = n - retProb.N;
+				var ncol = n - sums.N;
 				for (var j = 0; j != ncol; ++j)
 				{
-					var idx = retProb.N + j - 1;
+					var idx = sums.N + j - 1;
 					for (var i = 0; i != temp.M; ++i)
 					{
 						pad.matrix[i, 0] += temp.matrix[i, idx];
@@ -485,14 +485,14 @@ namespace Algebra
 				}
 			}
 
-			for (var j = 0; j != retProb.N; ++j)
+			for (var j = 0; j != sums.N; ++j)
 			{
 				var jpn = j + n;
-				if (jpn < retProb.N)
+				if (jpn < sums.N)
 				{
 					for (var i = 0; i != temp.M; ++i)
 					{
-						retProb.matrix[i, j] -= retProb.matrix[i, jpn];
+						sums.matrix[i, j] -= sums.matrix[i, jpn];
 					}
 				}
 				else
@@ -500,12 +500,12 @@ namespace Algebra
 					for (var i = 0; i != temp.M; ++i)
 					{
 						pad.matrix[i, 0] += temp.matrix[i, jpn - 1];
-						retProb.matrix[i, j] += pad.matrix[i, 0];
+						sums.matrix[i, j] += pad.matrix[i, 0];
 					}
 				}
 			}
 
-			return retProb;
+			return sums;
 		}
 		
 		public static double FindMax(Matrix A, out double xi, out double xj, bool subCellEstimation)
