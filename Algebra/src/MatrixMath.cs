@@ -573,12 +573,12 @@ namespace Algebra
 		static double GetStationary(Matrix matrix, out double offsetI, out double offsetJ)
 		{
 			var checkVect=new Matrix(9,1);
-			var rt=0;
+			var k=0;
 			for(var i=0;i!=3;i++)
 			{
 				for(var j=0;j!=3;j++)
 				{
-					checkVect[rt++]=matrix.matrix[i,j];
+					checkVect[k++]=matrix.matrix[i,j];
 				}
 			}
 
