@@ -49,14 +49,14 @@ namespace Algebra
 		private void CharacteristicPolynomialRoot()
 		{
 			var n=degree;
-			var bi=new double[n,n];
+			var companion=new double[n,n];
 			for (var i = 0; i < n; i++) 
 			{
-				bi[0, i]=-coefficients[i + 1] / coefficients[0];
+				companion[0, i]=-coefficients[i + 1] / coefficients[0];
 				if (i != n - 1)
-					bi[i + 1, i] = 1;
+					companion[i + 1, i] = 1;
 			}
-			var eig = new EigenvalueDecomposition(new Matrix(bi));
+			var eig = new EigenvalueDecomposition(new Matrix(companion));
 			for (var i = 0; i < n; i++)
 			{
 				if(Math.Abs(eig.ImagEigenvalues[i])<1.5e-323)
