@@ -170,7 +170,7 @@ namespace Algebra
             return Out;
         }
 
-        private static void Convolve2D(ref double[,] mat, double[] p)
+        private static void Convolve2D(ref double[,] mat, double[] mask)
         {
             throw new Exception("The method or operation is not implemented.");
         }
@@ -178,11 +178,11 @@ namespace Algebra
         /// Applies a 2D mask directly, with the same bounds, subsampling and edge renormalization
         /// as the separable path: taps off the grid are dropped and the rest reweighted.
         /// </summary>
-        private static double[,] Convolve2D(ref double[,] mat, double[,] p,
+        private static double[,] Convolve2D(ref double[,] mat, double[,] mask,
             int skipRow, int skipColumn, ConvolutionShape shape)
         {
             int w = mat.GetLength(1), h = mat.GetLength(0);
-            int maskH = p.GetLength(0), maskW = p.GetLength(1);
+            int maskH = mask.GetLength(0), maskW = mask.GetLength(1);
             int halfH = (maskH - 1) / 2, halfW = (maskW - 1) / 2;
             int StartW = (shape & ConvolutionShape.ValidLeft) > 0 ? halfW : 0;
             int EndW = (shape & ConvolutionShape.ValidRight) > 0 ? w - halfW : w;
@@ -191,7 +191,7 @@ namespace Algebra
             double[,] Out = new double[(EndH - StartH + skipRow - 1) / skipRow,
                 (EndW - StartW + skipColumn - 1) / skipColumn];
             double sumMask = 0;
-            foreach (double v in p) sumMask += v;
+            foreach (double v in mask) sumMask += v;
             double[,] src = mat;
             Parallel.For(0, Out.GetLength(0), (r) =>
             {
@@ -204,9 +204,9 @@ namespace Algebra
                         {
                             int ti = i - halfH + ki, tj = j - halfW + kj;
                             if (ti < 0 | ti > h - 1 | tj < 0 | tj > w - 1)
-                                delta += p[ki, kj];
+                                delta += mask[ki, kj];
                             else
-                                tempSum += src[ti, tj] * p[ki, kj];
+                                tempSum += src[ti, tj] * mask[ki, kj];
                         }
                     Out[r, c] = tempSum / (sumMask - delta);
                 }
