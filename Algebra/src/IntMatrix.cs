@@ -631,8 +631,8 @@ namespace Algebra
             }
                            
             // If parameter cannot be cast to IntMatrix of the same size return false.
-            IntMatrix M = V as IntMatrix;
-            if ((System.Object)M == null || M.M != this.M || M.N != this.N)
+            IntMatrix other = V as IntMatrix;
+            if ((System.Object)other == null || other.M != this.M || other.N != this.N)
                 return false;
 
             bool res = true;
@@ -641,7 +641,7 @@ namespace Algebra
             {
                 for (int j = 0; j != this.N; ++j)
                 {
-                    if (this.matrix[i,j] != M.matrix[i,j])
+                    if (this.matrix[i,j] != other.matrix[i,j])
                     {
                         res = false;
                         break;
@@ -679,22 +679,22 @@ namespace Algebra
 
             else
             {
-                byte[] rhs = new byte[Mat.MaxLength];
+                byte[] result = new byte[Mat.MaxLength];
 
                 if (Mat.M == 1)
                 {
                     for (int j = 0; j != Mat.N; ++j)
-                        rhs[j] = Mat.matrix[0,j];
+                        result[j] = Mat.matrix[0,j];
                 }
                 else
                 {
 
                     for (int i = 0; i != Mat.M; ++i)
                     {
-                        rhs[i] = Mat.matrix[i,0];
+                        result[i] = Mat.matrix[i,0];
                     }
                 }
-                return rhs;
+                return result;
             }
         }
 
@@ -705,18 +705,18 @@ namespace Algebra
         /// <returns></returns>
         public static implicit operator byte[,](IntMatrix Mat)
         {
-                byte[,] rhs = new byte[Mat.M, Mat.N];
+                byte[,] result = new byte[Mat.M, Mat.N];
 
                 
                 for (int i = 0; i != Mat.M; ++i)
                 {
                     for (int j = 0; j != Mat.N; ++j)
                     {
-                        rhs[i, j] = Mat.matrix[i,j];
+                        result[i, j] = Mat.matrix[i,j];
                     }
                 }
 
-                return rhs;
+                return result;
         }
 
         /// <summary>
@@ -745,7 +745,7 @@ namespace Algebra
             {
                 for (int j = 0; j != Mat.N; j++)
                 {
-                    New[i, j] = (double)Mat.matrix[i, j];
+                    New[i, j] = Mat.matrix[i, j];
                 }
             }
 
@@ -855,7 +855,7 @@ namespace Algebra
             {
                 for (int j = 0; j != Out.N; ++j)
                 {
-                    Out[i, j] =(double) this.matrix[fromRow + i, fromColumn + j];
+                    Out[i, j] = this.matrix[fromRow + i, fromColumn + j];
                 }
             }
 
@@ -876,7 +876,7 @@ namespace Algebra
             Matrix New = new Matrix(M, 1);
             for (int i = 0; i != M; ++i)
             {
-                New[i] = (double)this[i, Column - 1];
+                New[i] = this[i, Column - 1];
             }
             return New;
             
