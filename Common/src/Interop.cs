@@ -30,13 +30,13 @@ public class Interop
             foreach (string key in content.Keys)
             {
                 // Variable names become the dictionary keys unchanged.
-                outputDict.Add(key, ConvertToDouble(content[key]));
+                outputDict.Add(key, ConvertToFloat(content[key]));
             }
 
             return outputDict;
         }
 
-        private static float[,] ConvertToDouble(MLArray mLArray)
+        private static float[,] ConvertToFloat(MLArray mLArray)
         {
             // The result has M rows and N columns, with each value narrowed from double to float.
             int M = mLArray.M;
@@ -63,24 +63,24 @@ public class Interop
 
             foreach (string key in dict.Keys)
             {
-                object obj = dict[key];
+                object value = dict[key];
 
                 // Each value is tested against five array types in turn; a value of any other type
                 // adds nothing to the file.
-                if (obj is float[])
-                    list.Add(ConvertToMatrix((float[])obj, key));
+                if (value is float[])
+                    list.Add(ConvertToMatrix((float[])value, key));
 
-                if (obj is float[,])
-                    list.Add(ConvertToMatrix((float[,])obj, key));
+                if (value is float[,])
+                    list.Add(ConvertToMatrix((float[,])value, key));
 
-                if (obj is float[,][])
-                    list.Add(ConvertToMatrix((float[,][])obj, key));
+                if (value is float[,][])
+                    list.Add(ConvertToMatrix((float[,][])value, key));
 
-                if (obj is double[])
-                    list.Add(ConvertToMatrix((double[])obj, key));
+                if (value is double[])
+                    list.Add(ConvertToMatrix((double[])value, key));
 
-                if (obj is double[,])
-                    list.Add(ConvertToMatrix((double[,])obj, key));
+                if (value is double[,])
+                    list.Add(ConvertToMatrix((double[,])value, key));
             }
 
             var m1 = new MatFileWriter(matFile, list, false);
@@ -112,18 +112,18 @@ public class Interop
             int nrow = mat.GetLength(0);
             int ncol = mat.GetLength(1);
 
-            var mLUint = new double[nrow][];
+            var rows = new double[nrow][];
 
             for (int i = 0; i < nrow; i++)
             {
-                mLUint[i] = new double[ncol];
+                rows[i] = new double[ncol];
                 for (int j = 0; j < ncol; j++)
-                    mLUint[i][j] = mat[i,j];
+                    rows[i][j] = mat[i,j];
             }
 
             // The data is copied row by row into a jagged array, because MLDouble takes a
             // double[][] with one inner array per row.
-            return new MLDouble(matName.Replace(" ","_"), mLUint);
+            return new MLDouble(matName.Replace(" ","_"), rows);
         }
 
         private static MLDouble ConvertToMatrix(double[,] mat, string matName = "Untitled")
@@ -131,45 +131,45 @@ public class Interop
             int nrow = mat.GetLength(0);
             int ncol = mat.GetLength(1);
 
-            var mLUint = new double[nrow][];
+            var rows = new double[nrow][];
 
             for (int i = 0; i < nrow; i++)
             {
-                mLUint[i] = new double[ncol];
+                rows[i] = new double[ncol];
                 for (int j = 0; j < ncol; j++)
-                    mLUint[i][j] = mat[i, j];
+                    rows[i][j] = mat[i, j];
             }
 
-            return new MLDouble(matName.Replace(" ","_"), mLUint);
+            return new MLDouble(matName.Replace(" ","_"), rows);
         }
 
         private static MLDouble ConvertToMatrix(float[] mat, string matName = "Untitled")
         {
             int nrow = mat.GetLength(0);
 
-            var mLUint = new double[nrow];
+            var values = new double[nrow];
 
             for (int i = 0; i < nrow; i++)
             {
-                mLUint[i] = mat[i];
+                values[i] = mat[i];
             }
 
             // Passing nrow as the row count packs the values into an nrow×1 column vector.
-            return new MLDouble(matName.Replace(" ", "_"), mLUint,nrow);
+            return new MLDouble(matName.Replace(" ", "_"), values,nrow);
         }
 
         private static MLDouble ConvertToMatrix(double[] mat, string matName = "Untitled")
         {
             int nrow = mat.GetLength(0);
 
-            var mLUint = new double[nrow];
+            var values = new double[nrow];
 
             for (int i = 0; i < nrow; i++)
             {
-                mLUint[i] = mat[i];
+                values[i] = mat[i];
             }
 
-            return new MLDouble(matName.Replace(" ", "_"), mLUint, nrow);
+            return new MLDouble(matName.Replace(" ", "_"), values, nrow);
         }
 
         private static MLCell ConvertToMatrix(float[,][] mat, string matName = "Untitled")
@@ -179,15 +179,15 @@ public class Interop
 
             // Creates an nrow×ncol MATLAB cell array in which each cell holds one float[] stored
             // as a column vector.
-            var mLUint = new MLCell(matName.Replace(" ", "_"), new int[] { nrow, ncol });
+            var cell = new MLCell(matName.Replace(" ", "_"), new int[] { nrow, ncol });
 
             for (int i = 0; i < nrow; i++)
             {
                 for (int j = 0; j < ncol; j++)
-                    mLUint.Cells[(j * nrow) + i] = ConvertToMatrix(mat[i, j], "Untitled");
+                    cell.Cells[(j * nrow) + i] = ConvertToMatrix(mat[i, j], "Untitled");
             }
 
-            return mLUint;
+            return cell;
         }
 
     }
