@@ -83,28 +83,28 @@ public class Interop
                     list.Add(ConvertToMatrix((double[,])value, key));
             }
 
-            var m1 = new MatFileWriter(matFile, list, false);
+            new MatFileWriter(matFile, list, false);
         }
 
         public static void ToMatfile(float[,] mat, string matFile, string matName = "Untitled")
         {
             List<MLArray> list = new List<MLArray> { ConvertToMatrix(mat,matName) };
 
-            var m1 = new MatFileWriter(matFile, list, false);
+            new MatFileWriter(matFile, list, false);
         }
 
         public static void ToMatfile(double[,] mat, string matFile, string matName = "Untitled")
         {
             List<MLArray> list = new List<MLArray> { ConvertToMatrix(mat, matName) };
 
-            var m1 = new MatFileWriter(matFile, list, false);
+            new MatFileWriter(matFile, list, false);
         }
 
         public static void ToMatfile(double[] mat, string matFile, string matName = "Untitled")
         {
             List<MLArray> list = new List<MLArray> { ConvertToMatrix(mat, matName) };
 
-            var m1 = new MatFileWriter(matFile, list, false);
+            new MatFileWriter(matFile, list, false);
         }
 
         private static MLDouble ConvertToMatrix(float[,] mat, string matName = "Untitled")
