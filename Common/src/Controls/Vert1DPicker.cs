@@ -199,11 +199,11 @@ namespace Common.Controls
                 // empty it is set to "0", which parses.
                 while (!success)
                 {
-                    int x = TextBox.Text.Length;
+                    int length = TextBox.Text.Length;
 
                     // For example, "-" fails, is trimmed to the empty string, and on the next pass
                     // becomes "0".
-                    if (x == 0)
+                    if (length == 0)
                         TextBox.Text = 0.ToString();
                     else
                         TextBox.Text = TextBox.Text.Remove(TextBox.Text.Length - 1);
