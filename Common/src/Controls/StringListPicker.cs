@@ -205,12 +205,12 @@ namespace Common.Controls
                 return;
             }
 
-            int lastIndex = CurrentListComboBox.SelectedIndex;
-            if (lastIndex < 0)
+            int index = CurrentListComboBox.SelectedIndex;
+            if (index < 0)
                 return;
 
-            ListCustomizer.AvailableItems = lists[lastIndex].Items;
-            ListCustomizer.CurrentItems = lists[lastIndex].SelectedItems;
+            ListCustomizer.AvailableItems = lists[index].Items;
+            ListCustomizer.CurrentItems = lists[index].SelectedItems;
 
         }//CurrentListComboBox_SelectedIndexChanged
 
