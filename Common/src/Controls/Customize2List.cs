@@ -562,29 +562,29 @@ namespace Common.Controls
             groupBox1.Width = Width;
             groupBox1.Height = Height;
 
-            int adjust;
+            int extraWidth;
             // 560 is the designed width and 479 is the x where the side column starts. At those
-            // widths adjust is 0 and the layout equals the designer's; any extra width is split
+            // widths extraWidth is 0 and the layout equals the designer's; any extra width is split
             // between the two lists.
             if (MoveUpDownVisible == true || AddRemoveAllVisible == true)
-                adjust = Width - 560;
+                extraWidth = Width - 560;
             else
-                adjust = Width - 479;
-            // Example: with the side column shown, a Width of 660 gives adjust 100 and adjust1 50.
+                extraWidth = Width - 479;
+            // Example: with the side column shown, a Width of 660 gives extraWidth 100 and halfExtraWidth 50.
             // Each list is then 240 wide, the add and remove buttons move to x 252, and the
             // current list moves to x 333.
-            int adjust1 = adjust / 2;
-            // Centres the two middle buttons vertically: a 320-high control gives adjust2 20,
+            int halfExtraWidth = extraWidth / 2;
+            // Centres the two middle buttons vertically: a 320-high control gives halfExtraHeight 20,
             // which puts the first button at y 145. The lists fill the height less 42, which is
             // 238 at the designed height of 280.
-            int adjust2 = (groupBox1.Height - 280) / 2;
-            availableItemsListBox.Width = 190 + adjust1;
+            int halfExtraHeight = (groupBox1.Height - 280) / 2;
+            availableItemsListBox.Width = 190 + halfExtraWidth;
             availableItemsListBox.Height = Height - 42;
-            addButton.Location = new Point(202 + adjust1, 125 + adjust2);
-            removeButton.Location = new Point(202 + adjust1, 154 + adjust2);
-            label3.Location = new Point(283 + adjust1, 16);
-            currentItemsListBox.Location = new Point(283 + adjust1, 32);
-            currentItemsListBox.Width = 190 + adjust1;
+            addButton.Location = new Point(202 + halfExtraWidth, 125 + halfExtraHeight);
+            removeButton.Location = new Point(202 + halfExtraWidth, 154 + halfExtraHeight);
+            label3.Location = new Point(283 + halfExtraWidth, 16);
+            currentItemsListBox.Location = new Point(283 + halfExtraWidth, 32);
+            currentItemsListBox.Width = 190 + halfExtraWidth;
             currentItemsListBox.Height = Height - 42;
         }
 
