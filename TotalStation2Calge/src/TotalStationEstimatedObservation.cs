@@ -64,7 +64,7 @@ namespace TotalStation2Calge
                 if (this.EstimatedResiduals.SlopeDistance_mm == null)
                     return this.OriginalObservation.SlopeDistance;
                 else
-                    return this.OriginalObservation.SlopeDistance + (double)this.EstimatedResiduals.SlopeDistance_mm.Value / 1000;
+                    return this.OriginalObservation.SlopeDistance + this.EstimatedResiduals.SlopeDistance_mm.Value / 1000;
             }
         }
 
@@ -75,7 +75,7 @@ namespace TotalStation2Calge
                 if (this.EstimatedResiduals.HorizontalDistance_mm == null)
                     return this.OriginalObservation.HorizontalDistance;
                 else
-                    return this.OriginalObservation.HorizontalDistance + (double)this.EstimatedResiduals.HorizontalDistance_mm.Value / 1000;
+                    return this.OriginalObservation.HorizontalDistance + this.EstimatedResiduals.HorizontalDistance_mm.Value / 1000;
             }
         }
 
@@ -86,7 +86,7 @@ namespace TotalStation2Calge
                 if (this.EstimatedResiduals.VerticalDistance_mm == null)
                     return this.OriginalObservation.VerticalDistance;
                 else
-                    return this.OriginalObservation.VerticalDistance + (double)this.EstimatedResiduals.VerticalDistance_mm.Value / 1000;
+                    return this.OriginalObservation.VerticalDistance + this.EstimatedResiduals.VerticalDistance_mm.Value / 1000;
             }
         }
 
