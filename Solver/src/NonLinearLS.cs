@@ -263,7 +263,6 @@ namespace Solver
                         break;
                     case StopEvent.NormGradient: // Gradient
                         double projF = normalMatrix.ProjectedResidual(solution);
-                        double lim = StopEps * (1.0 + Math.Sqrt(2 * f));
                         if (projF <= StopEps * (1.0 + Math.Sqrt(2 * f)))
                             return Codes.CriteriaReached;
                         break;
