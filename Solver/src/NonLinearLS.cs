@@ -287,16 +287,16 @@ namespace Solver
             // evaluates estimated observations
             double[] eKnownVec = estimationClass.GetKnownVector();
 
-            int Npar = tobs.Length;
+            int nObs = tobs.Length;
 
             // Residual i is the observation minus the known-vector value, and the result is rt·P·r,
             // P the weight of the normal system: unweighted residuals {3, 4} give 25. The known
             // vector must have at least as many entries as the observations.
-            residuals = new double[Npar];
-            for (int i = 0; i < Npar; i++)
+            residuals = new double[nObs];
+            for (int i = 0; i < nObs; i++)
                 residuals[i] = tobs[i] - eKnownVec[i];
 
-            return Matrix.Dot(residuals, GetEquationWeight(Npar) * residuals);
+            return Matrix.Dot(residuals, GetEquationWeight(nObs) * residuals);
 		}
 
         private double GetResiduals()
