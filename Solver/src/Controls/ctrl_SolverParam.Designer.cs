@@ -64,7 +64,7 @@ namespace Solver.Controls
             this.Criteria2use.Name = "Criteria2use";
             this.Criteria2use.Size = new System.Drawing.Size(119, 17);
             this.Criteria2use.TabIndex = 1;
-            this.Criteria2use.SelectedIndexChanged += new System.EventHandler(this.listBox2_SelectedIndexChanged);
+            this.Criteria2use.SelectedIndexChanged += new System.EventHandler(this.Criteria2use_SelectedIndexChanged);
             // 
             // groupBox1
             // 

@@ -135,7 +135,7 @@ namespace Solver.Controls
             }
         }
 
-        private void listBox2_SelectedIndexChanged(object sender, EventArgs e)
+        private void Criteria2use_SelectedIndexChanged(object sender, EventArgs e)
         {
             switch (Criteria2use.SelectedIndex)
             {
