@@ -405,19 +405,19 @@ namespace Solver
             inlierIndex = new int[nInlier];
             outlierIndex = new int[nOutlier];
 
-            int count1 = 0;
-            int count2 = 0;
+            int kin = 0;
+            int kout = 0;
             for (int i = 0; i < k; i++)
             {
                 if (residuals[i] < thresh)
                 {
-                    inlierIndex[count1] = i;
-                    count1++;
+                    inlierIndex[kin] = i;
+                    kin++;
                 }
                 else
                 {
-                    outlierIndex[count2] = i;
-                    count2++;
+                    outlierIndex[kout] = i;
+                    kout++;
                 }
             }
         }
