@@ -32,13 +32,13 @@ namespace Solver
             this.Values = values; 
             R.Start(this); 
 
-            int n, outInlierN; int[] inlierIndices, outlierIndices;
-            R.GetInlierAndOutlierIndex(out inlierIndices, out outlierIndices, out n, out outInlierN);
+            int n, nOutlier; int[] inlierIndices, outlierIndices;
+            R.GetInlierAndOutlierIndex(out inlierIndices, out outlierIndices, out n, out nOutlier);
             this.InlierIndices = inlierIndices;this.OutlierIndices = outlierIndices;
 
             this.Inlier = new double[n];
             Mean = 0;
-            double dev_ = 0;
+            double sumOfSquares = 0;
 
             for (int i = 0; i < n; i++)
             {
@@ -46,12 +46,12 @@ namespace Solver
                 Mean += Inlier[i];
                 if (computeSigma)
                 {
-                    dev_ += Inlier[i] * Inlier[i];
+                    sumOfSquares += Inlier[i] * Inlier[i];
                 }
             }
 
             Mean /= (double)n;
-            if (computeSigma) Sigma = Math.Sqrt(dev_ / n - Mean * Mean);
+            if (computeSigma) Sigma = Math.Sqrt(sumOfSquares / n - Mean * Mean);
             else Sigma = -1;
         }
         public void RansacResiduals(double[] Param, ref double[] Residuals)
