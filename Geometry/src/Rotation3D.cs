@@ -199,22 +199,22 @@ namespace Geometry
             transformationType = TransfType.Rotation;
             double ang2use= UnitConversion.Convert(angle, angleUnit, AngleUnit.Radians);
             
-            double mCosTeta = Math.Sin(ang2use);
-            double mCosMTeta = Math.Cos(ang2use);
+            double sinTeta = Math.Sin(ang2use);
+            double cosTeta = Math.Cos(ang2use);
 
             Matrix A = new Matrix(3, 3);
 
-            A[0, 0] = mCosMTeta + axis[0] * axis[0] * (1 - mCosMTeta);
-            A[0, 1] = axis[0] * axis[1] * (1 - mCosMTeta) - axis[2] * mCosTeta;
-            A[0, 2] = axis[0] * axis[2] * (1 - mCosMTeta) + axis[1] * mCosTeta;
+            A[0, 0] = cosTeta + axis[0] * axis[0] * (1 - cosTeta);
+            A[0, 1] = axis[0] * axis[1] * (1 - cosTeta) - axis[2] * sinTeta;
+            A[0, 2] = axis[0] * axis[2] * (1 - cosTeta) + axis[1] * sinTeta;
 
-            A[1, 0] = axis[0] * axis[1] * (1 - mCosMTeta) + axis[2] * mCosTeta;
-            A[1, 1] = mCosMTeta + axis[1] * axis[1] * (1 - mCosMTeta);
-            A[1, 2] = axis[1] * axis[2] * (1 - mCosMTeta) - axis[0] * mCosTeta;
+            A[1, 0] = axis[0] * axis[1] * (1 - cosTeta) + axis[2] * sinTeta;
+            A[1, 1] = cosTeta + axis[1] * axis[1] * (1 - cosTeta);
+            A[1, 2] = axis[1] * axis[2] * (1 - cosTeta) - axis[0] * sinTeta;
 
-            A[2, 0] = axis[0] * axis[2] * (1 - mCosMTeta) - axis[1] * mCosTeta;
-            A[2, 1] = axis[1] * axis[2] * (1 - mCosMTeta) + axis[0] * mCosTeta;
-            A[2, 2] = mCosMTeta + axis[2] * axis[2] * (1 - mCosMTeta);
+            A[2, 0] = axis[0] * axis[2] * (1 - cosTeta) - axis[1] * sinTeta;
+            A[2, 1] = axis[1] * axis[2] * (1 - cosTeta) + axis[0] * sinTeta;
+            A[2, 2] = cosTeta + axis[2] * axis[2] * (1 - cosTeta);
 
             this.RotationMatrix = A;
 
