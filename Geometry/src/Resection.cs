@@ -115,11 +115,11 @@ namespace Geometry
         private void CalculateOE(double[] DX)
         {
             GroundPoint[] I = new GroundPoint[this.n];
-            Matrix invRotMat = this.oiParameters.Kalib.Inv();
+            Matrix invKalib = this.oiParameters.Kalib.Inv();
             for (int i = 0; i < this.n; i++)
             {
                 Matrix pt = new Matrix(new double[3] { this.x[i].X, this.x[i].Y, 1 });
-                Matrix dX = invRotMat * pt;
+                Matrix dX = invKalib * pt;
                 Matrix newPt = dX / dX.Norm() * DX[i];
                 I[i] = new GroundPoint(newPt[0], newPt[1], newPt[2]);
             }			
@@ -291,7 +291,7 @@ namespace Geometry
                 double q2 = teta[ptId, i];
                 double q2Squared = q2 * q2;
                 double q2Cubed = q2Squared * q2;
-                double qNSquared = q2Cubed * q2;
+                double q2ofPow4 = q2Cubed * q2;
                 double d2 = D[ptId, i];
                 double d2Squared = d2 * d2;
                 double d2Cubed = d2Squared * d2;
@@ -316,11 +316,11 @@ namespace Geometry
                     double d12Cubed = d12Squared * d12;
                     double d12ofPow4 = d12Cubed * d12;
 
-                    A.matrix[count, 4] = 32 * q2Squared * q1Squared + 16 * qNSquared - 32 * q12Squared - 64 * q12Cubed * q2 * q1 + 64 * q2 * q12 * q1
+                    A.matrix[count, 4] = 32 * q2Squared * q1Squared + 16 * q2ofPow4 - 32 * q12Squared - 64 * q12Cubed * q2 * q1 + 64 * q2 * q12 * q1
                         + 64 * q2Squared * q12Squared * q1Squared + 16 * q12ofPow4 + 16 * q1ofPow4 - 64 * q1Cubed * q2 * q12 - 32 * q1Squared
                         + 32 * q12Squared * q1Squared + 16 + 32 * q2Squared * q12Squared - 64 * q2Cubed * q12 * q1 - 32 * q2Squared;
                     A.matrix[count, 3] = -64 * q1Squared * d12 + 32 * q2Squared * d2 + 64 * d2 * q1Squared + 64 * d2 * q12Squared + 64 * q2Squared * d1
-                        - 64 * q2Squared * d12 - 32 * qNSquared * d1 + 32 * qNSquared * d12 - 32 * q12ofPow4 * d2 - 32 * q12Squared * d12
+                        - 64 * q2Squared * d12 - 32 * q2ofPow4 * d1 + 32 * q2ofPow4 * d12 - 32 * q12ofPow4 * d2 - 32 * q12Squared * d12
                         - 32 * q12ofPow4 * d1 + 32 * q1ofPow4 * d12 - 32 * q1ofPow4 * d2 + 32 * q1Squared * d1
                         - 96 * q12 * q1 * d1 * q2 + 96 * q12Cubed * q1 * d1 * q2 + 32 * q12 * q1Cubed * d1 * q2 - 64 * q12Squared * q1Squared * d1 * q2Squared
                         + 96 * q12 * q1 * d1 * q2Cubed + 32 * q12 * q1 * d12 * q2 + 32 * q12Cubed * q1 * d12 * q2 - 32 * q12 * q1Cubed * d12 * q2
@@ -328,10 +328,10 @@ namespace Geometry
                         + 96 * d2 * q12 * q1Cubed * q2 - 64 * d2 * q12Squared * q1Squared * q2Squared + 32 * d2 * q12 * q1 * q2Cubed + 128 * q1Cubed * d12 * q2Cubed * q12
                         - 64 * q2Squared * q12Squared * d1 - 32 * d2 * q2Squared * q12Squared - 32 * d2 * q2Squared * q1Squared + 32 * q2Squared * q12Squared * d12
                         - 32 * q2Squared * d1 * q1Squared + 128 * q2Squared * d12 * q1Squared + 32 * q12Squared * q1Squared * d12 - 64 * q12Squared * d2 * q1Squared
-                        - 32 * q1Squared * q12Squared * d1 - 64 * q1Squared * d12 * qNSquared - 64 * q1ofPow4 * d12 * q2Squared
+                        - 32 * q1Squared * q12Squared * d1 - 64 * q1Squared * d12 * q2ofPow4 - 64 * q1ofPow4 * d12 * q2Squared
                         - 32 * d1 + 32 * d12 + 64 * q12Squared * d1 - 32 * d2;
-                    A.matrix[count, 2] = -112 * d2 * q12Squared * d1 - 40 * d1Squared * q12Squared + 16 * d1Squared * qNSquared - 40 * d12Squared * q1Squared
-                        + 16 * d12Squared * qNSquared - 8 * d2Squared * q2Squared - 40 * q2Squared * d1Squared - 40 * q2Squared * d12Squared + 16 * q1ofPow4 * d12Squared
+                    A.matrix[count, 2] = -112 * d2 * q12Squared * d1 - 40 * d1Squared * q12Squared + 16 * d1Squared * q2ofPow4 - 40 * d12Squared * q1Squared
+                        + 16 * d12Squared * q2ofPow4 - 8 * d2Squared * q2Squared - 40 * q2Squared * d1Squared - 40 * q2Squared * d12Squared + 16 * q1ofPow4 * d12Squared
                         - 8 * q12Squared * d12Squared + 16 * q12ofPow4 * d1Squared - 8 * q1Squared * d1Squared - 40 * q12Squared * d2Squared - 40 * q1Squared * d2Squared
                         + 16 * d2Squared * q12ofPow4 + 16 * d2Squared * q1ofPow4 + 32 * q12Squared * q1Squared * d1 * d2 - 32 * q12Cubed * q1 * d1Squared * q2
                         + 16 * q12 * q1 * d1Squared * q2 - 64 * q12Squared * q1Squared * d12 * d2 + 16 * q12 * q1 * d12Squared * q2 + 16 * d2Squared * q12 * q1 * q2
@@ -343,7 +343,7 @@ namespace Geometry
                         + 16 * d2Squared * q2Squared * q12Squared + 16 * d2Squared * q2Squared * q1Squared + 16 * d12Squared * q2Squared * q12Squared
                         + 48 * d1 * q1Squared * d12 - 48 * d1 * d2 * q1Squared + 48 * d12 * d2 * q12Squared + 80 * d12 * d2 * q1Squared + 48 * d12 * q12Squared * d1
                         - 32 * q1ofPow4 * d12 * d2 + 48 * q1Squared * d12Squared * q2Squared + 64 * q12ofPow4 * d2 * d1 + 16 * d1Squared * q2Squared * q1Squared
-                        - 32 * d1 * d12 * qNSquared + 160 * q12 * q1 * d1 * d2 * q2 - 32 * q12 * q1 * d1 * q2 * d12 - 32 * q12 * q1 * d12 * d2 * q2
+                        - 32 * d1 * d12 * q2ofPow4 + 160 * q12 * q1 * d1 * d2 * q2 - 32 * q12 * q1 * d1 * q2 * d12 - 32 * q12 * q1 * d12 * d2 * q2
                         - 32 * q12Cubed * q1 * d12 * q2 * d1 - 128 * d2 * q12Cubed * q1 * q2 * d1 - 32 * d2 * q12 * q1Cubed * d1 * q2
                         + 64 * d2 * q12Squared * q1Squared * d1 * q2Squared - 32 * d2 * q12 * q1 * d1 * q2Cubed - 32 * d2 * q12Cubed * q1 * d12 * q2
                         + 64 * d2 * q12 * q1Cubed * d12 * q2 + 64 * d2 * q12Squared * q1Squared * d12 * q2Squared - 32 * d2 * q12 * q1 * d12 * q2Cubed
