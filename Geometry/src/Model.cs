@@ -78,15 +78,15 @@ namespace Geometry
             for (int i = 0; i != dof; i++)
             {
                 int j = 0;
-                bool notFound = false;
+                bool found = false;
 
-                while (j < n & !notFound)
+                while (j < n & !found)
                 {
                     for (int l = elements[j].Nodes.Length, k = 0; k != l; k++)
                         if (elements[j].Nodes[k].Id == i)
                         {
                             nodes[i] = elements[j].Nodes[k];
-                            notFound = true;
+                            found = true;
                         }
 
                     j++;
