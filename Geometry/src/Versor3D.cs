@@ -17,8 +17,7 @@ namespace Geometry
 		{
 			//transform the versor defined from the components into a versor if is not already a versor in order to be able to use the methods in the class properly
 			
-			double tst = Components.Length;
-			if (tst != 3)
+			if (Components.Length != 3)
 				throw new Exception("Wrong Versor Length!");
 
 			double Norm = System.Math.Sqrt(Components[0] * Components[0] + Components[1] * Components[1] + Components[2] * Components[2]);
@@ -140,21 +139,21 @@ namespace Geometry
         public double DipDirection()
 		{
 			//returns DipDiretion in degrees being 0-360
-			double distancefromPlane2Zero;
+			double dipDirection;
 			if (component[2] > 0)
 			{
-				distancefromPlane2Zero = System.Math.Acos(component[0] / Math.Sqrt(component[0] * component[0] + component[1] * component[1]));//the angle of the horizontal projection in a right handed sys
+				dipDirection = System.Math.Acos(component[0] / Math.Sqrt(component[0] * component[0] + component[1] * component[1]));//the angle of the horizontal projection in a right handed sys
 				if (component[1] < 0)
-					distancefromPlane2Zero = 2 * Math.PI - distancefromPlane2Zero;
+					dipDirection = 2 * Math.PI - dipDirection;
 			}
 			else
 			{
-				distancefromPlane2Zero = System.Math.Acos(-component[0] / Math.Sqrt(component[0] * component[0] + component[1] * component[1]));//the inverse of any component must be take for the angle for the opposite projected vector measured
+				dipDirection = System.Math.Acos(-component[0] / Math.Sqrt(component[0] * component[0] + component[1] * component[1]));//the inverse of any component must be take for the angle for the opposite projected vector measured
 				if (component[1] > 0)
-					distancefromPlane2Zero = 2 * Math.PI - distancefromPlane2Zero;
+					dipDirection = 2 * Math.PI - dipDirection;
 			}
 
-			return distancefromPlane2Zero * 180 / Math.PI;
+			return dipDirection * 180 / Math.PI;
 		}
 
         public double DipDirection(Common.AngleUnit angleUnit)
