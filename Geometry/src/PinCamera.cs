@@ -90,7 +90,6 @@ namespace Geometry
             {
                 CameraMatrix cm = new CameraMatrix(oi);
                 PointFloat2D[] norm = cm.NormalizePoint(FrameVertexPixel);
-                Matrix[] vectors = new Matrix[4];
                 double f = oi.Focal / 1000;
                 GroundPoint[] pts = new GroundPoint[4];
                 for (int i = 0; i < 4; i++)
@@ -175,7 +174,6 @@ namespace Geometry
         /// </summary>
         public void Transform(Rotation3D rot)
         {
-            Helmert3D tr = new Helmert3D(new double[] { 0, 0, 0 }, rot, 1);
             this.oe.CameraCenter = new GroundPoint(rot.RotationMatrix * (Matrix)this.oe.CameraCenter);
             this.oe.Rotation = new Rotation3D(this.oe.Rotation.RotationMatrix * rot.InverseRotation.RotationMatrix);
             this.UpdateCam();
