@@ -68,14 +68,14 @@ namespace Geometry
         private void RansacEstimation()
         {
             this.Ransac.Start(this);
-            int[] ri, fi;
-            int ninliering, noutliering;
-            this.Ransac.GetInlierAndOutlierIndex(out ri, out fi, out ninliering, out noutliering);
-            PointFloat3D[] _inlier1 = new PointFloat3D[ninliering], _inlier2 = new PointFloat3D[ninliering];
-            for (int k = 0; k < ninliering; k++)
+            int[] inlierIndices, outlierIndices;
+            int inliers, outliers;
+            this.Ransac.GetInlierAndOutlierIndex(out inlierIndices, out outlierIndices, out inliers, out outliers);
+            PointFloat3D[] _inlier1 = new PointFloat3D[inliers], _inlier2 = new PointFloat3D[inliers];
+            for (int k = 0; k < inliers; k++)
             {
-                _inlier1[k] = this.Points1[ri[k]];
-                _inlier2[k] = this.Points2[ri[k]];
+                _inlier1[k] = this.Points1[inlierIndices[k]];
+                _inlier2[k] = this.Points2[inlierIndices[k]];
             }
             this.Points1 = _inlier1;
             this.Points2 = _inlier2;
@@ -210,7 +210,7 @@ namespace Geometry
         public void RansacMinParam(int[] Indices, ref double[] Param)
         {
             PointFloat3D[] _Source = new PointFloat3D[] { this.Points1[Indices[0]], this.Points1[Indices[1]], this.Points1[Indices[2]] };
-            PointFloat3D[] _Target = new PointFloat3D[] { this.Points2[Indices[0]], this.Points2[Indices[1]], this.Points2[Indices[2]] }; ;
+            PointFloat3D[] _Target = new PointFloat3D[] { this.Points2[Indices[0]], this.Points2[Indices[1]], this.Points2[Indices[2]] };
             Rotation3D r = Rotation3D.Estimate(_Source, _Target);
             Param = r.ToArray();
         }
