@@ -51,9 +51,7 @@ namespace Geometry
             if (N < 4) { throw new ArgumentException("At least 4 points correspondences are required to estimate homography"); }
 
             // fit the Homography
-            var h = EvalTransform(x1, x2, Normalize);
-
-            return h;
+            return EvalTransform(x1, x2, Normalize);
         }
         
         /// <summary> Find the 2D homography (3X3 matrix) that transforms at best the first set of points x1(i) and the second one x2(i) (least square) </summary>
@@ -69,9 +67,7 @@ namespace Geometry
             if (N < 4) { throw new ArgumentException("At least 4 points correspondences are required to estimate homography"); }
 
             // fit the Homography
-            var h = EvalTransform(x1, x2, Normalize);
-
-            return h;
+            return EvalTransform(x1, x2, Normalize);
         }
         
         /// <summary> Find the 2D homography (3X3 matrix) that transforms at best the first set of points x1(i) and the second one x2(i) (least square) </summary>
@@ -87,9 +83,7 @@ namespace Geometry
             if (N < 4) { throw new ArgumentException("At least 4 points correspondences are required to estimate homography"); }
 
             // fit the Homography
-            Homography2D h = EvalTransform(x1, x2, Normalize);
-
-            return h;
+            return EvalTransform(x1, x2, Normalize);
         }
 
         /// <summary>
@@ -227,26 +221,26 @@ namespace Geometry
 
             for (int i = 0; i < N; i++)
             {
-                kern[3 * i, 3] = (double)(-x1[i].HPt[2] * x2[i].HPt[0]);
-                kern[3 * i, 4] = (double)(-x1[i].HPt[2] * x2[i].HPt[1]);
-                kern[3 * i, 5] = (double)(-x1[i].HPt[2] * x2[i].HPt[2]);
-                kern[3 * i, 6] = (double)(x1[i].HPt[1] * x2[i].HPt[0]);
-                kern[3 * i, 7] = (double)(x1[i].HPt[1] * x2[i].HPt[1]);
-                kern[3 * i, 8] = (double)(x1[i].HPt[1] * x2[i].HPt[2]);
+                kern[3 * i, 3] = -x1[i].HPt[2] * x2[i].HPt[0];
+                kern[3 * i, 4] = -x1[i].HPt[2] * x2[i].HPt[1];
+                kern[3 * i, 5] = -x1[i].HPt[2] * x2[i].HPt[2];
+                kern[3 * i, 6] = x1[i].HPt[1] * x2[i].HPt[0];
+                kern[3 * i, 7] = x1[i].HPt[1] * x2[i].HPt[1];
+                kern[3 * i, 8] = x1[i].HPt[1] * x2[i].HPt[2];
 
-                kern[3 * i + 1, 0] = (double)(x1[i].HPt[2] * x2[i].HPt[0]);
-                kern[3 * i + 1, 1] = (double)(x1[i].HPt[2] * x2[i].HPt[1]);
-                kern[3 * i + 1, 2] = (double)(x1[i].HPt[2] * x2[i].HPt[2]);
-                kern[3 * i + 1, 6] = (double)(-x1[i].HPt[0] * x2[i].HPt[0]);
-                kern[3 * i + 1, 7] = (double)(-x1[i].HPt[0] * x2[i].HPt[1]);
-                kern[3 * i + 1, 8] = (double)(-x1[i].HPt[0] * x2[i].HPt[2]);
+                kern[3 * i + 1, 0] = x1[i].HPt[2] * x2[i].HPt[0];
+                kern[3 * i + 1, 1] = x1[i].HPt[2] * x2[i].HPt[1];
+                kern[3 * i + 1, 2] = x1[i].HPt[2] * x2[i].HPt[2];
+                kern[3 * i + 1, 6] = -x1[i].HPt[0] * x2[i].HPt[0];
+                kern[3 * i + 1, 7] = -x1[i].HPt[0] * x2[i].HPt[1];
+                kern[3 * i + 1, 8] = -x1[i].HPt[0] * x2[i].HPt[2];
 
-                kern[3 * i + 2, 0] = (double)(-x1[i].HPt[1] * x2[i].HPt[0]);
-                kern[3 * i + 2, 1] = (double)(-x1[i].HPt[1] * x2[i].HPt[1]);
-                kern[3 * i + 2, 2] = (double)(-x1[i].HPt[1] * x2[i].HPt[2]);
-                kern[3 * i + 2, 3] = (double)(x1[i].HPt[0] * x2[i].HPt[0]);
-                kern[3 * i + 2, 4] = (double)(x1[i].HPt[0] * x2[i].HPt[1]);
-                kern[3 * i + 2, 5] = (double)(x1[i].HPt[0] * x2[i].HPt[2]);
+                kern[3 * i + 2, 0] = -x1[i].HPt[1] * x2[i].HPt[0];
+                kern[3 * i + 2, 1] = -x1[i].HPt[1] * x2[i].HPt[1];
+                kern[3 * i + 2, 2] = -x1[i].HPt[1] * x2[i].HPt[2];
+                kern[3 * i + 2, 3] = x1[i].HPt[0] * x2[i].HPt[0];
+                kern[3 * i + 2, 4] = x1[i].HPt[0] * x2[i].HPt[1];
+                kern[3 * i + 2, 5] = x1[i].HPt[0] * x2[i].HPt[2];
 
             }
 
