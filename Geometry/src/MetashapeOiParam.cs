@@ -122,7 +122,7 @@ namespace Geometry
         /// <returns></returns>
         public override OiParam Clone()
         {
-            var cloned = new MetashapeOiParam
+            return new MetashapeOiParam
             {
                 B1 = this.B1,
                 B2 = this.B2,
@@ -154,7 +154,6 @@ namespace Geometry
                 // campi originali precedenti all'aggiunta del modello metashape
                 Shear = this.Shear
             };
-            return cloned;
         }
         #endregion
 
@@ -214,7 +213,7 @@ namespace Geometry
             doc.Load(xmlFilename);
             var calibrationNode = doc["calibration"];
 
-            var oi = new MetashapeOiParam
+            return new MetashapeOiParam
             {
                 //    /calibration/projection
                 //    proj is required and defines the type of the image.
@@ -247,8 +246,6 @@ namespace Geometry
 
                 Focal = ((36.0 / int.Parse(calibrationNode["width"].InnerText, System.Globalization.CultureInfo.InvariantCulture)) * float.Parse(calibrationNode["f"].InnerText, System.Globalization.CultureInfo.InvariantCulture))
             };
-
-            return oi;
         }
 
 
@@ -323,7 +320,7 @@ namespace Geometry
         /// <param name="v"></param>
         public virtual void GetSampledCoordinates(float x_pix, float y_pix, out float u, out float v)
         {
-            (u, v) = GetSampledCoordinates((double)x_pix - (double)W * 0.5, (double)y_pix - (double)H * 0.5, (double)F);
+            (u, v) = GetSampledCoordinates(x_pix - W * 0.5, y_pix - H * 0.5, F);
         }
 
         /// <summary>
@@ -345,9 +342,9 @@ namespace Geometry
             // dy = y' ⦁ Se(r) + P2 ⦁ (r2 + 2 ⦁ y'2) + 2 ⦁ P1 ⦁ x' ⦁ y'
             var y1 = YprimeZ * Sr + P2 * (r2 + 2 * YprimeZ * YprimeZ) + 2 * P1 * XprimeZ * YprimeZ;
             // x = W / 2 + cx + x ⦁ F + dx ⦁ B1 + dy ⦁ B2
-            var u = (float)((double)W * 0.5 + Cx + x1 * F + x1 * B1 + y1 * B2);
+            var u = (float)(W * 0.5 + Cx + x1 * F + x1 * B1 + y1 * B2);
             // y = H / 2 + cy + y ⦁ F + dy
-            var v = (float)((double)H * 0.5 + Cy + y1 * F);
+            var v = (float)(H * 0.5 + Cy + y1 * F);
             return (u, v);
         }
     }

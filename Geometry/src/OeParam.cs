@@ -228,8 +228,7 @@ namespace Geometry
         {
             GroundPoint pt = new GroundPoint(br.ReadDouble(), br.ReadDouble(), br.ReadDouble());
             Rotation3D rot = new Rotation3D(br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), AngleUnit.Degrees);
-            OeParam Oe = new OeParam(pt, rot);
-            return Oe;
+            return new OeParam(pt, rot);
         }
 
         public string getFileName()
@@ -274,8 +273,7 @@ namespace Geometry
                 }
                 if (IsFinish) break;
             }
-            OeParam Oe = new OeParam(new GroundPoint(centerX, centerY, centerZ), new Rotation3D(omega, fi, kappa, unit));
-            return Oe;
+            return new OeParam(new GroundPoint(centerX, centerY, centerZ), new Rotation3D(omega, fi, kappa, unit));
         }
 
         public void AppendBinary(BinaryWriter bw)
@@ -296,8 +294,7 @@ namespace Geometry
         {
             GroundPoint pt = new GroundPoint(br.ReadDouble(), br.ReadDouble(), br.ReadDouble());
             Rotation3D rot = new Rotation3D(br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), (AngleUnit)br.ReadInt32());
-            OeParam Oe = new OeParam(pt, rot);
-            return Oe;
+            return new OeParam(pt, rot);
         }
 
 
@@ -389,8 +386,7 @@ namespace Geometry
         /// <returns>A copy OeParam</returns>
         public OeParam Clone()
         {
-            OeParam pix = new OeParam(this.CameraCenter, this.Rotation.Clone());
-            return pix;
+            return new OeParam(this.CameraCenter, this.Rotation.Clone());
         }
 
 
