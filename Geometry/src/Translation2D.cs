@@ -135,17 +135,17 @@ namespace Geometry
             Ransac.Start(this);
             Ransac.GetInlierAndOutlierIndex(out int[] indIn, out int[] indOutI, out int inliers, out int outliers);
 
-            double trx = 0;
-            double Try = 0;
+            double sumX = 0;
+            double sumY = 0;
 
             for (int i = 0; i < inliers; i++)
             {
                 var pt = this.Points1[indIn[i]] - this.Points2[indIn[i]];
-                trx += pt.X;
-                Try += pt.Y;
+                sumX += pt.X;
+                sumY += pt.Y;
             }
 
-            Translation = new Translation2D(trx / inliers, Try / inliers);
+            Translation = new Translation2D(sumX / inliers, sumY / inliers);
         }
 
         /// <summary>
