@@ -40,13 +40,13 @@ namespace Geometry
 				int i = 0;
 				while ((line = sr.ReadLine()) != null)
 				{
-					string[] temp = line.Split(" ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+					string[] tokens = line.Split(" ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
-					if (temp.Length != cols) throw new Exception();
+					if (tokens.Length != cols) throw new Exception();
 
 					for (int j = 0; j < cols; j++)
 					{
-						float height = Single.Parse(temp[j]);
+						float height = Single.Parse(tokens[j]);
 
 						if (height == NODATA) output[i, j] = Single.NaN;
 						else output[i, j] = height;
@@ -135,14 +135,14 @@ namespace Geometry
 				float mapX = (float)lowerleft.X;
 				float mapY = (float)lowerleft.Y;
 
-				for (int x = 0; x < rows; x++)
+				for (int row = 0; row < rows; row++)
 				{
-					Y = mapY + cell * (rows - x);
-					for (int y = 0; y < cols; y++)
+					Y = mapY + cell * (rows - row);
+					for (int col = 0; col < cols; col++)
 					{
-						if (Single.IsNaN(data[x, y])) continue;
-						X = mapX + cell * y;
-						sw.WriteLine("{0:F4} {1:F4} {2:F4}", X, Y, data[x, y]);
+						if (Single.IsNaN(data[row, col])) continue;
+						X = mapX + cell * col;
+						sw.WriteLine("{0:F4} {1:F4} {2:F4}", X, Y, data[row, col]);
 
 
 					}
