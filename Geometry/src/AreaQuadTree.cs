@@ -48,18 +48,18 @@ namespace Geometry
             levels = 1;
             this.maxSize = LeafMaxCapacity;
         }
-        public AreaQuadTree(int LeafMaxCapacity, IAreaQuadTreeAble Obj)
+        public AreaQuadTree(int LeafMaxCapacity, IAreaQuadTreeAble source)
         {
             levels = 1;
             maxSize = LeafMaxCapacity;
-            Generate( Obj);
+            Generate( source);
         }
         #endregion
 
-        public void Generate(IAreaQuadTreeAble Obj)
+        public void Generate(IAreaQuadTreeAble source)
         {
             // Getting polygons
-            areas = Obj.GetQuadTreeAreaElements();
+            areas = source.GetQuadTreeAreaElements();
 
             FindMaxima();
 
