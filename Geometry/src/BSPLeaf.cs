@@ -147,8 +147,6 @@ namespace Geometry
 
 		public void GetPartition(Edge2D Edge, ArrayList Left, ArrayList Right, ArrayList CoincidentSame, ArrayList CoincidentDiff, ArrayList CrossId)
 		{
-			bool res;
-
 			Edge2D SubLeft, SubRight;
 
 			int cross;
@@ -159,7 +157,7 @@ namespace Geometry
 			switch (pos)
 			{
 				case EdgePositioning.Left:
-					res = GetLeftPartition(this, Edge, Left, Right, CoincidentSame, CoincidentDiff, CrossId);
+					GetLeftPartition(this, Edge, Left, Right, CoincidentSame, CoincidentDiff, CrossId);
 					break;
 
 				case EdgePositioning.Right:
@@ -167,7 +165,7 @@ namespace Geometry
 					break;
 
 				case EdgePositioning.Cross:
-					res = GetLeftPartition(this, SubLeft, Left, Right, CoincidentSame, CoincidentDiff, CrossId);
+					GetLeftPartition(this, SubLeft, Left, Right, CoincidentSame, CoincidentDiff, CrossId);
 					GetRightPartition(this, SubRight, Left, Right, CoincidentSame, CoincidentDiff, CrossId);
 					break;
 
