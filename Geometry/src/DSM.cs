@@ -38,9 +38,9 @@ namespace Geometry
 
             foreach (DSMFace face in dsm1.faces)
             {
-                var v1 = new Point2DAttribute((double)face.vertex1.X, (double)face.vertex1.Y, (double)face.vertex1.Z);
-                var v2 = new Point2DAttribute((double)face.vertex2.X, (double)face.vertex2.Y, (double)face.vertex2.Z);
-                var v3 = new Point2DAttribute((double)face.vertex3.X, (double)face.vertex3.Y, (double)face.vertex3.Z);
+                var v1 = new Point2DAttribute(face.vertex1.X, face.vertex1.Y, face.vertex1.Z);
+                var v2 = new Point2DAttribute(face.vertex2.X, face.vertex2.Y, face.vertex2.Z);
+                var v3 = new Point2DAttribute(face.vertex3.X, face.vertex3.Y, face.vertex3.Z);
                 var triangle = new TriangleD(v1, v2, v3);
                 
                 int startColumn = (int)((triangle.BoundingSquare.Left - bound.Left) / gridStep);
