@@ -614,7 +614,7 @@ namespace Geometry
                                   header.FirstOrDefault(s => s.Contains("property double ny")) != null &&
                                   header.FirstOrDefault(s => s.Contains("property double nz")) != null;
 
-                uint index = 3;
+                uint normalIndex = 3;
                 uint colorIndex = 3;
                 ret.HasRGBdata = hasRgb;
                 if (hasRgb) ret.DsmVertexStructure |= DsmVertexStructure.Color;
@@ -622,7 +622,7 @@ namespace Geometry
                 if (hasNormals && hasRgb)
                     if (header.FindIndex(s => s.Contains("property uchar red")) <
                         header.FindIndex(s => s.Contains("nx")))
-                        index = 6;
+                        normalIndex = 6;
                     else
                         colorIndex = 6;
 
@@ -648,9 +648,9 @@ namespace Geometry
                     temp.Z = float.Parse(s[2], CultureInfo.InvariantCulture);
                     if (hasNormals)
                     {
-                        temp.Nx = float.Parse(s[(int)index], CultureInfo.InvariantCulture);
-                        temp.Ny = float.Parse(s[1 + (int)index], CultureInfo.InvariantCulture);
-                        temp.Nz = float.Parse(s[2 + (int)index], CultureInfo.InvariantCulture);
+                        temp.Nx = float.Parse(s[(int)normalIndex], CultureInfo.InvariantCulture);
+                        temp.Ny = float.Parse(s[1 + (int)normalIndex], CultureInfo.InvariantCulture);
+                        temp.Nz = float.Parse(s[2 + (int)normalIndex], CultureInfo.InvariantCulture);
                     }
                     if (hasRgb)
                     {
