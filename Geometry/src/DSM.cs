@@ -641,35 +641,35 @@ namespace Geometry
                 for (uint i = 0; i < vertexCount; i++)
                 {
                     var s = reader.ReadLine().Split(" \t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    var temp = new DSMVertex();
-                    temp.Id = i;
-                    temp.X = float.Parse(s[0], CultureInfo.InvariantCulture);
-                    temp.Y = float.Parse(s[1], CultureInfo.InvariantCulture);
-                    temp.Z = float.Parse(s[2], CultureInfo.InvariantCulture);
+                    var vertex = new DSMVertex();
+                    vertex.Id = i;
+                    vertex.X = float.Parse(s[0], CultureInfo.InvariantCulture);
+                    vertex.Y = float.Parse(s[1], CultureInfo.InvariantCulture);
+                    vertex.Z = float.Parse(s[2], CultureInfo.InvariantCulture);
                     if (hasNormals)
                     {
-                        temp.Nx = float.Parse(s[(int)normalIndex], CultureInfo.InvariantCulture);
-                        temp.Ny = float.Parse(s[1 + (int)normalIndex], CultureInfo.InvariantCulture);
-                        temp.Nz = float.Parse(s[2 + (int)normalIndex], CultureInfo.InvariantCulture);
+                        vertex.Nx = float.Parse(s[(int)normalIndex], CultureInfo.InvariantCulture);
+                        vertex.Ny = float.Parse(s[1 + (int)normalIndex], CultureInfo.InvariantCulture);
+                        vertex.Nz = float.Parse(s[2 + (int)normalIndex], CultureInfo.InvariantCulture);
                     }
                     if (hasRgb)
                     {
-                        temp.R = byte.Parse(s[(int)colorIndex]);
-                        temp.G = byte.Parse(s[1 + (int)colorIndex]);
-                        temp.B = byte.Parse(s[2 + (int)colorIndex]);
-                        temp.HasRGBData = true;
+                        vertex.R = byte.Parse(s[(int)colorIndex]);
+                        vertex.G = byte.Parse(s[1 + (int)colorIndex]);
+                        vertex.B = byte.Parse(s[2 + (int)colorIndex]);
+                        vertex.HasRGBData = true;
                     }
 
                     // aggiusto il problema di vertici coincidenti
-                    if (ret.vertices.ContainsKey(temp.GetKey()))
+                    if (ret.vertices.ContainsKey(vertex.GetKey()))
                     {
-                        temp.X += 0.0001f;
-                        if (ret.vertices.ContainsKey(temp.GetKey()))
+                        vertex.X += 0.0001f;
+                        if (ret.vertices.ContainsKey(vertex.GetKey()))
                             throw new Exception();
                     }
 
-                    vertices.Add(i, temp);
-                    ret.vertices.Add(temp.GetKey(), temp);
+                    vertices.Add(i, vertex);
+                    ret.vertices.Add(vertex.GetKey(), vertex);
                 }
                 for (uint i = 0; i < faceCount; i++)
                 {
@@ -732,24 +732,24 @@ namespace Geometry
                 for (uint i = 0; i < vertexCount; i++)
                 {
 
-                    var temp = new DSMVertex();
-                    temp.Id = i;
-                    temp.X = reader.ReadSingle();
-                    temp.Y = reader.ReadSingle();
-                    temp.Z = reader.ReadSingle();
+                    var vertex = new DSMVertex();
+                    vertex.Id = i;
+                    vertex.X = reader.ReadSingle();
+                    vertex.Y = reader.ReadSingle();
+                    vertex.Z = reader.ReadSingle();
                     if (hasRgb)
                     {
-                        temp.R = reader.ReadByte();
-                        temp.G = reader.ReadByte();
-                        temp.B = reader.ReadByte();
-                        temp.HasRGBData = true;
+                        vertex.R = reader.ReadByte();
+                        vertex.G = reader.ReadByte();
+                        vertex.B = reader.ReadByte();
+                        vertex.HasRGBData = true;
                     }
 
-                    if (ret.vertices.ContainsKey(temp.GetKey()))
+                    if (ret.vertices.ContainsKey(vertex.GetKey()))
                         throw new Exception();
 
-                    vertices.Add(i, temp);
-                    ret.vertices.Add(temp.GetKey(), temp);
+                    vertices.Add(i, vertex);
+                    ret.vertices.Add(vertex.GetKey(), vertex);
                 }
                 for (uint i = 0; i < faceCount; i++)
                 {
