@@ -328,8 +328,8 @@ namespace Geometry
             elements.Add(fileHeaderInfo);
 
             // Prima di scrivere i dati calcolo dove verrà posizionato il comando successivo (ultimo punto + file header info sbagliato a scopo temporaneo)
-            int vertexCount = vertices.Count;
-            fileHeaderInfo = new FileHeaderInfo<DataTag>(DataTag.DsmVerticesData, nextPosition, (uint)vertexCount);
+            int count = vertices.Count;
+            fileHeaderInfo = new FileHeaderInfo<DataTag>(DataTag.DsmVerticesData, nextPosition, (uint)count);
             // Scrivo i dati dell'adsm
             foreach (var vertex in vertices.Values)
             {
@@ -360,9 +360,9 @@ namespace Geometry
             if ((DsmDataStructure & DsmDataStructure.TriangularFaces) != 0 && faces.Count > 0)
             {
                 // salvo i triangoli rappresentanti i punti secondo l'indice di vertex
-                vertexCount = faces.Count;
-                fileHeaderInfo = new FileHeaderInfo<DataTag>(DataTag.DsmFacesData, nextPosition, (uint)vertexCount);
-                for (int i = 0; i < vertexCount; i++)
+                count = faces.Count;
+                fileHeaderInfo = new FileHeaderInfo<DataTag>(DataTag.DsmFacesData, nextPosition, (uint)count);
+                for (int i = 0; i < count; i++)
                 {
                     bw.Write(faces[i].vertex1.GetKey().ToByteArray());
                     bw.Write(faces[i].vertex2.GetKey().ToByteArray());
