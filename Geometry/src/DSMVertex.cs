@@ -81,10 +81,9 @@ namespace Geometry
 
         public override string ToString()
         {
-            string ssss = string.Format(
+            return string.Format(
                 "X: {0}; Y: {1}; Z: {2}",
                 x.ToString("F3"), y.ToString("F3"), z.ToString("F3"));
-            return ssss;
         }
         public static DSMVertex Transform(Transform3D T, DSMVertex v)
         {
