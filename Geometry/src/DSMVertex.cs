@@ -63,16 +63,16 @@ namespace Geometry
 
         public DSMVertex()
         {
-            r = (byte)255;
-            g = (byte)255;
-            b = (byte)255;
+            r = 255;
+            g = 255;
+            b = 255;
         }
         public DSMVertex(float x, float y, float z)
             : base(x, y, z)
         {
-            r = (byte)255;
-            g = (byte)255;
-            b = (byte)255;
+            r = 255;
+            g = 255;
+            b = 255;
         }
         public DSMVertex(PointFloat3D pt)
             : this(pt.X, pt.Y, pt.Z)
@@ -87,7 +87,7 @@ namespace Geometry
         }
         public static DSMVertex Transform(Transform3D T, DSMVertex v)
         {
-            PointFloat3D pt = T.Apply((PointFloat3D)v);
+            PointFloat3D pt = T.Apply(v);
             PointFloat3D N = T.Apply(new PointFloat3D(v.nx, v.ny, v.nz)) - T.Apply(new PointFloat3D());
             return new DSMVertex()
             {
@@ -110,7 +110,7 @@ namespace Geometry
             byte[] guids = new byte[16];
             byte[] bytes;
             int k = 0;
-            int i, j;
+            int i;
             bytes = BitConverter.GetBytes(x);
             for (i = 0; i < 4; i++, k++) guids[k] = bytes[i];
             bytes = BitConverter.GetBytes(y);
