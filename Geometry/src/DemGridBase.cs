@@ -157,10 +157,10 @@ namespace Geometry
                         continue;
 
                     if (DEM[i, j] < min)
-                        min = (float)DEM[i, j].Value;
+                        min = DEM[i, j].Value;
 
                     if (DEM[i, j] > max)
-                        max = (float)DEM[i, j].Value;
+                        max = DEM[i, j].Value;
                 }
             }
 
