@@ -237,8 +237,7 @@ namespace Geometry
 				ur[i] = grd.urOr[i] * scaleFactor;
 			}
 			
-			Grid newGrid = new Grid(ll, ur, newStepGrid);//Define the grid
-			return newGrid;
+			return new Grid(ll, ur, newStepGrid);
 
 		}
 	}
