@@ -200,23 +200,23 @@ namespace Geometry
 		/// <returns>Indices of the ungridded points around the node</returns>
 		private int[] GetNeighbour(int i)
 		{
-			int num,numdim;
+			int offset,neighbour;
 			ArrayList risCerca = new ArrayList();
 			int[] numGlobal = new int[Ndim];//ciclo n-open, stesso metodo del counter decimale, ma 2 or 3 indici
 			for(int dimensione = 0; dimensione != Ndim; ++dimensione)
 				numGlobal[dimensione] = -DeltaSearch;
 			
-			bool flag = false;
+			bool finished = false;
 			while(true)
 			{
-				numdim = i;//Parti dall'indicizzo della griglia
+				neighbour = i;//Parti dall'indicizzo della griglia
 				bool flagBound = true;
 				for(int dimensione = 0; dimensione != Ndim; ++dimensione)
 				{
-					num = numGlobal[dimensione];
-					int pos = i / grd.NXX[dimensione] % grd.NX[dimensione] + num;//Indice del nodo lungo questa dimensione
-					num *= grd.NXX[dimensione];
-					numdim += num;
+					offset = numGlobal[dimensione];
+					int pos = i / grd.NXX[dimensione] % grd.NX[dimensione] + offset;//Indice del nodo lungo questa dimensione
+					offset *= grd.NXX[dimensione];
+					neighbour += offset;
 					if(pos < 0 | pos >= grd.NX[dimensione])//Devo controlla che non sia dai lati opposti
 					{
 						flagBound = false;
@@ -224,7 +224,7 @@ namespace Geometry
 					}
 				}
 				if(flagBound)
-					for(int p = OrganizedPtr[numdim]; p != -1; p = nextPtr[p])
+					for(int p = OrganizedPtr[neighbour]; p != -1; p = nextPtr[p])
 						risCerca.Add(p);
 				numGlobal[0]++;//Incrimino di un passo il primo
 				for(int dimensione = 0; dimensione != Ndim; ++dimensione)
@@ -235,11 +235,11 @@ namespace Geometry
 					}
 					numGlobal[dimensione] = -DeltaSearch;//Se sono a fine giro riparte dall'inizio della numerazione
 					if(dimensione + 1 == Ndim)//Guardo se sono arrivato a fine giro delle coordinate
-						flag = true;//Se dimensione è uguale a 1 e sono a fine giro del secondo sono finiti i giri
+						finished = true;//Se dimensione è uguale a 1 e sono a fine giro del secondo sono finiti i giri
 					else
 						numGlobal[dimensione+1]++;
 				}
-				if(flag) break;
+				if(finished) break;
 			}
 
 			//Return value
