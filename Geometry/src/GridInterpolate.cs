@@ -301,9 +301,9 @@ namespace Geometry
 		public static Grid Interpolate(Grid Grd, FunctionValue[] UngridData, double Radius)
 		{
 			//Define the grid object
-			GridInterpolate temp = new GridInterpolate(Grd, UngridData, Radius);
-			temp.Start();
-			return temp.grd;
+			GridInterpolate interpolation = new GridInterpolate(Grd, UngridData, Radius);
+			interpolation.Start();
+			return interpolation.grd;
 		}
 		/// <summary>
 		/// Interpolate ungridded data over a grid
@@ -316,9 +316,9 @@ namespace Geometry
 		public static Grid Interpolate(Grid Grd, FunctionValue[] UngridData, double Radius, double[] weigth)
 		{
 			//Define the grid object
-			GridInterpolate temp = new GridInterpolate(Grd, UngridData, Radius, weigth);
-			temp.Start();
-			return temp.grd;
+			GridInterpolate interpolation = new GridInterpolate(Grd, UngridData, Radius, weigth);
+			interpolation.Start();
+			return interpolation.grd;
 		}
 	}
 }
