@@ -149,9 +149,6 @@ namespace Geometry
 		/// </summary>
 		public void Start()
 		{
-			
-			double[] value = new double[Ndim];//Il valore della grigglia interpolato
-
 			for(int gridInd = 0; gridInd != nPt; ++gridInd)//Calcolo per ogni nodo della griglia
 			{
 				int[] index = GetNeighbour(gridInd);
