@@ -195,11 +195,11 @@ namespace Geometry
         private IQuadTreeAble SmallDist(IQuadTreeAble[] Array, double x, double y, double thresh)
         {
             int n = Array.Length;
-            double tri;
+            double minSquaredDist;
             if (thresh < 0)
-                tri = double.MaxValue;
+                minSquaredDist = double.MaxValue;
             else
-                tri = thresh * thresh;
+                minSquaredDist = thresh * thresh;
 
             int i = -1;
 
@@ -210,9 +210,9 @@ namespace Geometry
 
                 double d = Math.Pow(Array[j].XQuadTree - x, 2.0) + Math.Pow(Array[j].YQuadTree - y, 2.0);
 
-                if (d < tri)
+                if (d < minSquaredDist)
                 {
-                    tri = d;
+                    minSquaredDist = d;
                     i = j;
                 }
             }
