@@ -24,7 +24,6 @@ namespace Geometry
         public static float[,] InterpolateRaster(float minx, float miny, float step, int mD, int nD, PointFloat3D[,] startGrid)
         {
             int l0 = startGrid.GetLength(0), l1 = startGrid.GetLength(1);
-            temp = startGrid;
 
             minX = minx;
             minY = miny;
@@ -75,8 +74,6 @@ namespace Geometry
                 output[p.Y, p.X] = InterpolateZ(p);
             }
         }
-
-        static PointFloat3D[,] temp;
 
         private static float InterpolateZ(Point pt)
         {
