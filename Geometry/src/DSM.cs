@@ -23,8 +23,8 @@ namespace Geometry
         /// <returns></returns>
         public static float[,] Rasterize(DSM dsm, Transform3D T, RectangleD bound, double gridStep)
         {
-            DSM dsm1 = Transform(dsm, T);
-            dsm1.faces.Sort(new DSMFace.CompareByZ());
+            DSM transformed = Transform(dsm, T);
+            transformed.faces.Sort(new DSMFace.CompareByZ());
 
             int nRow = (int)(bound.Height / gridStep);
             int maxRow = nRow - 1;
@@ -36,7 +36,7 @@ namespace Geometry
             for (var col = 0; col < nCol; col++)
                 rasterized[row, col] = float.NaN;
 
-            foreach (DSMFace face in dsm1.faces)
+            foreach (DSMFace face in transformed.faces)
             {
                 var v1 = new Point2DAttribute(face.vertex1.X, face.vertex1.Y, face.vertex1.Z);
                 var v2 = new Point2DAttribute(face.vertex2.X, face.vertex2.Y, face.vertex2.Z);
