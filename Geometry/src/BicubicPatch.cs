@@ -442,9 +442,9 @@ namespace Geometry
         public static BicubicPatch FromElement(Mesh2DElement mesh2DElement)
         {
             int nNodes = mesh2DElement.NumberNodes;
-            BicubicPatch pt = new BicubicPatch(mesh2DElement.Id);
-            for (int i = 0; i < nNodes; i++) pt.AddNode(BicubicPatchVertex.FromNode(mesh2DElement.Nodes[i]));
-            return pt;
+            BicubicPatch patch = new BicubicPatch(mesh2DElement.Id);
+            for (int i = 0; i < nNodes; i++) patch.AddNode(BicubicPatchVertex.FromNode(mesh2DElement.Nodes[i]));
+            return patch;
         }
 
 
