@@ -435,7 +435,7 @@ namespace Geometry
 
         internal void UpdateParameters(Matrix Param, double[] A, double[] B)
         {
-            this.A = Matrix.Null; ;
+            this.A = Matrix.Null;
         }
         #endregion
 
