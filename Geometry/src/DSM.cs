@@ -586,13 +586,13 @@ namespace Geometry
 
             using (StreamReader reader = new StreamReader(fileName))
             {
-                string fileHeader;
+                string headerLine;
 
                 if (!reader.ReadLine().Contains("ply")) throw new Exception("Error reading file!!!");
                 if (!reader.ReadLine().Contains("format ascii 1.0")) throw new Exception("Error reading file!!!");
                 var header = new List<string>();
-                while (!(fileHeader = reader.ReadLine()).Contains("end_header"))
-                    header.Add(fileHeader);
+                while (!(headerLine = reader.ReadLine()).Contains("end_header"))
+                    header.Add(headerLine);
 
                 // check properties
                 if (header.FirstOrDefault(s => s.Contains("property float x")) == null &&
