@@ -23,8 +23,8 @@ namespace Geometry
         /// <returns></returns>
         public static float[,] Rasterize(DSM dsm, Transform3D T, RectangleD bound, double gridStep)
         {
-            DSM dsm1 = Transform(dsm, T);
-            dsm1.faces.Sort(new DSMFace.CompareByZ());
+            DSM transformed = Transform(dsm, T);
+            transformed.faces.Sort(new DSMFace.CompareByZ());
 
             int nRow = (int)(bound.Height / gridStep);
             int maxRow = nRow - 1;
@@ -36,11 +36,11 @@ namespace Geometry
             for (var col = 0; col < nCol; col++)
                 rasterized[row, col] = float.NaN;
 
-            foreach (DSMFace face in dsm1.faces)
+            foreach (DSMFace face in transformed.faces)
             {
-                var v1 = new Point2DAttribute((double)face.vertex1.X, (double)face.vertex1.Y, (double)face.vertex1.Z);
-                var v2 = new Point2DAttribute((double)face.vertex2.X, (double)face.vertex2.Y, (double)face.vertex2.Z);
-                var v3 = new Point2DAttribute((double)face.vertex3.X, (double)face.vertex3.Y, (double)face.vertex3.Z);
+                var v1 = new Point2DAttribute(face.vertex1.X, face.vertex1.Y, face.vertex1.Z);
+                var v2 = new Point2DAttribute(face.vertex2.X, face.vertex2.Y, face.vertex2.Z);
+                var v3 = new Point2DAttribute(face.vertex3.X, face.vertex3.Y, face.vertex3.Z);
                 var triangle = new TriangleD(v1, v2, v3);
                 
                 int startColumn = (int)((triangle.BoundingSquare.Left - bound.Left) / gridStep);
@@ -328,8 +328,8 @@ namespace Geometry
             elements.Add(fileHeaderInfo);
 
             // Prima di scrivere i dati calcolo dove verrà posizionato il comando successivo (ultimo punto + file header info sbagliato a scopo temporaneo)
-            int vertexCount = vertices.Count;
-            fileHeaderInfo = new FileHeaderInfo<DataTag>(DataTag.DsmVerticesData, nextPosition, (uint)vertexCount);
+            int count = vertices.Count;
+            fileHeaderInfo = new FileHeaderInfo<DataTag>(DataTag.DsmVerticesData, nextPosition, (uint)count);
             // Scrivo i dati dell'adsm
             foreach (var vertex in vertices.Values)
             {
@@ -360,9 +360,9 @@ namespace Geometry
             if ((DsmDataStructure & DsmDataStructure.TriangularFaces) != 0 && faces.Count > 0)
             {
                 // salvo i triangoli rappresentanti i punti secondo l'indice di vertex
-                vertexCount = faces.Count;
-                fileHeaderInfo = new FileHeaderInfo<DataTag>(DataTag.DsmFacesData, nextPosition, (uint)vertexCount);
-                for (int i = 0; i < vertexCount; i++)
+                count = faces.Count;
+                fileHeaderInfo = new FileHeaderInfo<DataTag>(DataTag.DsmFacesData, nextPosition, (uint)count);
+                for (int i = 0; i < count; i++)
                 {
                     bw.Write(faces[i].vertex1.GetKey().ToByteArray());
                     bw.Write(faces[i].vertex2.GetKey().ToByteArray());
@@ -586,13 +586,13 @@ namespace Geometry
 
             using (StreamReader reader = new StreamReader(fileName))
             {
-                string fileHeader;
+                string headerLine;
 
                 if (!reader.ReadLine().Contains("ply")) throw new Exception("Error reading file!!!");
                 if (!reader.ReadLine().Contains("format ascii 1.0")) throw new Exception("Error reading file!!!");
                 var header = new List<string>();
-                while (!(fileHeader = reader.ReadLine()).Contains("end_header"))
-                    header.Add(fileHeader);
+                while (!(headerLine = reader.ReadLine()).Contains("end_header"))
+                    header.Add(headerLine);
 
                 // check properties
                 if (header.FirstOrDefault(s => s.Contains("property float x")) == null &&
@@ -614,7 +614,7 @@ namespace Geometry
                                   header.FirstOrDefault(s => s.Contains("property double ny")) != null &&
                                   header.FirstOrDefault(s => s.Contains("property double nz")) != null;
 
-                uint index = 3;
+                uint normalIndex = 3;
                 uint colorIndex = 3;
                 ret.HasRGBdata = hasRgb;
                 if (hasRgb) ret.DsmVertexStructure |= DsmVertexStructure.Color;
@@ -622,7 +622,7 @@ namespace Geometry
                 if (hasNormals && hasRgb)
                     if (header.FindIndex(s => s.Contains("property uchar red")) <
                         header.FindIndex(s => s.Contains("nx")))
-                        index = 6;
+                        normalIndex = 6;
                     else
                         colorIndex = 6;
 
@@ -641,35 +641,35 @@ namespace Geometry
                 for (uint i = 0; i < vertexCount; i++)
                 {
                     var s = reader.ReadLine().Split(" \t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    var temp = new DSMVertex();
-                    temp.Id = i;
-                    temp.X = float.Parse(s[0], CultureInfo.InvariantCulture);
-                    temp.Y = float.Parse(s[1], CultureInfo.InvariantCulture);
-                    temp.Z = float.Parse(s[2], CultureInfo.InvariantCulture);
+                    var vertex = new DSMVertex();
+                    vertex.Id = i;
+                    vertex.X = float.Parse(s[0], CultureInfo.InvariantCulture);
+                    vertex.Y = float.Parse(s[1], CultureInfo.InvariantCulture);
+                    vertex.Z = float.Parse(s[2], CultureInfo.InvariantCulture);
                     if (hasNormals)
                     {
-                        temp.Nx = float.Parse(s[(int)index], CultureInfo.InvariantCulture);
-                        temp.Ny = float.Parse(s[1 + (int)index], CultureInfo.InvariantCulture);
-                        temp.Nz = float.Parse(s[2 + (int)index], CultureInfo.InvariantCulture);
+                        vertex.Nx = float.Parse(s[(int)normalIndex], CultureInfo.InvariantCulture);
+                        vertex.Ny = float.Parse(s[1 + (int)normalIndex], CultureInfo.InvariantCulture);
+                        vertex.Nz = float.Parse(s[2 + (int)normalIndex], CultureInfo.InvariantCulture);
                     }
                     if (hasRgb)
                     {
-                        temp.R = byte.Parse(s[(int)colorIndex]);
-                        temp.G = byte.Parse(s[1 + (int)colorIndex]);
-                        temp.B = byte.Parse(s[2 + (int)colorIndex]);
-                        temp.HasRGBData = true;
+                        vertex.R = byte.Parse(s[(int)colorIndex]);
+                        vertex.G = byte.Parse(s[1 + (int)colorIndex]);
+                        vertex.B = byte.Parse(s[2 + (int)colorIndex]);
+                        vertex.HasRGBData = true;
                     }
 
                     // aggiusto il problema di vertici coincidenti
-                    if (ret.vertices.ContainsKey(temp.GetKey()))
+                    if (ret.vertices.ContainsKey(vertex.GetKey()))
                     {
-                        temp.X += 0.0001f;
-                        if (ret.vertices.ContainsKey(temp.GetKey()))
+                        vertex.X += 0.0001f;
+                        if (ret.vertices.ContainsKey(vertex.GetKey()))
                             throw new Exception();
                     }
 
-                    vertices.Add(i, temp);
-                    ret.vertices.Add(temp.GetKey(), temp);
+                    vertices.Add(i, vertex);
+                    ret.vertices.Add(vertex.GetKey(), vertex);
                 }
                 for (uint i = 0; i < faceCount; i++)
                 {
@@ -732,24 +732,24 @@ namespace Geometry
                 for (uint i = 0; i < vertexCount; i++)
                 {
 
-                    var temp = new DSMVertex();
-                    temp.Id = i;
-                    temp.X = reader.ReadSingle();
-                    temp.Y = reader.ReadSingle();
-                    temp.Z = reader.ReadSingle();
+                    var vertex = new DSMVertex();
+                    vertex.Id = i;
+                    vertex.X = reader.ReadSingle();
+                    vertex.Y = reader.ReadSingle();
+                    vertex.Z = reader.ReadSingle();
                     if (hasRgb)
                     {
-                        temp.R = reader.ReadByte();
-                        temp.G = reader.ReadByte();
-                        temp.B = reader.ReadByte();
-                        temp.HasRGBData = true;
+                        vertex.R = reader.ReadByte();
+                        vertex.G = reader.ReadByte();
+                        vertex.B = reader.ReadByte();
+                        vertex.HasRGBData = true;
                     }
 
-                    if (ret.vertices.ContainsKey(temp.GetKey()))
+                    if (ret.vertices.ContainsKey(vertex.GetKey()))
                         throw new Exception();
 
-                    vertices.Add(i, temp);
-                    ret.vertices.Add(temp.GetKey(), temp);
+                    vertices.Add(i, vertex);
+                    ret.vertices.Add(vertex.GetKey(), vertex);
                 }
                 for (uint i = 0; i < faceCount; i++)
                 {

@@ -149,9 +149,6 @@ namespace Geometry
 		/// </summary>
 		public void Start()
 		{
-			
-			double[] value = new double[Ndim];//Il valore della grigglia interpolato
-
 			for(int gridInd = 0; gridInd != nPt; ++gridInd)//Calcolo per ogni nodo della griglia
 			{
 				int[] index = GetNeighbour(gridInd);
@@ -200,23 +197,23 @@ namespace Geometry
 		/// <returns>Indices of the ungridded points around the node</returns>
 		private int[] GetNeighbour(int i)
 		{
-			int num,numdim;
+			int offset,neighbour;
 			ArrayList risCerca = new ArrayList();
 			int[] numGlobal = new int[Ndim];//ciclo n-open, stesso metodo del counter decimale, ma 2 or 3 indici
 			for(int dimensione = 0; dimensione != Ndim; ++dimensione)
 				numGlobal[dimensione] = -DeltaSearch;
 			
-			bool flag = false;
+			bool finished = false;
 			while(true)
 			{
-				numdim = i;//Parti dall'indicizzo della griglia
+				neighbour = i;//Parti dall'indicizzo della griglia
 				bool flagBound = true;
 				for(int dimensione = 0; dimensione != Ndim; ++dimensione)
 				{
-					num = numGlobal[dimensione];
-					int pos = i / grd.NXX[dimensione] % grd.NX[dimensione] + num;//Indice del nodo lungo questa dimensione
-					num *= grd.NXX[dimensione];
-					numdim += num;
+					offset = numGlobal[dimensione];
+					int pos = i / grd.NXX[dimensione] % grd.NX[dimensione] + offset;//Indice del nodo lungo questa dimensione
+					offset *= grd.NXX[dimensione];
+					neighbour += offset;
 					if(pos < 0 | pos >= grd.NX[dimensione])//Devo controlla che non sia dai lati opposti
 					{
 						flagBound = false;
@@ -224,7 +221,7 @@ namespace Geometry
 					}
 				}
 				if(flagBound)
-					for(int p = OrganizedPtr[numdim]; p != -1; p = nextPtr[p])
+					for(int p = OrganizedPtr[neighbour]; p != -1; p = nextPtr[p])
 						risCerca.Add(p);
 				numGlobal[0]++;//Incrimino di un passo il primo
 				for(int dimensione = 0; dimensione != Ndim; ++dimensione)
@@ -235,11 +232,11 @@ namespace Geometry
 					}
 					numGlobal[dimensione] = -DeltaSearch;//Se sono a fine giro riparte dall'inizio della numerazione
 					if(dimensione + 1 == Ndim)//Guardo se sono arrivato a fine giro delle coordinate
-						flag = true;//Se dimensione è uguale a 1 e sono a fine giro del secondo sono finiti i giri
+						finished = true;//Se dimensione è uguale a 1 e sono a fine giro del secondo sono finiti i giri
 					else
 						numGlobal[dimensione+1]++;
 				}
-				if(flag) break;
+				if(finished) break;
 			}
 
 			//Return value
@@ -301,9 +298,9 @@ namespace Geometry
 		public static Grid Interpolate(Grid Grd, FunctionValue[] UngridData, double Radius)
 		{
 			//Define the grid object
-			GridInterpolate temp = new GridInterpolate(Grd, UngridData, Radius);
-			temp.Start();
-			return temp.grd;
+			GridInterpolate interpolation = new GridInterpolate(Grd, UngridData, Radius);
+			interpolation.Start();
+			return interpolation.grd;
 		}
 		/// <summary>
 		/// Interpolate ungridded data over a grid
@@ -316,9 +313,9 @@ namespace Geometry
 		public static Grid Interpolate(Grid Grd, FunctionValue[] UngridData, double Radius, double[] weigth)
 		{
 			//Define the grid object
-			GridInterpolate temp = new GridInterpolate(Grd, UngridData, Radius, weigth);
-			temp.Start();
-			return temp.grd;
+			GridInterpolate interpolation = new GridInterpolate(Grd, UngridData, Radius, weigth);
+			interpolation.Start();
+			return interpolation.grd;
 		}
 	}
 }
