@@ -1,17 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
-using Common;
 using Algebra;
 using Solver;
-using System.Data.Common;
-using Tables;
-using System.ComponentModel.DataAnnotations;
-using System.ComponentModel.DataAnnotations.Schema;
-using System.Xml.Linq;
-using System.Collections;
 namespace Geometry
 {
     public class LineEstimation: IRansac
