@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MathNet.Numerics.LinearAlgebra.Double;
 
 namespace Geometry
 {
