@@ -376,7 +376,6 @@ namespace Geometry
         /// 
         public static Helmert2D NormMatrix(PointD2D[] x)
         {
-            int N = x.Length;
             PointD2D T = Centroid(x);
 
             x -= T;
