@@ -417,10 +417,9 @@ namespace Geometry {
         public static PointF2D Translate( PointF2D pt, float[] TraslVector ) {
             if( TraslVector.Length != 2 )
                 throw new Exception( "Wrong Array Size" );
-            PointF2D temp = new PointF2D( pt.hx + (TraslVector[0] * pt.hw),
-                                          pt.hy + (TraslVector[1] * pt.hw),
-                                          pt.hw );
-            return temp;
+            return new PointF2D( pt.hx + (TraslVector[0] * pt.hw),
+                                 pt.hy + (TraslVector[1] * pt.hw),
+                                 pt.hw );
         }
 
         /// <summary>
