@@ -167,7 +167,7 @@ namespace Geometry
         private delegate void AddConstraints();
         private void NormOneConstraint()
         {
-            double w = Math.Min(Math.Pow(10, (double)pt.Length), 10000000);
+            double w = Math.Min(Math.Pow(10, pt.Length), 10000000);
             Matrix v = new SVD(N).VSolution(1);
             N += w * v * v.Trans();
             CN += w * v;

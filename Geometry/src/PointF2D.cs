@@ -360,7 +360,7 @@ namespace Geometry {
             double s2 = 0.0;
             for( int i = 0; i != n; i++ )
                 s2 += (x[i, 0] * x[i, 0] + x[i, 1] * x[i, 1]);
-            return s2 / (double)n;
+            return s2 / n;
         }
 
 
@@ -495,7 +495,7 @@ namespace Geometry {
         /// Distance in cartesian space
         /// </returns>
         public static double Distance( PointF2D pt1, PointF2D pt2 ) {
-            return Math.Sqrt( Math.Pow( (double)(pt1.X - pt2.X), 2.0 ) + Math.Pow( (double)(pt1.Y - pt2.Y), 2.0 ) );
+            return Math.Sqrt( Math.Pow( pt1.X - pt2.X, 2.0 ) + Math.Pow( pt1.Y - pt2.Y, 2.0 ) );
         }
 
         /// <summary>
@@ -595,7 +595,7 @@ namespace Geometry {
         /// the other point
         /// </param>
         public new double DistanceFromPoint( PointF2D pt ) {
-            return Math.Sqrt( Math.Pow( (double)(X - pt.X), 2.0 ) + Math.Pow( (double)(Y - pt.Y), 2.0 ) );
+            return Math.Sqrt( Math.Pow( X - pt.X, 2.0 ) + Math.Pow( Y - pt.Y, 2.0 ) );
         }
 
         /// <summary>

@@ -227,7 +227,7 @@ namespace Geometry {
         /// the other point
         /// </param>
         public virtual double DistanceFromPoint( PointFloat2D pt ) {
-            return Math.Sqrt( Math.Pow( (double)(X - pt.X), 2.0 ) + Math.Pow( (double)(Y - pt.Y), 2.0 ) );
+            return Math.Sqrt( Math.Pow( X - pt.X, 2.0 ) + Math.Pow( Y - pt.Y, 2.0 ) );
         }
         
         /// <summary>

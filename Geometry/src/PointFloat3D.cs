@@ -291,7 +291,7 @@ namespace Geometry {
         }
 
         public double SquaredDistanceFromPoint( PointFloat3D pt ) {
-            return Math.Pow( (double)(x - pt.x), 2.0 ) + Math.Pow( (double)(y - pt.y), 2.0 ) + Math.Pow( (double)(z - pt.z), 2.0 );
+            return Math.Pow( x - pt.x, 2.0 ) + Math.Pow( y - pt.y, 2.0 ) + Math.Pow( z - pt.z, 2.0 );
         }
 
         public double[] ToArray( ) {
