@@ -90,8 +90,8 @@ namespace Geometry
                         // For every intersecting poylgon2's edge add new nodes
                         foreach (Edge2D edge in above)
                         {
-                            Node n1 = new Node();
-                            Node n2 = null;
+                            Node node1 = new Node();
+                            Node node2 = null;
                             
                             // Check if first edge in polygon2 collides with one of two poylgon 1's edge vertexes
                             if ((knownV = isKnownVertex(edge.X1, edgeList1[i])) == -1)
@@ -102,11 +102,11 @@ namespace Geometry
                             switch (knownV)
                             {
                                 case -1:
-                                    n1.point = edge.X1;
+                                    node1.point = edge.X1;
                                     //Adding the edge ID according to the number of nodes already in "AddedNodeList"
-                                    n1.AddEdge(n + AddedNodeList.Count + 1);
-                                    n2 = new Node(edge.X2);
-                                    n2.AddEdge(n + AddedNodeList.Count);
+                                    node1.AddEdge(n + AddedNodeList.Count + 1);
+                                    node2 = new Node(edge.X2);
+                                    node2.AddEdge(n + AddedNodeList.Count);
 
                                     // Index of the Intersection. Required on the intersection order to the edge reversing subsequent to PolygonCuttingBy2
                                     IntersTable.Add(new int[] { intersectionArray[cross++], i,IntersTable.Count });
@@ -114,8 +114,8 @@ namespace Geometry
 
                                     break;
                                 case 0:
-                                    n1.point = edge.X2;
-                                    n1.AddEdge(i);
+                                    node1.point = edge.X2;
+                                    node1.AddEdge(i);
                                     
                                     if (NodeList[i] == null)
                                         NodeList[i] = new Node(edgeList1[i].X1);
@@ -125,8 +125,8 @@ namespace Geometry
                                     break;
 
                                 case 1:
-                                    n1.point = edge.X1;
-                                    n1.AddEdge(id);
+                                    node1.point = edge.X1;
+                                    node1.AddEdge(id);
 
                                     if (NodeList[id] == null)
                                         NodeList[id] = new Node(edgeList1[id].X1);
@@ -136,9 +136,9 @@ namespace Geometry
                                     break;
                             }
                             // Node will never be a collinear point because of previous edge continuity check
-                            AddedNodeList.Add(n1);
-                            if(n2!=null)
-                                AddedNodeList.Add(n2);
+                            AddedNodeList.Add(node1);
+                            if(node2!=null)
+                                AddedNodeList.Add(node2);
                         }
                     }
 
