@@ -310,7 +310,7 @@ namespace Geometry
         void ParseIntersections()
         {
             int i = 0;
-            ArrayList poit = new ArrayList();
+            ArrayList points = new ArrayList();
             ArrayList intersec = new ArrayList();
             NodeList.AddRange(AddedNodeList);
 
@@ -321,10 +321,10 @@ namespace Geometry
                 if (NodeList[i] == null)
                 { i++; continue; }
 
-                poit = new ArrayList();
+                points = new ArrayList();
 
                 Node n = NodeList[i] as Node;
-                poit.Add(n.point);
+                points.Add(n.point);
                 int first = i;
                 int oldval = i;
                 int val = n.ToNode1;
@@ -333,7 +333,7 @@ namespace Geometry
                 while (val != first)
                 {
                     n = NodeList[val] as Node;
-                    poit.Add(n.point);
+                    points.Add(n.point);
                     if (oldval == n.ToNode1)
                     {
                         oldval = val;
@@ -347,7 +347,7 @@ namespace Geometry
                     NodeList[oldval] = null;
                 }
 
-                intersec.Add(new PolygonD2D(poit.ToArray(typeof(PointD2D)) as PointD2D[]));
+                intersec.Add(new PolygonD2D(points.ToArray(typeof(PointD2D)) as PointD2D[]));
             }
             intersection = intersec.ToArray(typeof(PolygonD2D)) as PolygonD2D[];
         }
