@@ -1,17 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
-using Common;
 using Algebra;
 using Solver;
-using System.Data.Common;
-using Tables;
-using System.ComponentModel.DataAnnotations;
-using System.ComponentModel.DataAnnotations.Schema;
-using System.Xml.Linq;
-using System.Collections;
 namespace Geometry
 {
     public class LineEstimation: IRansac
@@ -176,7 +167,7 @@ namespace Geometry
         private delegate void AddConstraints();
         private void NormOneConstraint()
         {
-            double w = Math.Min(Math.Pow(10, (double)pt.Length), 10000000);
+            double w = Math.Min(Math.Pow(10, pt.Length), 10000000);
             Matrix v = new SVD(N).VSolution(1);
             N += w * v * v.Trans();
             CN += w * v;

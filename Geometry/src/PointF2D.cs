@@ -360,7 +360,7 @@ namespace Geometry {
             double s2 = 0.0;
             for( int i = 0; i != n; i++ )
                 s2 += (x[i, 0] * x[i, 0] + x[i, 1] * x[i, 1]);
-            return s2 / (double)n;
+            return s2 / n;
         }
 
 
@@ -417,10 +417,9 @@ namespace Geometry {
         public static PointF2D Translate( PointF2D pt, float[] TraslVector ) {
             if( TraslVector.Length != 2 )
                 throw new Exception( "Wrong Array Size" );
-            PointF2D temp = new PointF2D( pt.hx + (TraslVector[0] * pt.hw),
-                                          pt.hy + (TraslVector[1] * pt.hw),
-                                          pt.hw );
-            return temp;
+            return new PointF2D( pt.hx + (TraslVector[0] * pt.hw),
+                                 pt.hy + (TraslVector[1] * pt.hw),
+                                 pt.hw );
         }
 
         /// <summary>
@@ -496,7 +495,7 @@ namespace Geometry {
         /// Distance in cartesian space
         /// </returns>
         public static double Distance( PointF2D pt1, PointF2D pt2 ) {
-            return Math.Sqrt( Math.Pow( (double)(pt1.X - pt2.X), 2.0 ) + Math.Pow( (double)(pt1.Y - pt2.Y), 2.0 ) );
+            return Math.Sqrt( Math.Pow( pt1.X - pt2.X, 2.0 ) + Math.Pow( pt1.Y - pt2.Y, 2.0 ) );
         }
 
         /// <summary>
@@ -596,7 +595,7 @@ namespace Geometry {
         /// the other point
         /// </param>
         public new double DistanceFromPoint( PointF2D pt ) {
-            return Math.Sqrt( Math.Pow( (double)(X - pt.X), 2.0 ) + Math.Pow( (double)(Y - pt.Y), 2.0 ) );
+            return Math.Sqrt( Math.Pow( X - pt.X, 2.0 ) + Math.Pow( Y - pt.Y, 2.0 ) );
         }
 
         /// <summary>
