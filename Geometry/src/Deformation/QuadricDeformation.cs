@@ -91,28 +91,28 @@ namespace Geometry.Deformation
         /// </summary>
         public TreeNode GetTransformationNode(string rootPrefix)
         {
-            TreeNode TranslationNode = new TreeNode();
-            TranslationNode.Text = rootPrefix + "Quadric Displacement";
-            TranslationNode.Nodes.Add("Displacement X: ");
+            TreeNode quadricNode = new TreeNode();
+            quadricNode.Text = rootPrefix + "Quadric Displacement";
+            quadricNode.Nodes.Add("Displacement X: ");
             // Index of the axis node just added, so that the coefficient entries go under it.
-            int index = TranslationNode.Nodes.Count - 1;
-            TranslationNode.Nodes[index].Nodes.Add("a: " + this.DxParam.X2.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("b: " + this.DxParam.XY.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("c: " + this.DxParam.Y2.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("d: " + this.DxParam.X.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("e: " + this.DxParam.Y.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("f: " + this.DxParam.C.ToString());
+            int index = quadricNode.Nodes.Count - 1;
+            quadricNode.Nodes[index].Nodes.Add("a: " + this.DxParam.X2.ToString());
+            quadricNode.Nodes[index].Nodes.Add("b: " + this.DxParam.XY.ToString());
+            quadricNode.Nodes[index].Nodes.Add("c: " + this.DxParam.Y2.ToString());
+            quadricNode.Nodes[index].Nodes.Add("d: " + this.DxParam.X.ToString());
+            quadricNode.Nodes[index].Nodes.Add("e: " + this.DxParam.Y.ToString());
+            quadricNode.Nodes[index].Nodes.Add("f: " + this.DxParam.C.ToString());
 
-            TranslationNode.Nodes.Add("Displacement Y: ");
-            index = TranslationNode.Nodes.Count - 1;
-            TranslationNode.Nodes[index].Nodes.Add("a: " + this.DyParam.X2.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("b: " + this.DyParam.XY.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("c: " + this.DyParam.Y2.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("d: " + this.DyParam.X.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("e: " + this.DyParam.Y.ToString());
-            TranslationNode.Nodes[index].Nodes.Add("f: " + this.DyParam.C.ToString());
+            quadricNode.Nodes.Add("Displacement Y: ");
+            index = quadricNode.Nodes.Count - 1;
+            quadricNode.Nodes[index].Nodes.Add("a: " + this.DyParam.X2.ToString());
+            quadricNode.Nodes[index].Nodes.Add("b: " + this.DyParam.XY.ToString());
+            quadricNode.Nodes[index].Nodes.Add("c: " + this.DyParam.Y2.ToString());
+            quadricNode.Nodes[index].Nodes.Add("d: " + this.DyParam.X.ToString());
+            quadricNode.Nodes[index].Nodes.Add("e: " + this.DyParam.Y.ToString());
+            quadricNode.Nodes[index].Nodes.Add("f: " + this.DyParam.C.ToString());
 
-            return TranslationNode;
+            return quadricNode;
         }
 
         public DefGeneratorTag GetTransformationTag()
@@ -148,7 +148,7 @@ namespace Geometry.Deformation
             double ee = DyParam.Y;
             double ff = DyParam.C;
 
-            double xysquared, forxy, foryy;
+            double forxx, forxy, foryy;
             for (int jj = 0; jj != M; jj++)
             {
                 y = jj - centery;
@@ -160,11 +160,11 @@ namespace Geometry.Deformation
                 {
                     x = ii - centerx;
 
-                    xysquared = x * x;
+                    forxx = x * x;
                     forxy = x * y;
 
-                    displField.FieldX.matrix[jj, ii] = a * xysquared + b * forxy + c * foryy + d * x + e * y + f;
-                    displField.FieldY.matrix[jj, ii] = aa * xysquared + bb * forxy + cc * foryy + dd * x + ee * y + ff;
+                    displField.FieldX.matrix[jj, ii] = a * forxx + b * forxy + c * foryy + d * x + e * y + f;
+                    displField.FieldY.matrix[jj, ii] = aa * forxx + bb * forxy + cc * foryy + dd * x + ee * y + ff;
 
                 }
             }

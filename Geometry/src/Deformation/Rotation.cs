@@ -68,12 +68,12 @@ namespace Geometry.Deformation
 
         public TreeNode GetTransformationNode(string rootPrefix)
         {
-            TreeNode TranslationNode = new TreeNode();
-            TranslationNode.Text = rootPrefix + "Rotation";
-            TranslationNode.Nodes.Add("Center: " + cx.ToString() + " ; " + cy.ToString());
-            TranslationNode.Nodes.Add("Angle: " + angle.ToString());
+            TreeNode rotationNode = new TreeNode();
+            rotationNode.Text = rootPrefix + "Rotation";
+            rotationNode.Nodes.Add("Center: " + cx.ToString() + " ; " + cy.ToString());
+            rotationNode.Nodes.Add("Angle: " + angle.ToString());
 
-            return TranslationNode;
+            return rotationNode;
         }
 
         public DefGeneratorTag GetTransformationTag()

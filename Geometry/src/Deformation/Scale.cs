@@ -110,13 +110,13 @@ namespace Geometry.Deformation
 
         public TreeNode GetTransformationNode(string rootPrefix)
         {
-            TreeNode TranslationNode = new TreeNode();
-            TranslationNode.Text = rootPrefix + "Scale";
-            TranslationNode.Nodes.Add("Center: " + centerX.ToString() + " ; " + centerY.ToString());
-            TranslationNode.Nodes.Add("Scale X: " + scaleX.ToString());
-            TranslationNode.Nodes.Add("Scale Y: " + scaleY.ToString());
+            TreeNode scaleNode = new TreeNode();
+            scaleNode.Text = rootPrefix + "Scale";
+            scaleNode.Nodes.Add("Center: " + centerX.ToString() + " ; " + centerY.ToString());
+            scaleNode.Nodes.Add("Scale X: " + scaleX.ToString());
+            scaleNode.Nodes.Add("Scale Y: " + scaleY.ToString());
 
-            return TranslationNode;
+            return scaleNode;
         }
 
         public DefGeneratorTag GetTransformationTag()
