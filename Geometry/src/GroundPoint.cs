@@ -306,7 +306,7 @@ namespace Geometry
                 if (tempArray.Count == 0)
                     return;
                 
-                Out = (tempArray as System.Collections.ArrayList).ToArray(typeof(GroundPoint)) as GroundPoint[];
+                Out = tempArray.ToArray(typeof(GroundPoint)) as GroundPoint[];
                 if (BGW != null) BGW.ReportProgress(100, Common.ThreadInfoStatus.Finished);
                 e.Result = this;
                 ReadStream.Close();
@@ -715,8 +715,7 @@ namespace Geometry
 
         public static implicit operator Matrix(GroundPoint G)
         {
-            Matrix res = new Matrix(G.Point);
-            return res;
+            return new Matrix(G.Point);
         }
 
         public static explicit operator PointFloat3D(GroundPoint G)

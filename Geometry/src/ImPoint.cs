@@ -156,15 +156,15 @@ namespace Geometry
 			// frame setters, which write back into pixel X and Y.
 			if (oi.IsUndistorted) return;
             //  Radiale Verzeichnung
-            double r2 = Math.Pow((double)xFrame, 2.0) + Math.Pow((double)yFrame, 2.0);
+            double r2 = Math.Pow(xFrame, 2.0) + Math.Pow(yFrame, 2.0);
             // radial = K1·r² + K2·r⁴ + K3·r⁶; each axis is then shifted by its own coordinate
             // times radial.
             double radial = oi.K1 * r2 + oi.K2 * Math.Pow(r2, 2.0) + oi.K3 * Math.Pow(r2, 3.0);
 			//	Exzentrische Verzeichnung
-            double exX = oi.P1 * (r2 + 2 * Math.Pow((double)xFrame, 2.0)) + 2 * oi.P2 * xFrame * yFrame;
+            double exX = oi.P1 * (r2 + 2 * Math.Pow(xFrame, 2.0)) + 2 * oi.P2 * xFrame * yFrame;
             // Decentering terms: P1 and P2 swap roles between the axes, and each axis uses its own
             // squared frame coordinate.
-            double exY = oi.P2 * (r2 + 2 * Math.Pow((double)yFrame, 2.0)) + 2 * oi.P1 * xFrame * yFrame;
+            double exY = oi.P2 * (r2 + 2 * Math.Pow(yFrame, 2.0)) + 2 * oi.P1 * xFrame * yFrame;
             //	Korrigierten Verzeichnung:
 			xFrame += (float)(xFrame * radial + exX);
 			yFrame += (float)(yFrame * radial + exY);
@@ -229,14 +229,12 @@ namespace Geometry
 		public static implicit operator double[](ImPoint x)
 		{
 			if (x==null)	throw new System.ArgumentException("ImPoint not initialized");
-			double[] temp = { x.X, x.Y };
-			return temp;
+			return new double[] { x.X, x.Y };
 		}
 		public static implicit operator float[](ImPoint x)
 		{
 			if (x==null)	throw new System.ArgumentException("ImPoint not initialized");
-			float[] temp = { x.X, x.Y };
-			return temp;
+			return new float[] { x.X, x.Y };
 		}
 		public static implicit operator Matrix(ImPoint x)
 		{	return new Matrix((double[])x);}
@@ -603,11 +601,11 @@ namespace Geometry
 			OiParam oi = pt.oi;
 			pt.oi = param;
             //  Radiale Verzeichnung
-            double r2 = Math.Pow((double)pt.xFrame, 2.0) + Math.Pow((double)pt.yFrame, 2.0);
+            double r2 = Math.Pow(pt.xFrame, 2.0) + Math.Pow(pt.yFrame, 2.0);
             double radial = param.K1 * r2 + param.K2 * Math.Pow(r2, 2.0) + param.K3 * Math.Pow(r2, 3.0);
 			//	Exzentrische Verzeichnung
-            double exX = param.P1 * (r2 + 2 * Math.Pow((double)pt.xFrame, 2.0)) + 2 * param.P2 * pt.xFrame * pt.yFrame;
-            double exY = param.P2 * (r2 + 2 * Math.Pow((double)pt.yFrame, 2.0)) + 2 * param.P1 * pt.xFrame * pt.yFrame;
+            double exX = param.P1 * (r2 + 2 * Math.Pow(pt.xFrame, 2.0)) + 2 * param.P2 * pt.xFrame * pt.yFrame;
+            double exY = param.P2 * (r2 + 2 * Math.Pow(pt.yFrame, 2.0)) + 2 * param.P1 * pt.xFrame * pt.yFrame;
             //	Korrigierten Verzeichnung:
 			double x = (param.PPx + (pt.xFrame + pt.xFrame * radial + exX)) / param.PixelSizeX;
 			double y = (param.PPy - (pt.yFrame + pt.yFrame * radial + exY)) / param.PixelSizeY;

@@ -128,7 +128,7 @@ namespace Geometry
             }
         }
 
-        public new GroundPoint[] ToArray()
+        public GroundPoint[] ToArray()
         {
             return pointList.ToArray();
         }

@@ -134,8 +134,7 @@ namespace Geometry.Forms
             }
             foreach (GroundPoint p in points)
             {
-                GroundPoint gp = p; 
-                list.Add(gp);
+                list.Add(p);
             }
         }
 

@@ -125,21 +125,20 @@ namespace Geometry.Forms
             };
             foreach (ImPoint p in points)
             {
-                ImPoint NewP = p;
-                list.Add(NewP);
+                list.Add(p);
             }
         }
 
         private void InitializeTable()
         {
             table1.RowModel.Rows.Clear();
-            ((System.Collections.CollectionBase)table1.RowModel.Rows).Capacity = list.Count;
+            table1.RowModel.Rows.Capacity = list.Count;
             IEnumerable<int> order = Enumerable.Range(0, list.Count);
             rows = (SortNameAlphabetical ? order.OrderBy(k => list[k].Name) : order).ToArray();
             foreach (int k in rows)
             {
                 ImPoint p = list[k];
-                Cell[] cells = new Cell[5] { new Cell((object)false), new Cell((object)p.Id), new Cell(p.Name), new Cell(p.X.ToString()), new Cell(p.Y.ToString())};
+                Cell[] cells = new Cell[5] { new Cell(false), new Cell(p.Id), new Cell(p.Name), new Cell(p.X.ToString()), new Cell(p.Y.ToString())};
                 cells[1].Editable = false;
                 cells[2].PropertyChanged += ImagePointList_PropertyChanged;
                 cells[3].PropertyChanged += ImagePointList_PropertyChanged;

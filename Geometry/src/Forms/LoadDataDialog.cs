@@ -205,7 +205,7 @@ namespace Geometry.Forms
 
         private void UpdateTableHeaders()
         {
-            DataTemplate dt = DataTemplateCollection.SelectedTemplate; ;
+            DataTemplate dt = DataTemplateCollection.SelectedTemplate;
             // Without a selected template the previous columns and NumberColumns are kept.
             if (dt == null) return;
             columnModel1.Columns.Clear();

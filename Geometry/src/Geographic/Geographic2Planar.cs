@@ -42,8 +42,7 @@ namespace Geometry.Geographic
             double z = Renu[2, 0] * ECEF[0] + Renu[2, 1] * ECEF[1] + Renu[2, 2] * ECEF[2];
             // Because the rotation is linear, subtracting after rotating gives the same result as
             // rotating the ECEF difference.
-            double[] xyz = new double[] { x - origin[0], y - origin[1], z - origin[2] };
-            return xyz;
+            return new double[] { x - origin[0], y - origin[1], z - origin[2] };
         }
     }
 }
