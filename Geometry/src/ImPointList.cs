@@ -200,7 +200,7 @@ namespace Geometry
 					writer.Close();
 					break;
 				case Point2DFileType.Proprietary:
-					SaveGPD(fName);
+					SaveIPD(fName);
 					break;
 				case Point2DFileType.Unknown:
 				default:
@@ -213,7 +213,7 @@ namespace Geometry
 			throw new Exception("The method or operation is not implemented.");
 		}
 
-		private void SaveGPD(string fName)
+		private void SaveIPD(string fName)
 		{
 			ImPoint.SaveIPD(this, fName);
 		}
