@@ -284,9 +284,9 @@ namespace Geometry.Forms
         private void SettingButton_Click(object sender, EventArgs e)
         {
             bool adjoiningRGB = false;
-            bool yes = table1.ColumnModel.Columns[6].Visible;
+            bool redVisible = table1.ColumnModel.Columns[6].Visible;
             for (int i = 7; i < 11; i++)
-                if (yes != table1.ColumnModel.Columns[i].Visible)
+                if (redVisible != table1.ColumnModel.Columns[i].Visible)
                     adjoiningRGB = true;
             if (adjoiningRGB)
                 ShowColorCheckBox.CheckState = CheckState.Indeterminate;
@@ -305,12 +305,12 @@ namespace Geometry.Forms
                     break;
                 case CheckState.Indeterminate:
                     bool adjoiningRGB = false;
-                    bool yes = table1.ColumnModel.Columns[6].Visible;
+                    bool redVisible = table1.ColumnModel.Columns[6].Visible;
                     for (int i = 7; i < 11; i++)
-                        if (yes != table1.ColumnModel.Columns[i].Visible)
+                        if (redVisible != table1.ColumnModel.Columns[i].Visible)
                             adjoiningRGB = true;
                     if (!adjoiningRGB)
-                        if (yes)
+                        if (redVisible)
                             ShowColorCheckBox.CheckState = CheckState.Unchecked;
                         else
                             ShowColorCheckBox.CheckState = CheckState.Checked;
