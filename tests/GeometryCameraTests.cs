@@ -110,7 +110,7 @@ public class GeometryCameraTests
     static ToolStripItem Item(ToolStripMenuItem menu, string text) => menu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == text);
     #endregion
 
-    #region jobs
+    #region what the part does
     [Fact]
     public void PinCameraProjectsPointsAndItsFrame()
     {

@@ -126,7 +126,7 @@ public class GeometryPointsTests
 
     static OiParam Camera() => new OiParam { W = 1000, H = 800, SensorWidth = 5, SensorHeight = 4, PPx = 2.5, PPy = 2.0, Focal = 10 };
 
-    // ---- one test per job ----
+    // ---- what the part does ----
 
     [Fact]
     public void GroundPointArithmeticAndNormalisation()

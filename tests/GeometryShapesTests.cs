@@ -106,7 +106,6 @@ public class GeometryShapesTests
 
     static string S(double v) => v.ToString();
 
-    // Job 1
     [Fact]
     public void Lines2DFitMeasureAndIntersect()
     {
@@ -137,7 +136,6 @@ public class GeometryShapesTests
         Assert.Equal(1, ransac.Q, 6);
     }
 
-    // Job 2
     [Fact]
     public void PlanesEstimatedMeasuredAndIntersected()
     {
@@ -176,7 +174,6 @@ public class GeometryShapesTests
         Assert.Equal(PointD2D.Distance(new PointD2D(0, 0), new PointD2D(0, 3)), GroundPoint.Distance(moved[0], moved[2]), 5);
     }
 
-    // Job 3
     [Fact]
     public void Lines3DAndPolylinesFindClosestPointsAndCrossings()
     {
@@ -229,7 +226,6 @@ public class GeometryShapesTests
         Near(new double[] { 10, 5, 0 }, crossings.SelectMany(XYZ).ToArray(), 5);
     }
 
-    // Job 4
     [Fact]
     public void PolygonsClassifyIntersectUniteAndDraw()
     {
@@ -264,7 +260,6 @@ public class GeometryShapesTests
         Assert.False(blueNear(50, 25));
     }
 
-    // Job 5
     [Fact]
     public void Transforms2DApplyInvertAndCompose()
     {
@@ -300,7 +295,6 @@ public class GeometryShapesTests
         Near(new double[] { 5, -3 }, estimate.Translation.Translation, 5);
     }
 
-    // Job 6
     [Fact]
     public void DeformationGeneratorsFillTheirFieldAndFollowChanges()
     {
@@ -343,7 +337,6 @@ public class GeometryShapesTests
         Assert.Same(turn, turn.GetTransformationTag().Generator);
     }
 
-    // Job 7
     [Fact]
     public void DeformationDialogsHandTypedValuesToTheGenerators()
     {
@@ -397,7 +390,6 @@ public class GeometryShapesTests
         Assert.Equal(DialogResult.None, afterOk);
     }
 
-    // Job 8
     [Fact]
     public void PointSetStatisticsAndPointFileTypes()
     {

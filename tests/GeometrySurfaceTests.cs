@@ -55,7 +55,7 @@ public class GeometrySurfaceTests
         return surface;
     }
 
-    // ---- one test a job ----
+    // ---- what the part does ----
 
     [Fact]
     public void DsmMeshEditing_SharesVerticesEvaluatesNormalsAndFilters()
