@@ -151,7 +151,7 @@ public class SolverTests
 
     static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
 
-    // ---- Jobs ----
+    // ---- What the part does ----
 
     [Fact]
     public void LinearLeastSquaresFitsLineWithResiduals()
