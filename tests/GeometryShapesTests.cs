@@ -445,7 +445,11 @@ public class GeometryShapesTests
         // the plane of its best sample
         var r = new Random(5);
         var scattered = Enumerable.Range(0, 70).Select(i => new PointFloat3D(r.NextDouble() * 100, r.NextDouble() * 100, r.NextDouble() * 100)).ToArray();
-        var exhausted = new PlaneEstimation(scattered, Method.Ransac | Method.LeastSquares, new Ransac(1e-6));
+        // (samples drawn from a seeded generator, so that the best sample is the same in every run)
+        var sampler = new Random(7);
+        var exhaustedRansac = new Ransac(1e-6);
+        exhaustedRansac.GetRandomIndex += () => Enumerable.Range(0, 70).OrderBy(i => sampler.Next()).Take(3).ToArray();
+        var exhausted = new PlaneEstimation(scattered, Method.Ransac | Method.LeastSquares, exhaustedRansac);
         Assert.Equal(RansacResults.MaximumIterationReached, exhausted.Ransac.Result);
         Assert.Equal(3, exhausted.pt.Length);
         Assert.All(exhausted.pt, p => Assert.True(exhausted.Plane.DistanceFromPoint(p) < 1e-3));
